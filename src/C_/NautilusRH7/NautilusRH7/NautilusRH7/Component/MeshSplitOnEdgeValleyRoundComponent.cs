@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+
+namespace Nautilus
+{
+	public class MeshSplitOnEdgeValleyRoundComponent : GH_Component
+	{
+		GH_Document GrasshopperDocument;
+		IGH_Component Component;
+
+		public MeshSplitOnEdgeValleyRoundComponent() : base("Mesh Valley on Edges Round", "MeshValleyRound", "Open a valley between selected edges", "Nautilus", "Mesh") { }
+		public override GH_Exposure Exposure => GH_Exposure.septenary;
+		protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+		{
+			pManager.AddMeshParameter("Mesh", "M", "Mesh", GH_ParamAccess.item);
+			pManager.AddBooleanParameter("UseEdge", "Be", "For each edge if true, the edge middle will be a Valley", GH_ParamAccess.list);
+			pManager.AddNumberParameter("Ratio", "R", "Ratio to shrink the faces[0.02 0.98]", GH_ParamAccess.item, 0.3);
+			pManager.AddNumberParameter("Sharpness", "BR", "Border ratio [xxxxx]", GH_ParamAccess.item, 0.85);
+			pManager.AddNumberParameter("Depth", "D", "Depth of Valley", GH_ParamAccess.item, -0.5);
+			pManager.AddNumberParameter("Inner", "I", " [0 1]", GH_ParamAccess.item, 0.5);
+			pManager.AddNumberParameter("Roundness", "Rd", " [0 2]", GH_ParamAccess.item, 1.2);
+		}
+
+		protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+		{
+			pManager.AddMeshParameter("Mesh", "M", "Mesh", GH_ParamAccess.item);
+			pManager.AddIntegerParameter("Materials", "IF", "Index of materials per face", GH_ParamAccess.list);
+		}
+
+		protected override void SolveInstance(IGH_DataAccess DA)
+		{
+			if (ELDEREX.SingletonLicence.Instance.GetLicenceLevel() < 1) AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Licence < 1 => Component will output partial results");
+			Mesh mesh = null;
+			if (!DA.GetData(0, ref mesh)) return;
+			List<bool> UseEdge = new List<bool>();
+			if (!DA.GetDataList(1, UseEdge)) return;
+			if (mesh.TopologyEdges.Count != UseEdge.Count) return;
+			Component = this;
+			GrasshopperDocument = OnPingDocument();
+			double Ratio = 0.3;
+			int counter = 2;
+			if (Component.Params.Input[counter].SourceCount == 0)
+			{
+				InputTools.SliderZeroToOne(ref Component, ref GrasshopperDocument, counter, 11f, Ratio);
+			}
+			DA.GetData(counter, ref Ratio);
+
+			double BorderRatio = 0.85;
+			counter = 3;
+			if (Component.Params.Input[counter].SourceCount == 0)
+			{
+				InputTools.SliderZeroToOne(ref Component, ref GrasshopperDocument, counter, 11f, BorderRatio);
+			}
+			DA.GetData(counter, ref BorderRatio);
+
+
+
+			double Depth = -1;
+			DA.GetData(4, ref Depth);
+
+
+
+			double innerRatio = 0.5;
+			counter = 5;
+			if (Component.Params.Input[counter].SourceCount == 0)
+			{
+				InputTools.SliderZeroToOne(ref Component, ref GrasshopperDocument, counter, 11f, innerRatio);
+			}
+			DA.GetData(counter, ref innerRatio);
+
+			double roundness = 1.2;
+			counter = 6;
+			if (Component.Params.Input[counter].SourceCount == 0)
+			{
+				InputTools.Slider(ref Component, ref GrasshopperDocument, counter, 11f, 0, 2, 2, roundness);
+			}
+			DA.GetData(counter, ref roundness);
+
+
+			Tuple<Mesh, List<int>> valley = ELDEREX.DualMeshTools.DualMeshSplitOnEdgeValleySharEdgesRounded(mesh, Depth, UseEdge, Ratio, BorderRatio, innerRatio, roundness);
+
+			DA.SetData(0, valley.Item1);
+			DA.SetDataList(1, valley.Item2);
+
+		}
+
+
+		protected override System.Drawing.Bitmap Icon
+		{
+			get
+			{
+				return Properties.Resources.MeshSplitOnEdgeVAlleyRoundedComponent;
+			}
+		}
+
+		public override Guid ComponentGuid
+		{
+			get
+			{
+				return new Guid("5916BAF4-741E-4A1C-954F-A5DD219F52EC");
+			}
+		}
+
+
+
+
+	}
+}

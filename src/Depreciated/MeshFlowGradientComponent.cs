@@ -1,0 +1,152 @@
+using Grasshopper.Kernel;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Nautilus
+{
+    public class MeshFlowGradientComponent : GH_Component
+    {
+        public MeshFlowGradientComponent()
+          : base("Flow on Mesh along Scalar Gradient", "MeshFlowGradient",
+              "Compute trajectory of particle staying on a mesh and following the direction of steepest descent of a scalar field, weights are on each vertex of the mesh (doesn't work well when departure points are on a mesh vertex)",
+              "Nautilus", "CurveOnMesh")
+        {
+        }
+
+        public override GH_Exposure Exposure
+        {
+            get { return GH_Exposure.quarternary; }
+        }
+
+        protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+        {
+            pManager.AddMeshParameter("Mesh", "M", "Mesh", GH_ParamAccess.item);
+            pManager.AddNumberParameter("Weights", "Wv", "A Weight for each Vertex of the mesh, if not it will be the Z", GH_ParamAccess.list);
+            pManager[1].Optional = true;
+            pManager.AddPointParameter("Points", "P", "Points to start from (must not be at distance more than 10 to the mesh)", GH_ParamAccess.list);
+            pManager.AddIntegerParameter("Samples", "N", "Number of samples (parts of curve on mesh)", GH_ParamAccess.item, 1000);
+            pManager.AddIntegerParameter("Direction", "D", "Direction of flow, 0 for flow along vector, 1 for flow opposite to vector, 2 for both directions merged in one curve following the vectors", GH_ParamAccess.item, 0);
+            pManager.AddNumberParameter("Tolerance", "T", "A tolerance used to suppress close points", GH_ParamAccess.item, 1e-3);
+        }
+
+        // Register output parameters.
+        protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+        {
+            pManager.AddCurveParameter("Curves", "C", "Curve approximation of field line through P", GH_ParamAccess.list);
+        }
+
+        // Solve the instance.
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            Rhino.Geometry.Mesh mesh = null;
+            if (!DA.GetData(0, ref mesh))
+                return;
+
+            List<double> lst_weights = new List<double>();
+            DA.GetDataList(1, lst_weights);
+
+            List<Rhino.Geometry.Point3d> lst_points = new List<Rhino.Geometry.Point3d>();
+            if (!DA.GetDataList(2, lst_points))
+                return;
+
+            int numberOfItterations = 1000;
+            DA.GetData<int>(3, ref numberOfItterations);
+            
+            int normalReverseBoth = 0;
+            DA.GetData<int>(4, ref normalReverseBoth);
+            normalReverseBoth = ELDEREX.MathTools.Clamp(normalReverseBoth, 0, 2);
+
+            double tolerance = 1e-3;
+            DA.GetData<double>(5, ref tolerance);
+
+            double stepSize = 0.1;
+            int stepNumber = 100;
+
+            Rhino.Geometry.BoundingBox bb = mesh.GetBoundingBox(false);
+
+            double epsilon = tolerance / 10;
+            epsilon = ELDEREX.MathTools.Clamp(epsilon, 1e-9, 1e-3);
+
+            double dMax = bb.Diagonal.Length / 10;
+
+            ELDEREX.MeshCutter mc = new ELDEREX.MeshCutter(mesh, epsilon);
+            if (lst_weights.Count == mesh.Vertices.Count)
+            {
+                mc.SetWeightsOnMesh(lst_weights,false);
+            }
+            Rhino.Geometry.Vector3d[] tab_vectors = mc.GetDrainsDirectionOnVertex().ToArray();
+            Rhino.Geometry.Vector3d[] tab_vectors_reversed = new Rhino.Geometry.Vector3d[tab_vectors.Length];
+            for (int i = 0; i < tab_vectors.Length; i++)
+            {
+                Rhino.Geometry.Vector3d rev = new Rhino.Geometry.Vector3d(tab_vectors[i]);
+                rev.Reverse();
+                tab_vectors_reversed[i] = rev;
+            }
+
+            Grasshopper.Kernel.Types.GH_Curve[] curves = new Grasshopper.Kernel.Types.GH_Curve[lst_points.Count];
+
+            Parallel.For(0, lst_points.Count, i =>
+            {
+                Rhino.Geometry.Point3d pt1 = lst_points[i];
+                if (lst_points[i] != Rhino.Geometry.Point3d.Unset)
+                {
+                    List<Rhino.Geometry.Point3d> pts1 = mc.CurveFollowingFieldExt(tab_vectors, lst_points[i], dMax, numberOfItterations, stepNumber, stepSize, true);
+                    List<Rhino.Geometry.Point3d> pts2 = new List<Rhino.Geometry.Point3d>();
+                    if (normalReverseBoth > 0)
+                    {
+                        pts2 = mc.CurveFollowingFieldExt(tab_vectors_reversed, lst_points[i], dMax, numberOfItterations, stepNumber, stepSize, true);
+                    }
+
+                    List<Rhino.Geometry.Point3d> ptsF = new List<Rhino.Geometry.Point3d>();
+
+                    if (normalReverseBoth == 0)
+                    {
+                        ptsF.AddRange(pts1);
+                    }
+                    else if (normalReverseBoth == 1)
+                    {
+                        ptsF.AddRange(pts2);
+                    }
+                    else
+                    {
+                        pts2.Reverse();
+                        ptsF.AddRange(pts2);
+                        ptsF.AddRange( pts1);
+                    }
+
+                    Rhino.Geometry.Curve curveF = new Rhino.Geometry.PolylineCurve(ELDEREX.Point3dTools.SuppressClosePoints(ptsF, tolerance));
+
+                    if (curveF.IsValid)
+                    {
+                        curves[i] = new Grasshopper.Kernel.Types.GH_Curve(curveF);
+                    }
+
+                }
+            });
+            DA.SetDataList(0, curves);
+            
+
+        }
+
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+                return Properties.Resources.MeshGradientFlowComponent;
+            }
+        }
+
+
+        public override Guid ComponentGuid
+        {
+            get
+            {
+                return new Guid("D5E2EECA-F686-4C9D-BDC1-7AF9DEB5BB33");
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using ELDEREX;
+using ELDEREX.Make;
+using Rhino.Geometry;
+
+namespace Nautilus.Make
+{
+    public class RegionSlitsV2Component1 : GH_Component
+    {
+        /// <summary>
+        /// Initializes a new instance of the RegionSlitsComponent class.
+        /// </summary>
+        public RegionSlitsV2Component1()
+          : base("Region Slits Ext V2", "RegionSlitsExtV2",
+              "This tool outputs paired slits into planar regions so that they can be inserted into each other. This algorithm takes into account the angle of intersection and it outputs cuts that  could be done with a 2D cutting tool",
+              "Nautilus", "Make")
+        {
+        }
+
+        /// <summary>
+        /// Registers all the input parameters for this component.
+        /// </summary>
+        protected override void RegisterInputParams(GH_InputParamManager pManager)
+        {
+            pManager.AddCurveParameter("Curves", "C", "Curves that are closed and planar", GH_ParamAccess.list);
+            int thicknessIndex = pManager.AddNumberParameter("Thicknesses", "Th", "Thickness for each curve, or repeat of the values", GH_ParamAccess.list);
+            pManager[thicknessIndex].Optional = true;
+            pManager.AddNumberParameter("Tolerance", "T", "Tolerance", GH_ParamAccess.item, 0.01);
+        }
+
+        /// <summary>
+        /// Registers all the output parameters for this component.
+        /// </summary>
+        protected override void RegisterOutputParams(GH_OutputParamManager pManager)
+        {
+            pManager.AddCurveParameter("Curves", "C", "Curves with slits in a DataTree", GH_ParamAccess.tree);
+            pManager.AddNumberParameter("Thicknesses", "Th", "Thickness for each curve in a DataTree", GH_ParamAccess.tree);
+            pManager.AddPlaneParameter("Planes", "Pln", "Plane for each sheet", GH_ParamAccess.tree);
+        }
+
+        /// <summary>
+        /// This is the method that actually does the work.
+        /// </summary>
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            // Check Licence:
+            if (SingletonLicence.Instance.GetLicenceLevel() < 1)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Licence < 1 => Component will output partial results");
+            }
+
+
+            var curves = new List<Curve>();
+            if (!DA.GetDataList(0, curves)) return;
+
+            var planarCurves = new List<Curve>();
+            for (int i = 0; i < curves.Count; i++)
+            {
+                if (curves[i] != null && curves[i].IsValid && curves[i].IsPlanar())
+                {
+                    planarCurves.Add(curves[i]);
+                }
+                else
+                {
+                    AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Curve n°" + i + " has a problem, null, not valid or planar");
+                }
+            }
+
+            var thicknesses = new List<double>();
+            DA.GetDataList(1, thicknesses);
+
+            if (thicknesses.Count == 0) return;                    //No tickness no computation
+            if (thicknesses.Count < planarCurves.Count)            //If not enough, pad the thicknesses list
+            {
+                var i = 0;
+                do
+                {
+                    thicknesses.Add(thicknesses[i]);
+                    i++;
+                }
+                while (thicknesses.Count < planarCurves.Count && i < 10000);
+            }
+
+            double tolerance = 0.01;
+            DA.GetData(2, ref tolerance);
+
+            var sheets = new MakeSlitsV2(planarCurves, thicknesses, tolerance, 0.001);              // Great core class are created
+
+            DA.SetDataTree(0, sheets.GetCuttedSheets());
+            DA.SetDataTree(1, sheets.GetThicknesses());
+            DA.SetDataTree(2, sheets.GetPlanes());
+        }
+
+        /// <summary>
+        /// Provides an Icon for the component.
+        /// </summary>
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+                return Nautilus.Properties.Resources.NewComponent;
+            }
+        }
+
+        /// <summary>
+        /// Gets the unique ID for this component. Do not change this ID after release.
+        /// </summary>
+        public override Guid ComponentGuid
+        {
+            get { return new Guid("3C8202E2-338B-48DD-BFBF-E7683B2FB143"); }
+        }
+    }
+}

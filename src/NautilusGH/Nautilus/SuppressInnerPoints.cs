@@ -1,0 +1,8 @@
+namespace Nautilus
+{
+    public class SuppressInnerPoints
+    {
+        public SuppressInnerPoints()
+        { }
+    }
+}
