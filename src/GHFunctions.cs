@@ -202,7 +202,7 @@ namespace Nautilus
         }
 
         //SELECT GENERIC LIST: ------------------------------------------------
-        public static void List(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float offset, List<string> lst_texts)
+        public static void List(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float yposition, List<string> list)
         {
 
             GH_ValueList valueList2 = new GH_ValueList();
@@ -210,15 +210,15 @@ namespace Nautilus
             valueList2.CreateAttributes();
             float x = Component.Attributes.Pivot.X - 250;
             int rowGap = index * 20;
-            float y = (float)Component.Attributes.Pivot.Y + rowGap - offset;
+            float y = (float)Component.Attributes.Pivot.Y + rowGap - yposition;
             PointF ObjPosition = new PointF(x, y);
             valueList2.Attributes.Pivot = ObjPosition;
             valueList2.ListItems.Clear();
 
             List<GH_ValueListItem> lst = new List<GH_ValueListItem>();
-            for (int i = 0; i < lst_texts.Count; i++)
+            for (int i = 0; i < list.Count; i++)
             {
-                lst.Add(new GH_ValueListItem(lst_texts[i], i.ToString()));
+                lst.Add(new GH_ValueListItem(list[i], i.ToString()));
             }
             valueList2.ListItems.AddRange(lst);
 
@@ -357,17 +357,17 @@ namespace Nautilus
         }
 
         //8) SELECT NUMBER SLIDER: ------------------------------------------------
-        public static void Slider(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float offset, double min, double max, int decimals, double defaultValue)
+        public static void Slider(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float yposition, double min, double max, int digits = 0, double value = 0)
         {
             GH_NumberSlider number = new GH_NumberSlider();
             number.Slider.Minimum = (decimal)min;
             number.Slider.Maximum = (decimal)max;
-            number.Slider.DecimalPlaces = decimals;
-            number.SetSliderValue((decimal)defaultValue);
+            number.Slider.DecimalPlaces = digits;
+            number.SetSliderValue((decimal)value);
 
             float x = (float)Component.Attributes.Pivot.X - 250;
             float rowGap = index * 20;
-            float y = (float)Component.Attributes.Pivot.Y + rowGap - offset;
+            float y = (float)Component.Attributes.Pivot.Y + rowGap - yposition;
             PointF ObjPosition = new PointF(x, y);
 
             GrasshopperDocument.AddObject(number, false, int.MaxValue);
@@ -377,12 +377,13 @@ namespace Nautilus
         }
 
         //8) SELECT NUMBER SCROLLER: ------------------------------------------------
-        public static void Scroller(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float offset, int decimalSpaces, int maxPower, double defaultValue)
+        public static void Scroller(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float offset, int decimalSpaces, int maxPower, double defaultValue, bool positiveOnly = false)
         {
             GH_DigitScroller digitScroller = new GH_DigitScroller();
             digitScroller.Scroller.DecimalPlaces = decimalSpaces;
             digitScroller.Scroller.Digits = decimalSpaces + maxPower;
             digitScroller.Scroller.Value = (decimal)defaultValue;
+            if (positiveOnly) digitScroller.Scroller.MinimumValue = decimal.Zero;
 
             float x = (float)Component.Attributes.Pivot.X - 250;
             float rowGap = index * 20;
@@ -634,6 +635,8 @@ namespace Nautilus
             Component.Params.Input[index].CollectData();
 
         }
+
+        public static bool IsGradientComponent(IGH_DocumentObject obj) => obj is GH_GradientControl;
 
         public static void SetPanelToOutput(ref IGH_Component Component, ref GH_Document GrasshopperDocument, int index, float offset)
         {

@@ -4,7 +4,7 @@ using Rhino.Geometry;
 using Grasshopper.Kernel;
 using ELDEREX;
 using static ELDEREX.KernelAttractors;
-using static ELDEREX.InputTools;
+using static Nautilus.InputTools;
 using Grasshopper;
 
 

@@ -73,7 +73,7 @@ namespace Nautilus
             int driverIndex = 4;
             if (Component.Params.Input[driverIndex].SourceCount == 0)
             {
-                ELDEREX.InputTools.DriversList(ref Component, ref GrasshopperDocument, driverIndex, 11f);
+                Nautilus.InputTools.DriversList(ref Component, ref GrasshopperDocument, driverIndex, 11f);
             }
             int driverType = 0;
             DA.GetData(4, ref driverType);
