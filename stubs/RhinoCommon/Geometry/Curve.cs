@@ -85,74 +85,105 @@ namespace Rhino.Geometry
             return n;
         }
 
-        private double[] CumulativeLengths(double[] ts, Point3d[] pts)
+        // Parameters, points and cumulative chord lengths; midpoints are added where samples are not exact.
+        private sealed class LengthTable
         {
-            var c = new double[ts.Length];
-            for (var i = 1; i < ts.Length; i++) c[i] = c[i - 1] + pts[i].DistanceTo(pts[i - 1]);
-            return c;
+            internal double[] T;
+            internal Point3d[] P;
+            internal double[] L;
+            internal double Total => L[L.Length - 1];
         }
 
-        public virtual double GetLength()
+        private LengthTable BuildLengthTable()
         {
             var ts = SampleParameters();
-            var c = CumulativeLengths(ts, SamplePoints(ts));
-            return c[c.Length - 1];
+            if (!SamplesAreExact && ts.Length > 1)
+            {
+                var fine = new double[2 * ts.Length - 1];
+                for (var i = 0; i < ts.Length; i++)
+                {
+                    fine[2 * i] = ts[i];
+                    if (i + 1 < ts.Length) fine[2 * i + 1] = 0.5 * (ts[i] + ts[i + 1]);
+                }
+                ts = fine;
+            }
+            var pts = SamplePoints(ts);
+            var c = new double[ts.Length];
+            for (var i = 1; i < ts.Length; i++) c[i] = c[i - 1] + pts[i].DistanceTo(pts[i - 1]);
+            return new LengthTable { T = ts, P = pts, L = c };
+        }
+
+        // Chord sums on the fine and the coarse sampling, combined by Richardson extrapolation.
+        public virtual double GetLength()
+        {
+            var table = BuildLengthTable();
+            if (SamplesAreExact || table.T.Length < 3)
+            {
+                return table.Total;
+            }
+            var coarse = 0.0;
+            for (var i = 2; i < table.P.Length; i += 2) coarse += table.P[i].DistanceTo(table.P[i - 2]);
+            return (4 * table.Total - coarse) / 3;
         }
 
         public double GetLength(double fractionalTolerance) => GetLength();
 
         public double GetLength(Interval subdomain)
         {
-            LengthAt(subdomain.T0, out var a);
-            LengthAt(subdomain.T1, out var b);
-            return Math.Abs(b - a);
+            var table = BuildLengthTable();
+            var scale = table.Total > 0 ? GetLength() / table.Total : 1;
+            return Math.Abs(LengthAt(table, subdomain.T1) - LengthAt(table, subdomain.T0)) * scale;
         }
 
-        private void LengthAt(double t, out double length)
+        private double LengthAt(LengthTable table, double t)
         {
-            var ts = SampleParameters();
-            var pts = SamplePoints(ts);
-            var c = CumulativeLengths(ts, pts);
-            length = 0;
-            for (var i = 1; i < ts.Length; i++)
+            for (var i = 1; i < table.T.Length; i++)
             {
-                if (t <= ts[i])
+                if (t <= table.T[i])
                 {
-                    length = c[i - 1] + PointAt(t).DistanceTo(pts[i - 1]);
-                    return;
+                    return table.L[i - 1] + PointAt(t).DistanceTo(table.P[i - 1]);
                 }
             }
-            length = c[c.Length - 1];
+            return table.Total;
+        }
+
+        private double ParameterAtFraction(LengthTable table, double s)
+        {
+            var target = RhinoMath.Clamp(s, 0, 1) * table.Total;
+            int lo = 1, hi = table.T.Length - 1;
+            while (lo < hi)
+            {
+                var mid = (lo + hi) / 2;
+                if (table.L[mid] < target) lo = mid + 1;
+                else hi = mid;
+            }
+            var i = Math.Max(1, lo);
+            var seg = table.L[i] - table.L[i - 1];
+            var f = seg > 0 ? (target - table.L[i - 1]) / seg : 0;
+            return table.T[i - 1] + (table.T[i] - table.T[i - 1]) * RhinoMath.Clamp(f, 0, 1);
         }
 
         public bool LengthParameter(double segmentLength, out double t)
         {
-            var ts = SampleParameters();
-            var pts = SamplePoints(ts);
-            var c = CumulativeLengths(ts, pts);
-            var total = c[c.Length - 1];
+            var length = GetLength();
             t = Domain.T0;
-            if (segmentLength < -RhinoMath.SqrtEpsilon || segmentLength > total * (1 + 1e-9) + RhinoMath.SqrtEpsilon)
+            if (segmentLength < -RhinoMath.SqrtEpsilon || segmentLength > length * (1 + 1e-9) + RhinoMath.SqrtEpsilon)
             {
                 return false;
             }
-            segmentLength = RhinoMath.Clamp(segmentLength, 0, total);
-            for (var i = 1; i < ts.Length; i++)
-            {
-                if (segmentLength <= c[i] || i == ts.Length - 1)
-                {
-                    var seg = c[i] - c[i - 1];
-                    var f = seg > 0 ? (segmentLength - c[i - 1]) / seg : 0;
-                    t = ts[i - 1] + (ts[i] - ts[i - 1]) * RhinoMath.Clamp(f, 0, 1);
-                    return true;
-                }
-            }
+            t = ParameterAtFraction(BuildLengthTable(), length > 0 ? segmentLength / length : 0);
             return true;
         }
 
         public bool NormalizedLengthParameter(double s, out double t)
         {
-            return LengthParameter(s * GetLength(), out t);
+            t = Domain.T0;
+            if (s < -RhinoMath.SqrtEpsilon || s > 1 + RhinoMath.SqrtEpsilon)
+            {
+                return false;
+            }
+            t = ParameterAtFraction(BuildLengthTable(), s);
+            return true;
         }
 
         public Point3d PointAtLength(double length)
@@ -171,29 +202,13 @@ namespace Rhino.Geometry
             {
                 return null;
             }
-            var closed = IsClosed;
-            var total = GetLength();
+            var table = BuildLengthTable();
+            var last = IsClosed ? segmentCount - 1 : segmentCount;
             var r = new List<double>();
-            var last = closed ? segmentCount - 1 : segmentCount;
             for (var k = 0; k <= last; k++)
             {
-                if (!includeEnds && (k == 0 || k == segmentCount))
-                {
-                    continue;
-                }
-                if (k == 0)
-                {
-                    r.Add(Domain.T0);
-                }
-                else if (k == segmentCount)
-                {
-                    r.Add(Domain.T1);
-                }
-                else
-                {
-                    LengthParameter(total * k / segmentCount, out var t);
-                    r.Add(t);
-                }
+                if (!includeEnds && (k == 0 || k == segmentCount)) continue;
+                r.Add(k == 0 ? Domain.T0 : k == segmentCount ? Domain.T1 : ParameterAtFraction(table, (double)k / segmentCount));
             }
             return r.ToArray();
         }
@@ -212,13 +227,13 @@ namespace Rhino.Geometry
             {
                 return null;
             }
+            var table = BuildLengthTable();
             var r = new List<double>();
             var n = (int)Math.Floor(total / segmentLength + 1e-9);
             for (var k = includeEnds ? 0 : 1; k <= n; k++)
             {
                 if (!includeEnds && k * segmentLength >= total - 1e-9) break;
-                LengthParameter(Math.Min(total, k * segmentLength), out var t);
-                r.Add(t);
+                r.Add(ParameterAtFraction(table, Math.Min(1.0, k * segmentLength / total)));
             }
             return r.ToArray();
         }

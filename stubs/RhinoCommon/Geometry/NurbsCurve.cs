@@ -322,14 +322,8 @@ namespace Rhino.Geometry
             return CreateInterpolated(pts, 3);
         }
 
-        private double[] FullKnots()
-        {
-            var full = new double[m_knots.Count + 2];
-            full[0] = m_knots[0];
-            for (var i = 0; i < m_knots.Count; i++) full[i + 1] = m_knots[i];
-            full[full.Length - 1] = m_knots[m_knots.Count - 1];
-            return full;
-        }
+        // Knot i of the full (clamped-end) vector that de Boor's algorithm reads.
+        private double U(int i) => m_knots[Math.Min(Math.Max(i - 1, 0), m_knots.Count - 1)];
 
         public override Point3d PointAt(double t)
         {
@@ -338,12 +332,17 @@ namespace Rhino.Geometry
                 return Point3d.Unset;
             }
             var p = m_degree;
-            var full = FullKnots();
             var n = m_cv.Count;
             var d = Domain;
             t = RhinoMath.Clamp(t, d.T0, d.T1);
-            var k = p;
-            while (k < n - 1 && t >= full[k + 1]) k++;
+            int lo = p, hi = n - 1;
+            while (lo < hi)
+            {
+                var mid = (lo + hi + 1) / 2;
+                if (U(mid) <= t) lo = mid;
+                else hi = mid - 1;
+            }
+            var k = lo;
             var hx = new double[p + 1];
             var hy = new double[p + 1];
             var hz = new double[p + 1];
@@ -361,8 +360,8 @@ namespace Rhino.Geometry
                 for (var j = p; j >= r; j--)
                 {
                     var i = k - p + j;
-                    var den = full[i + p - r + 1] - full[i];
-                    var a = den != 0 ? (t - full[i]) / den : 0;
+                    var den = U(i + p - r + 1) - U(i);
+                    var a = den != 0 ? (t - U(i)) / den : 0;
                     hx[j] = (1 - a) * hx[j - 1] + a * hx[j];
                     hy[j] = (1 - a) * hy[j - 1] + a * hy[j];
                     hz[j] = (1 - a) * hz[j - 1] + a * hz[j];
@@ -381,7 +380,7 @@ namespace Rhino.Geometry
             {
                 distinct = new List<double> { d.T0, d.T1 };
             }
-            var per = m_degree == 1 ? 1 : Math.Max(8, 48 / Math.Max(1, distinct.Count / 8));
+            var per = m_degree == 1 ? 1 : Math.Max(4, Math.Min(16, 4096 / distinct.Count));
             var r = new List<double>();
             for (var i = 0; i < distinct.Count - 1; i++)
             {

@@ -21,23 +21,20 @@ namespace Rhino.Geometry
         {
         }
 
+        // At least one segment, valid points and no zero-length segment.
         public bool IsValid
         {
             get
             {
-                if (Count < 2)
+                if (Count < 2 || !this[0].IsValid)
                 {
                     return false;
                 }
-                for (var i = 0; i < Count; i++)
-                {
-                    if (!this[i].IsValid) return false;
-                }
                 for (var i = 1; i < Count; i++)
                 {
-                    if (this[i] != this[i - 1]) return true;
+                    if (!this[i].IsValid || this[i] == this[i - 1]) return false;
                 }
-                return false;
+                return true;
             }
         }
 

@@ -63,9 +63,14 @@ namespace Rhino.Geometry
 
         private int Span(double t)
         {
-            var i = 0;
-            while (i < m_t.Count - 2 && t > m_t[i + 1]) i++;
-            return i;
+            int lo = 0, hi = Math.Max(0, m_t.Count - 2);
+            while (lo < hi)
+            {
+                var mid = (lo + hi) / 2;
+                if (t > m_t[mid + 1]) lo = mid + 1;
+                else hi = mid;
+            }
+            return lo;
         }
 
         public override Point3d PointAt(double t)
