@@ -259,9 +259,10 @@ namespace Rhino.Geometry
             return true;
         }
 
+        // Negative turn counts turn clockwise around the axis.
         public static NurbsCurve CreateSpiral(Point3d axisStart, Vector3d axisDir, Point3d radiusPoint, double pitch, double turnCount, double radius0, double radius1)
         {
-            if (!axisDir.Unitize() || turnCount <= 0)
+            if (!axisDir.Unitize() || turnCount == 0)
             {
                 return null;
             }
@@ -272,27 +273,32 @@ namespace Rhino.Geometry
                 return null;
             }
             var y = Vector3d.CrossProduct(axisDir, x);
-            var n = Math.Max(8, (int)Math.Ceiling(turnCount * 16));
+            var n = Math.Max(8, (int)Math.Ceiling(Math.Abs(turnCount) * 16));
             var pts = new List<Point3d>();
             for (var i = 0; i <= n; i++)
             {
                 var s = (double)i / n;
                 var a = 2 * Math.PI * turnCount * s;
                 var r = radius0 + (radius1 - radius0) * s;
-                pts.Add(start + axisDir * (pitch * turnCount * s) + x * (r * Math.Cos(a)) + y * (r * Math.Sin(a)));
+                pts.Add(start + axisDir * (pitch * Math.Abs(turnCount) * s) + x * (r * Math.Cos(a)) + y * (r * Math.Sin(a)));
             }
             return CreateInterpolated(pts, 3);
         }
 
-        // Spiral around a rail between two rail parameters; frames are carried along by parallel transport.
+        // Spiral around a rail between two rail parameters; frames are carried along by parallel transport. A turn count of 0
+        // takes the turns from the pitch (rail length / pitch); negative values turn clockwise.
         public static NurbsCurve CreateSpiral(Curve railCurve, double t0, double t1, Point3d radiusPoint, double pitch, double turnCount, double radius0, double radius1, int pointsPerTurn)
         {
-            if (railCurve == null || turnCount <= 0)
+            if (turnCount == 0 && pitch != 0 && railCurve != null)
+            {
+                turnCount = railCurve.GetLength(new Interval(Math.Min(t0, t1), Math.Max(t0, t1))) / pitch;
+            }
+            if (railCurve == null || turnCount == 0)
             {
                 return null;
             }
             var ppt = Math.Max(4, pointsPerTurn);
-            var n = Math.Max(8, (int)Math.Ceiling(turnCount * ppt));
+            var n = Math.Max(8, (int)Math.Ceiling(Math.Abs(turnCount) * ppt));
             var tan = railCurve.TangentAt(t0);
             var x = radiusPoint - railCurve.PointAt(t0);
             x -= tan * (x * tan);
