@@ -214,6 +214,7 @@ namespace Grasshopper.Kernel
             public int AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Plane>(name, nickname, description, access);
             public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Point>(name, nickname, description, access);
             public int AddRectangleParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Rectangle>(name, nickname, description, access);
+            public int AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Surface>(name, nickname, description, access);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_String>(name, nickname, description, access);
             public int AddTransformParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Transform>(name, nickname, description, access);
             public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Vector>(name, nickname, description, access);

@@ -163,6 +163,8 @@ namespace Grasshopper.Kernel
                         Rectangle3d r => new PolylineCurve(r.ToPolyline()),
                         Circle c => c.ToNurbsCurve(),
                         Arc a => a.ToNurbsCurve(),
+                        Sphere s => s.ToBrep(),
+                        Surface s => s.ToBrep(),
                         _ => null
                     };
                     return target.IsInstanceOfType(g) ? g : null;

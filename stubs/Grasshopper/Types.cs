@@ -220,6 +220,13 @@ namespace Grasshopper.Kernel.Types
         public GH_Mesh(Mesh value) : base(value) { }
     }
 
+    // As in Grasshopper, a surface goo holds a Brep.
+    public class GH_Surface : GH_GeometricGoo<Brep>
+    {
+        public GH_Surface() { }
+        public GH_Surface(Brep value) : base(value) { }
+    }
+
     public class GH_GeometryGoo : GH_GeometricGoo<GeometryBase>
     {
         public GH_GeometryGoo() { }
