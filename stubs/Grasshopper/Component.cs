@@ -102,7 +102,15 @@ namespace Grasshopper.Kernel
                 for (var i = 0; i < itemCount; i++)
                 {
                     var access = new GH_DataAccess(this, b, i);
-                    SolveInstance(access);
+                    try
+                    {
+                        SolveInstance(access);
+                    }
+                    catch (Exception e) when (!(e is OutOfMemoryException))
+                    {
+                        // As Grasshopper does: the exception becomes an error message on the component.
+                        AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception:" + e.Message);
+                    }
                     access.Flush(leadPath, itemCount > 1 ? i : -1);
                 }
             }
