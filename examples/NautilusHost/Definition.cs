@@ -14,8 +14,8 @@ namespace NautilusHost
     /// <summary>
     /// A small text definition, one component a line: <c>name = "Component Name" Input=value Other=name.0</c>.
     /// Values are numbers, true/false, "text", points {x,y,z}, polyline({..},{..}), lists [a, b] or an earlier
-    /// line's output (name.index or name.OutputName). Unset inputs keep the component's default and the widgets
-    /// the component puts on the canvas itself.
+    /// line's output (name.index or name.OutputName); transforms are translation({x,y,z}) and rotation(radians).
+    /// Unset inputs keep the component's default and the widgets the component puts on the canvas itself.
     /// </summary>
     public class Definition
     {
@@ -79,14 +79,20 @@ namespace NautilusHost
 
         private void Wire(IGH_Param input, object value)
         {
-            if (value is IGH_Param output)
+            // Outputs (alone or in a list) become sources; the literals go to one literal parameter.
+            var values = value is List<object> list ? list : new List<object> { value };
+            foreach (var output in values.OfType<IGH_Param>())
             {
                 input.AddSource(output);
+            }
+            var literals = values.Where(v => !(v is IGH_Param)).ToList();
+            if (literals.Count == 0 && values.Count > 0)
+            {
                 return;
             }
             var literal = new Param_GenericObject { Name = "Literal", NickName = "Literal" };
             Document.AddObject(literal, false);
-            foreach (var item in value is List<object> list ? list : new List<object> { value })
+            foreach (var item in literals)
             {
                 literal.AddVolatileData(new GH_Path(0), item);
             }
@@ -241,6 +247,14 @@ namespace NautilusHost
                 if (word == "true" || word == "false")
                 {
                     return word == "true";
+                }
+                if (word == "translation" || word == "rotation")
+                {
+                    // translation({x,y,z}); rotation(angle in radians) about the Z axis through the origin.
+                    Expect('(');
+                    var transform = word == "translation" ? Transform.Translation(new Vector3d(Point())) : Transform.Rotation(Number(), Point3d.Origin);
+                    Expect(')');
+                    return transform;
                 }
                 if (word == "polyline")
                 {

@@ -102,7 +102,15 @@ namespace Grasshopper.Kernel
                 for (var i = 0; i < itemCount; i++)
                 {
                     var access = new GH_DataAccess(this, b, i);
-                    SolveInstance(access);
+                    try
+                    {
+                        SolveInstance(access);
+                    }
+                    catch (Exception e) when (!(e is OutOfMemoryException))
+                    {
+                        // As Grasshopper does: the exception becomes an error message on the component.
+                        AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception:" + e.Message);
+                    }
                     access.Flush(leadPath, itemCount > 1 ? i : -1);
                 }
             }
@@ -172,6 +180,7 @@ namespace Grasshopper.Kernel
             public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access, Color @default) => Add<Param_Colour>(name, nickname, description, access, @default);
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Curve>(name, nickname, description, access);
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_GenericObject>(name, nickname, description, access);
+            public int AddFieldParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Field>(name, nickname, description, access);
             public int AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Geometry>(name, nickname, description, access);
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Integer>(name, nickname, description, access);
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int @default) => Add<Param_Integer>(name, nickname, description, access, @default);
@@ -206,6 +215,7 @@ namespace Grasshopper.Kernel
             public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Colour>(name, nickname, description, access);
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Curve>(name, nickname, description, access);
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_GenericObject>(name, nickname, description, access);
+            public int AddFieldParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Field>(name, nickname, description, access);
             public int AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Geometry>(name, nickname, description, access);
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Integer>(name, nickname, description, access);
             public int AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Line>(name, nickname, description, access);

@@ -67,14 +67,14 @@ namespace Grasshopper.Kernel
                 {
                     return natural;
                 }
-                if (!target.IsAbstract && !target.IsInterface)
+                var valueProperty = target.GetProperty("Value");
+                if (!target.IsAbstract && !target.IsInterface && valueProperty != null)
                 {
                     var made = (IGH_Goo)Activator.CreateInstance(target);
-                    var valueType = target.GetProperty("Value").PropertyType;
-                    var value = Cast(raw, valueType);
+                    var value = Cast(raw, valueProperty.PropertyType);
                     if (value != null)
                     {
-                        target.GetProperty("Value").SetValue(made, value);
+                        valueProperty.SetValue(made, value);
                         return made;
                     }
                 }

@@ -213,4 +213,5 @@ namespace Grasshopper.Kernel.Parameters
     public class Param_Mesh : GH_Param<GH_Mesh> { }
     public class Param_Geometry : GH_Param<IGH_GeometricGoo> { }
     public class Param_GenericObject : GH_Param<IGH_Goo> { }
+    public class Param_Field : GH_Param<GH_Field> { }
 }

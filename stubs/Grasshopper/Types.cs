@@ -220,6 +220,51 @@ namespace Grasshopper.Kernel.Types
         public GH_Mesh(Mesh value) : base(value) { }
     }
 
+    /// <summary>A field element gives a vector (its force) at any point.</summary>
+    public interface IGH_FieldElement
+    {
+        Vector3d Force(Point3d location);
+    }
+
+    /// <summary>A vector field: the sum of its elements, as Grasshopper's Field goo.</summary>
+    public class GH_Field : IGH_Goo
+    {
+        public List<IGH_FieldElement> Elements { get; } = new List<IGH_FieldElement>();
+
+        public bool IsValid => Elements.Count > 0;
+
+        public string TypeName => "Field";
+
+        public bool CastFrom(object source) => false;
+
+        public bool CastTo<T>(out T target)
+        {
+            target = this is T field ? field : default;
+            return this is T;
+        }
+
+        public object ScriptVariable() => this;
+
+        public IGH_Goo Duplicate()
+        {
+            var copy = new GH_Field();
+            copy.Elements.AddRange(Elements);
+            return copy;
+        }
+
+        public Vector3d TensorAt(Point3d location)
+        {
+            var sum = Vector3d.Zero;
+            foreach (var element in Elements)
+            {
+                sum += element.Force(location);
+            }
+            return sum;
+        }
+
+        public override string ToString() => "Field (" + Elements.Count + " element" + (Elements.Count == 1 ? ")" : "s)");
+    }
+
     public class GH_GeometryGoo : GH_GeometricGoo<GeometryBase>
     {
         public GH_GeometryGoo() { }
