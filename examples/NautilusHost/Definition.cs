@@ -68,6 +68,7 @@ namespace NautilusHost
                 var inputName = reader.Word();
                 reader.Expect('=');
                 var input = component.Params.Input.FirstOrDefault(p => p.Name == inputName) ?? component.Params.Input.FirstOrDefault(p => p.NickName == inputName)
+                    ?? (int.TryParse(inputName, out var index) && index >= 0 && index < component.Params.Input.Count ? component.Params.Input[index] : null)
                     ?? throw new ArgumentException(component.Name + " has no input " + inputName);
                 Wire(input, reader.Value(this));
             }

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 using NautilusHost;
 using Rhino.Geometry;
@@ -121,5 +123,27 @@ namespace Nautilus.Tests
             Assert.True(At(definition, "g", 1.5, 2.2, 0.3).Length > 0.01);
             Assert.True(At(definition, "cg", 1.5, 2.2, 0.3).Length < 1e-4);
         }
-    }
+
+        [Fact]
+        public void NormalFieldFollowsTheMeshNormalScaledByTheFalloff()
+        {
+            var definition = Host.Run("n = VectorFieldFromObjectNormalComponent aS=0 aA=0 3=\"1/(1+x)\"");
+            Assert.Contains("Objects failed to collect data", definition.Messages("n", GH_RuntimeMessageLevel.Warning));
+            var mesh = new Mesh();
+            mesh.Vertices.Add(-10, -10, 0);
+            mesh.Vertices.Add(10, -10, 0);
+            mesh.Vertices.Add(10, 10, 0);
+            mesh.Vertices.Add(-10, 10, 0);
+            mesh.Faces.AddFace(0, 1, 2, 3);
+            var literal = new Param_GenericObject();
+            literal.AddVolatileData(new GH_Path(0), mesh);
+            var component = definition.Components["n"];
+            component.Params.Input[0].AddSource(literal);
+            component.CollectData();
+            component.ComputeData();
+            Assert.Equal(new Vector3d(0, 0, 1.0 / 3), At(definition, "n", 1, 2, 2));
+            var agnostic = (Func<Point3d, Vector3d>)((GH_ObjectWrapper)component.Params.Output[1].VolatileData.FlattenData().Single()).Value;
+            Assert.Equal(new Vector3d(0, 0, 0.5), agnostic(new Point3d(-3, 4, -1)));
+        }
+}
 }
