@@ -145,5 +145,34 @@ namespace Nautilus.Tests
             var agnostic = (Func<Point3d, Vector3d>)((GH_ObjectWrapper)component.Params.Output[1].VolatileData.FlattenData().Single()).Value;
             Assert.Equal(new Vector3d(0, 0, 0.5), agnostic(new Point3d(-3, 4, -1)));
         }
+
+        [Fact]
+        public void FastNoiseLiteAndBlenderNoisesGiveScalarFieldsGradientsAndWarps()
+        {
+            var definition = Host.Run(
+                "s = FastNoiseLiteSF N=3 F=0.2 Seed=5",
+                "ws = SFEvaluate Points=[{0,0,0}, {1.3,2.7,0.4}, {5.5,-3.2,8}] ScalarField=s.0",
+                "b = NoiseBlenderSF S=0.5 D=2 R=0.5 Seed=1",
+                "wb = SFEvaluate Points=[{0,0,0}, {1.3,2.7,0.4}, {5.5,-3.2,8}] ScalarField=b.0",
+                "f = FNLTF N=3 F=0.2 S=5 DW=0",
+                "g = SFGradient SF=s.0",
+                "d = DomainWarp P=[{1.3,2.7,0.4}, {5.5,-3.2,8}] DW=1 Aw=2 Sw=7 Fw=0.2",
+                "w = DomainWarpField DW=1 Aw=2 Sw=7 Fw=0.2",
+                "d0 = DomainWarp P=[{1.3,2.7,0.4}] DW=0");
+            foreach (var name in new[] { "ws", "wb" })
+            {
+                var values = definition.Items(name).Select(double.Parse).ToArray();
+                Assert.Equal(0.5, values[0], 6);
+                Assert.All(values, v => Assert.InRange(v, 0, 1));
+                Assert.NotEqual(values[1], values[2]);
+            }
+            // The field is the gradient of the noise, which the scalar field maps from [-1, 1] to [0, 1].
+            Assert.True((At(definition, "f", 1.3, 2.7, 0.4) * 0.5 - At(definition, "g", 1.3, 2.7, 0.4)).Length < 1e-4);
+            var moves = definition.Items("d", 1);
+            Assert.Equal(moves[1], GH_Convert.Describe(At(definition, "w", 5.5, -3.2, 8)));
+            Assert.NotEqual("{0, 0, 0}", moves[0]);
+            Assert.Equal(new[] { "{1.3, 2.7, 0.4}" }, definition.Items("d0"));
+            Assert.Equal(new[] { "{0, 0, 0}" }, definition.Items("d0", 1));
+        }
 }
 }
