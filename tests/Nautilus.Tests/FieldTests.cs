@@ -158,7 +158,13 @@ namespace Nautilus.Tests
                 "g = SFGradient SF=s.0",
                 "d = DomainWarp P=[{1.3,2.7,0.4}, {5.5,-3.2,8}] DW=1 Aw=2 Sw=7 Fw=0.2",
                 "w = DomainWarpField DW=1 Aw=2 Sw=7 Fw=0.2",
-                "d0 = DomainWarp P=[{1.3,2.7,0.4}] DW=0");
+                "d0 = DomainWarp P=[{1.3,2.7,0.4}] DW=0",
+                "lv = VFlength VF=w.1",
+                "dv = Divergence VF=w.1",
+                "dg = Divergence VF=w.0",
+                "e = SFEvaluate Points=[{5.5,-3.2,8}] ScalarField=lv.0",
+                "ed = SFEvaluate Points=[{5.5,-3.2,8}] ScalarField=dv.0",
+                "eg = SFEvaluate Points=[{5.5,-3.2,8}] ScalarField=dg.0");
             foreach (var name in new[] { "ws", "wb" })
             {
                 var values = definition.Items(name).Select(double.Parse).ToArray();
@@ -171,8 +177,10 @@ namespace Nautilus.Tests
             var moves = definition.Items("d", 1);
             Assert.Equal(moves[1], GH_Convert.Describe(At(definition, "w", 5.5, -3.2, 8)));
             Assert.NotEqual("{0, 0, 0}", moves[0]);
+            Assert.Equal(At(definition, "w", 5.5, -3.2, 8).Length, double.Parse(definition.Items("e").Single()), 9);
+            Assert.Equal(definition.Items("eg"), definition.Items("ed"));
             Assert.Equal(new[] { "{1.3, 2.7, 0.4}" }, definition.Items("d0"));
             Assert.Equal(new[] { "{0, 0, 0}" }, definition.Items("d0", 1));
         }
-}
+    }
 }
