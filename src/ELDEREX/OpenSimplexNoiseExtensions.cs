@@ -4,7 +4,7 @@ using Rhino.Geometry;
 namespace ELDEREX
 {
     /// <summary>Fractal noise like Blender's Noise texture, from OpenSimplexNoise: values in [0, 1].</summary>
-    public static class OpenSimplexNoiseExtensions
+    public static partial class OpenSimplexNoiseExtensions
     {
         /// <summary>Noise at the point, time as fourth coordinate, all scaled by scale; details octaves, each at twice the frequency and roughness times the amplitude of the one before.</summary>
         public static double EvaluateFractalNoiseBlender(this OpenSimplexNoise noise, Point3d point, double scale, double time, double details, double roughness)
