@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
@@ -13,9 +14,10 @@ namespace NautilusHost
 {
     /// <summary>
     /// A small text definition, one component a line: <c>name = "Component Name" Input=value Other=name.0</c>.
-    /// Values are numbers, true/false, "text", points {x,y,z}, polyline({..},{..}), lists [a, b] or an earlier
-    /// line's output (name.index or name.OutputName). Unset inputs keep the component's default and the widgets
-    /// the component puts on the canvas itself.
+    /// Values are numbers, true/false, "text", points {x,y,z}, polyline({..},{..}), circle({x,y,z}, r), move({x,y,z}),
+    /// lists [a, b] or an earlier line's output (name.index or name.OutputName). Unset inputs keep the component's
+    /// default and the widgets the component puts on the canvas itself. <c>name = rhino value</c> adds the value to
+    /// Rhino's document and offers its Guid as text (name.0); <c>name = rhino</c> alone lists the document.
     /// </summary>
     public class Definition
     {
@@ -31,6 +33,8 @@ namespace NautilusHost
 
         public Dictionary<string, GH_Component> Components { get; } = new Dictionary<string, GH_Component>();
 
+        private readonly Dictionary<string, IGH_Param> rhinoObjects = new Dictionary<string, IGH_Param>();
+
         public bool Failed { get; private set; }
 
         public void Run(IEnumerable<string> lines, TextWriter output)
@@ -44,6 +48,11 @@ namespace NautilusHost
                 }
                 try
                 {
+                    if (Regex.IsMatch(line, @"^[\w.+-]+\s*=\s*rhino\b"))
+                    {
+                        AddToRhino(line, output);
+                        continue;
+                    }
                     var (name, component) = Add(line);
                     Print(name, component, output);
                 }
@@ -77,24 +86,55 @@ namespace NautilusHost
             return (name, component);
         }
 
+        private void AddToRhino(string line, TextWriter output)
+        {
+            var reader = new Reader(line);
+            var name = reader.Word();
+            reader.Expect('=');
+            reader.Word();
+            var guid = new Param_String { Name = "Guid", NickName = "Guid" };
+            Document.AddObject(guid, false);
+            rhinoObjects[name] = guid;
+            var objects = Rhino.RhinoDoc.ActiveDoc.Objects;
+            if (!reader.End)
+            {
+                var value = reader.Value(this);
+                var id = value is Circle circle ? objects.AddCircle(circle) : GH_Convert.TryCast(value, out GeometryBase geometry) ? objects.Add(geometry) : throw new FormatException("cannot add " + value + " to Rhino's document");
+                guid.AddVolatileData(new GH_Path(0), id.ToString());
+            }
+            output.WriteLine(name + " = Rhino document (" + objects.Count + " object(s))" + string.Concat(guid.VolatileData.FlattenData().Select(g => ", added " + g)));
+            foreach (var o in objects)
+            {
+                output.WriteLine("  " + o.Id + ": " + GH_Convert.Describe(o.Geometry));
+            }
+        }
+
         private void Wire(IGH_Param input, object value)
         {
-            if (value is IGH_Param output)
-            {
-                input.AddSource(output);
-                return;
-            }
-            var literal = new Param_GenericObject { Name = "Literal", NickName = "Literal" };
-            Document.AddObject(literal, false);
+            Param_GenericObject literal = null;
             foreach (var item in value is List<object> list ? list : new List<object> { value })
             {
+                if (item is IGH_Param output)
+                {
+                    input.AddSource(output);
+                    continue;
+                }
+                if (literal == null)
+                {
+                    literal = new Param_GenericObject { Name = "Literal", NickName = "Literal" };
+                    Document.AddObject(literal, false);
+                    input.AddSource(literal);
+                }
                 literal.AddVolatileData(new GH_Path(0), item);
             }
-            input.AddSource(literal);
         }
 
         internal IGH_Param Output(string component, string output)
         {
+            if (rhinoObjects.TryGetValue(component, out var guid))
+            {
+                return guid;
+            }
             if (!Components.TryGetValue(component, out var c))
             {
                 throw new ArgumentException("No earlier line named " + component);
@@ -241,6 +281,22 @@ namespace NautilusHost
                 if (word == "true" || word == "false")
                 {
                     return word == "true";
+                }
+                if (word == "circle")
+                {
+                    Expect('(');
+                    var center = Point();
+                    Expect(',');
+                    var radius = Number();
+                    Expect(')');
+                    return new Circle(center, radius);
+                }
+                if (word == "move")
+                {
+                    Expect('(');
+                    var motion = Point();
+                    Expect(')');
+                    return Transform.Translation(new Vector3d(motion));
                 }
                 if (word == "polyline")
                 {

@@ -9,7 +9,7 @@ namespace NautilusHost
 {
     /// <summary>
     /// What Grasshopper does with a plug-in: loads the assembly, reads its GH_AssemblyInfo, calls PriorityLoad
-    /// and creates every component through its parameterless constructor.
+    /// and creates every component through its parameterless constructor, known to the component server.
     /// </summary>
     public class Plugin
     {
@@ -23,6 +23,10 @@ namespace NautilusHost
                 Loading = ((GH_AssemblyPriority)Activator.CreateInstance(priority)).PriorityLoad();
             }
             ComponentTypes = types.Where(t => typeof(GH_Component).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null).ToList();
+            foreach (var type in ComponentTypes)
+            {
+                Grasshopper.Instances.ComponentServer.AddProxy(new GH_ObjectProxy((GH_Component)Activator.CreateInstance(type)));
+            }
         }
 
         public Assembly Assembly { get; }

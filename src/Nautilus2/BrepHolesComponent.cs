@@ -41,7 +41,7 @@ namespace Nautilus
 			pManager.AddLineParameter("Axis", "A", "Axis as Line", GH_ParamAccess.list);
 		}
 
-		protected override void SolveInstance(GH_Component.IGH_DataAccess DA)
+		protected override void SolveInstance(IGH_DataAccess DA)
 		{
 			Brep B = null;
 			if (!DA.GetData(0, ref B)) { return; }

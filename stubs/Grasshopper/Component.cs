@@ -166,6 +166,7 @@ namespace Grasshopper.Kernel
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Boolean>(name, nickname, description, access);
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool @default) => Add<Param_Boolean>(name, nickname, description, access, @default);
             public int AddBoxParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Box>(name, nickname, description, access);
+            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Brep>(name, nickname, description, access);
             public int AddCircleParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Circle>(name, nickname, description, access);
             public int AddCircleParameter(string name, string nickname, string description, GH_ParamAccess access, Circle @default) => Add<Param_Circle>(name, nickname, description, access, @default);
             public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Colour>(name, nickname, description, access);
@@ -202,6 +203,7 @@ namespace Grasshopper.Kernel
 
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Boolean>(name, nickname, description, access);
             public int AddBoxParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Box>(name, nickname, description, access);
+            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Brep>(name, nickname, description, access);
             public int AddCircleParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Circle>(name, nickname, description, access);
             public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Colour>(name, nickname, description, access);
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Curve>(name, nickname, description, access);

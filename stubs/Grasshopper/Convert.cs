@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 
@@ -115,6 +116,21 @@ namespace Grasshopper.Kernel
                 {
                     return Describe(raw);
                 }
+                if (target == typeof(DateTime) && raw is string date)
+                {
+                    return DateTime.TryParse(date.Trim(), Inv, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var time) ? (object)time : null;
+                }
+                if (target == typeof(Color) && raw is string text)
+                {
+                    // "r,g,b", "a,r,g,b" or a colour name, as Grasshopper reads text.
+                    var channels = text.Split(',').Select(c => int.TryParse(c.Trim(), out var v) && v >= 0 && v <= 255 ? v : -1).ToArray();
+                    if (channels.All(v => v >= 0) && (channels.Length == 3 || channels.Length == 4))
+                    {
+                        return channels.Length == 3 ? Color.FromArgb(channels[0], channels[1], channels[2]) : Color.FromArgb(channels[0], channels[1], channels[2], channels[3]);
+                    }
+                    var named = Color.FromName(text.Trim());
+                    return named.IsKnownColor ? (object)named : null;
+                }
                 if (target == typeof(Point3d))
                 {
                     return raw switch
@@ -163,6 +179,7 @@ namespace Grasshopper.Kernel
                         Rectangle3d r => new PolylineCurve(r.ToPolyline()),
                         Circle c => c.ToNurbsCurve(),
                         Arc a => a.ToNurbsCurve(),
+                        Surface s when target == typeof(Brep) => s.ToBrep(),
                         _ => null
                     };
                     return target.IsInstanceOfType(g) ? g : null;
@@ -204,6 +221,8 @@ namespace Grasshopper.Kernel
                 Arc a => new GH_Curve(a.ToNurbsCurve()),
                 Curve c => new GH_Curve(c),
                 Mesh m => new GH_Mesh(m),
+                Brep b => new GH_Brep(b),
+                Surface s => new GH_Surface(s),
                 GeometryBase g => new GH_GeometryGoo(g),
                 _ => new GH_ObjectWrapper(raw)
             };
@@ -236,6 +255,9 @@ namespace Grasshopper.Kernel
                 case Curve c:
                     var closed = c.IsClosed ? "closed" : "open";
                     return c.GetType().Name + " (" + closed + ", length " + Describe(c.GetLength()) + ", from " + Describe(c.PointAtStart) + " to " + Describe(c.PointAtEnd) + ")";
+                case Brep b:
+                    var box = b.GetBoundingBox(true);
+                    return "Brep (" + b.Faces.Count + " faces, box " + Describe(box.Min) + " to " + Describe(box.Max) + ")";
                 case Color col:
                     return col.A + "," + col.R + "," + col.G + "," + col.B;
                 case IFormattable f:

@@ -45,6 +45,10 @@ namespace Grasshopper.Kernel
         string NickName { get; set; }
 
         string Description { get; set; }
+
+        string Category { get; set; }
+
+        string SubCategory { get; set; }
     }
 
     public interface IGH_DocumentObject : IGH_InstanceDescription
@@ -236,6 +240,50 @@ namespace Grasshopper.Kernel
         public void AddCategoryIcon(string fullCategoryName, Bitmap icon) => CategoryIcons[fullCategoryName] = icon;
 
         public void AddCategorySymbolName(string fullCategoryName, char symbol) => CategorySymbols[fullCategoryName] = symbol;
+
+        public List<IGH_ObjectProxy> ObjectProxies { get; } = new List<IGH_ObjectProxy>();
+
+        public bool AddProxy(IGH_ObjectProxy proxy)
+        {
+            if (proxy == null || EmitObjectProxy(proxy.Guid) != null)
+            {
+                return false;
+            }
+            ObjectProxies.Add(proxy);
+            return true;
+        }
+
+        public IGH_ObjectProxy EmitObjectProxy(Guid id) => ObjectProxies.FirstOrDefault(p => p.Guid == id);
+    }
+
+    public interface IGH_ObjectProxy
+    {
+        Guid Guid { get; }
+
+        IGH_InstanceDescription Desc { get; }
+
+        Type Type { get; }
+
+        IGH_DocumentObject CreateInstance();
+    }
+
+    // What the component server keeps of a loaded object: its id, its description and how to make another.
+    public class GH_ObjectProxy : IGH_ObjectProxy
+    {
+        public GH_ObjectProxy(IGH_DocumentObject obj)
+        {
+            Guid = obj is GH_DocumentObject d ? d.ComponentGuid : Guid.Empty;
+            Desc = obj;
+            Type = obj.GetType();
+        }
+
+        public Guid Guid { get; }
+
+        public IGH_InstanceDescription Desc { get; }
+
+        public Type Type { get; }
+
+        public IGH_DocumentObject CreateInstance() => (IGH_DocumentObject)Activator.CreateInstance(Type);
     }
 }
 

@@ -220,6 +220,26 @@ namespace Grasshopper.Kernel.Types
         public GH_Mesh(Mesh value) : base(value) { }
     }
 
+    public class GH_Brep : GH_GeometricGoo<Brep>
+    {
+        public GH_Brep() { }
+        public GH_Brep(Brep value) : base(value) { }
+    }
+
+    // As in Grasshopper, a surface goo holds a one-face Brep.
+    public class GH_Surface : GH_GeometricGoo<Brep>
+    {
+        public GH_Surface() { }
+        public GH_Surface(Brep value) : base(value) { }
+        public GH_Surface(Surface value) : base(value?.ToBrep()) { }
+    }
+
+    public class GH_Material : GH_Goo<Rhino.Render.RenderMaterial>
+    {
+        public GH_Material() { }
+        public GH_Material(Rhino.Render.RenderMaterial value) : base(value) { }
+    }
+
     public class GH_GeometryGoo : GH_GeometricGoo<GeometryBase>
     {
         public GH_GeometryGoo() { }

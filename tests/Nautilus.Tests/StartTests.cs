@@ -16,7 +16,8 @@ namespace Nautilus.Tests
             Assert.Equal(GH_LoadingInstruction.Proceed, Host.Plugin.Loading);
             Assert.Equal('N', Grasshopper.Instances.ComponentServer.CategorySymbols["Nautilus"]);
             Assert.Contains("Topology | Index to Is True (IndexToTrue)", output.ToString());
-            Assert.DoesNotContain("icon none", output.ToString());
+            // Component Names in File gives no icon in its own code.
+            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !line.Contains("FileExtractPluginAndComponentNamesComponent1"));
         }
 
         [Fact]

@@ -1,7 +1,10 @@
 // Stand-in for RhinoCommon's geometry kernel, simplified: a Brep is a list of faces, each keeping a
 // mesh of itself and its outline curves. Builders (planar curves, extrusions, pipes, two-rail sweeps,
 // boxes, cylinders, spheres, surfaces) mesh their shape directly; no trimming, booleans or splits.
+// A face answers TryGetFiniteCylinder by fitting a cylinder to its mesh vertices; IsPointInside counts
+// ray crossings of the face meshes; an extrusion's side splits where the profile turns by more than 30°.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Rhino.DocObjects;
@@ -71,6 +74,30 @@ namespace Rhino.Geometry
         }
 
         internal IEnumerable<Mesh> FaceMeshes => m_faces.Select(f => f.Mesh);
+
+        public BrepFaceList Faces => new BrepFaceList(this);
+
+        public double GetArea() => FaceMeshes.SelectMany(m => m.Triangles()).Sum(t => Vector3d.CrossProduct(t.b - t.a, t.c - t.a).Length / 2);
+
+        // Odd count of crossings along a ray in a direction no builder lines up with.
+        public bool IsPointInside(Point3d point, double tolerance, bool strictlyIn)
+        {
+            var box = GetBoundingBox(true);
+            if (!box.IsValid)
+            {
+                return false;
+            }
+            var direction = new Vector3d(0.5377, 0.3121, 0.7832);
+            direction.Unitize();
+            var ray = new Line(point, point + direction * (box.Diagonal.Length + point.DistanceTo(box.Center) + 1));
+            var hits = FaceMeshes.SelectMany(m => Intersect.Intersection.MeshLine(m, ray)).Select(p => point.DistanceTo(p)).OrderBy(d => d).ToList();
+            if (hits.Count > 0 && hits[0] <= tolerance)
+            {
+                return !strictlyIn;
+            }
+            var crossings = hits.Where((d, i) => i == 0 || d - hits[i - 1] > RhinoMath.SqrtEpsilon).Count();
+            return crossings % 2 == 1;
+        }
 
         public override BoundingBox GetBoundingBox(Transform xform)
         {
@@ -231,6 +258,101 @@ namespace Rhino.Geometry
             }
             mesh.RebuildNormals();
             return mesh;
+        }
+    }
+
+    public class BrepFaceList : IEnumerable<BrepFace>
+    {
+        private readonly Brep m_brep;
+
+        internal BrepFaceList(Brep brep)
+        {
+            m_brep = brep;
+        }
+
+        public int Count => m_brep.m_faces.Count;
+
+        public BrepFace this[int index] => new BrepFace(m_brep, index);
+
+        public IEnumerator<BrepFace> GetEnumerator() => Enumerable.Range(0, Count).Select(i => this[i]).GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class BrepFace
+    {
+        private readonly Brep m_brep;
+
+        internal BrepFace(Brep brep, int index)
+        {
+            m_brep = brep;
+            FaceIndex = index;
+        }
+
+        public int FaceIndex { get; }
+
+        public Brep Brep => m_brep;
+
+        public Brep DuplicateFace(bool duplicateMeshes)
+        {
+            var b = new Brep();
+            b.m_faces.Add(m_brep.m_faces[FaceIndex].Duplicate());
+            return b;
+        }
+
+        // The axis is normal to every facet normal; the section is the least-squares circle of the
+        // vertices projected across the axis; every vertex must lie within tolerance of that cylinder.
+        public bool TryGetFiniteCylinder(out Cylinder cylinder, double tolerance)
+        {
+            cylinder = Cylinder.Unset;
+            var mesh = m_brep.m_faces[FaceIndex].Mesh;
+            var normals = Enumerable.Range(0, mesh.Faces.Count).Select(mesh.FaceNormalAt).ToList();
+            var axis = Vector3d.Zero;
+            foreach (var n in normals)
+            {
+                var c = Vector3d.CrossProduct(normals[0], n);
+                if (c.Length > axis.Length) axis = c;
+            }
+            if (axis.Length < 0.05 || !axis.Unitize() || normals.Any(n => Math.Abs(n * axis) > 0.01))
+            {
+                return false;
+            }
+            var plane = new Plane(mesh.GetBoundingBox(true).Center, axis);
+            var uv = mesh.Vertices.Select(v =>
+            {
+                plane.ClosestParameter(v, out var x, out var y);
+                return (x, y, z: (v - plane.Origin) * axis);
+            }).ToList();
+            // x² + y² + D x + E y + F = 0 by normal equations.
+            double sxx = 0, sxy = 0, syy = 0, sx = 0, sy = 0, sxr = 0, syr = 0, sr = 0;
+            foreach (var (x, y, _) in uv)
+            {
+                var r = -(x * x + y * y);
+                sxx += x * x; sxy += x * y; syy += y * y; sx += x; sy += y; sxr += x * r; syr += y * r; sr += r;
+            }
+            var m = new double[,] { { sxx, sxy, sx }, { sxy, syy, sy }, { sx, sy, uv.Count } };
+            var det = Det(m, null, -1);
+            if (Math.Abs(det) < 1e-300)
+            {
+                return false;
+            }
+            var rhs = new[] { sxr, syr, sr };
+            double d = Det(m, rhs, 0) / det, e = Det(m, rhs, 1) / det, f = Det(m, rhs, 2) / det;
+            double cx = -d / 2, cy = -e / 2, radius = Math.Sqrt(Math.Max(cx * cx + cy * cy - f, 0));
+            if (radius <= 0 || uv.Any(p => Math.Abs(Math.Sqrt((p.x - cx) * (p.x - cx) + (p.y - cy) * (p.y - cy)) - radius) > tolerance))
+            {
+                return false;
+            }
+            var basePlane = plane;
+            basePlane.Origin = plane.PointAt(cx, cy);
+            cylinder = new Cylinder(new Circle(basePlane, radius)) { Height1 = uv.Min(p => p.z), Height2 = uv.Max(p => p.z) };
+            return cylinder.IsFinite;
+        }
+
+        private static double Det(double[,] m, double[] column, int replaced)
+        {
+            double A(int i, int j) => j == replaced ? column[i] : m[i, j];
+            return A(0, 0) * (A(1, 1) * A(2, 2) - A(1, 2) * A(2, 1)) - A(0, 1) * (A(1, 0) * A(2, 2) - A(1, 2) * A(2, 0)) + A(0, 2) * (A(1, 0) * A(2, 1) - A(1, 1) * A(2, 0));
         }
     }
 
@@ -517,10 +639,14 @@ namespace Rhino.Geometry
         {
             var ts = Brep.Resample(m_profile, 1);
             var bottom = ts.Select(m_profile.PointAt).ToArray();
-            var top = bottom.Select(p => p + m_direction).ToArray();
             var top0 = m_profile.DuplicateCurve();
             top0.Translate(m_direction);
-            var brep = new Brep().AddFace(Brep.Loft(new[] { bottom, top }, false), new[] { m_profile.DuplicateCurve(), top0 });
+            var brep = new Brep();
+            foreach (var piece in SplitAtKinks(bottom))
+            {
+                var lifted = piece.Select(p => p + m_direction).ToArray();
+                brep.AddFace(Brep.Loft(new[] { piece, lifted }, false), new Curve[] { new PolylineCurve(piece), new PolylineCurve(lifted) });
+            }
             if (m_capped)
             {
                 var b = PlanarMesher.Cap(m_profile, RhinoMath.SqrtEpsilon);
@@ -534,6 +660,25 @@ namespace Rhino.Geometry
                 }
             }
             return brep;
+        }
+
+        // Runs of the profile between turns sharper than 30°, as Rhino splits kinky extrusion sides.
+        private List<Point3d[]> SplitAtKinks(Point3d[] points)
+        {
+            var closed = m_profile.IsClosed && points.Length > 3;
+            var n = closed ? points.Length - 1 : points.Length;
+            var kinks = Enumerable.Range(0, n).Where(i => (closed || (i > 0 && i < n - 1))
+                && Vector3d.VectorAngle(points[i] - points[(i + n - 1) % n], points[(i + 1) % n] - points[i]) > Math.PI / 6).ToList();
+            if (kinks.Count == 0)
+            {
+                return new List<Point3d[]> { points };
+            }
+            var starts = closed ? kinks : new[] { 0 }.Concat(kinks).ToList();
+            return starts.Select((from, j) =>
+            {
+                var to = j + 1 < starts.Count ? starts[j + 1] : closed ? starts[0] + n : n - 1;
+                return Enumerable.Range(from, to - from + 1).Select(i => points[i % n]).ToArray();
+            }).ToList();
         }
 
         public override bool Transform(Transform xform)
