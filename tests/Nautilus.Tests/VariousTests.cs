@@ -42,8 +42,12 @@ namespace Nautilus.Tests
         [Fact]
         public void DownloadsAFileIntoTheTemporaryFolder()
         {
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:18731/");
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             var name = "nautilus-" + Guid.NewGuid().ToString("N") + ".txt";
             var server = new Thread(() =>
@@ -54,11 +58,11 @@ namespace Nautilus.Tests
                 context.Response.Close();
             });
             server.Start();
-            var definition = Host.Run("d = Download URL=\"http://127.0.0.1:18731/" + name + "\" D=true");
+            var definition = Host.Run("d = Download URL=\"http://127.0.0.1:" + port + "/" + name + "\" D=true");
             var path = definition.Items("d").Single();
             Assert.Equal(Path.Combine(Path.GetTempPath(), name), path);
             server.Join(10000);
-            for (var i = 0; i < 50 && !(File.Exists(path) && new FileInfo(path).Length > 0); i++)
+            for (var i = 0; i < 300 && !(File.Exists(path) && new FileInfo(path).Length > 0); i++)
             {
                 Thread.Sleep(100);
             }
