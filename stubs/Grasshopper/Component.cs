@@ -202,6 +202,7 @@ namespace Grasshopper.Kernel
 
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Boolean>(name, nickname, description, access);
             public int AddBoxParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Box>(name, nickname, description, access);
+            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Brep>(name, nickname, description, access);
             public int AddCircleParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Circle>(name, nickname, description, access);
             public int AddColourParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Colour>(name, nickname, description, access);
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Curve>(name, nickname, description, access);
@@ -214,6 +215,7 @@ namespace Grasshopper.Kernel
             public int AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Plane>(name, nickname, description, access);
             public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Point>(name, nickname, description, access);
             public int AddRectangleParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Rectangle>(name, nickname, description, access);
+            public int AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Surface>(name, nickname, description, access);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_String>(name, nickname, description, access);
             public int AddTransformParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Transform>(name, nickname, description, access);
             public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Vector>(name, nickname, description, access);

@@ -163,6 +163,7 @@ namespace Grasshopper.Kernel
                         Rectangle3d r => new PolylineCurve(r.ToPolyline()),
                         Circle c => c.ToNurbsCurve(),
                         Arc a => a.ToNurbsCurve(),
+                        Surface s => s.ToBrep(),
                         _ => null
                     };
                     return target.IsInstanceOfType(g) ? g : null;
@@ -204,6 +205,8 @@ namespace Grasshopper.Kernel
                 Arc a => new GH_Curve(a.ToNurbsCurve()),
                 Curve c => new GH_Curve(c),
                 Mesh m => new GH_Mesh(m),
+                Brep b => new GH_Brep(b),
+                Surface s => new GH_Surface(s),
                 GeometryBase g => new GH_GeometryGoo(g),
                 _ => new GH_ObjectWrapper(raw)
             };
@@ -233,6 +236,10 @@ namespace Grasshopper.Kernel
                     return "Circle C" + Describe(c.Center) + " R=" + Describe(c.Radius);
                 case Mesh m:
                     return "Mesh (" + m.Vertices.Count + " vertices, " + m.Faces.Count + " faces)";
+                case Brep b:
+                    return "Brep (" + (Mesh.CreateFromBrep(b)?.Length ?? 0) + " faces, area " + Describe(b.GetArea()) + ")";
+                case Surface s:
+                    return s.GetType().Name + " (area " + Describe(s.ToBrep().GetArea()) + ")";
                 case Curve c:
                     var closed = c.IsClosed ? "closed" : "open";
                     return c.GetType().Name + " (" + closed + ", length " + Describe(c.GetLength()) + ", from " + Describe(c.PointAtStart) + " to " + Describe(c.PointAtEnd) + ")";

@@ -211,6 +211,8 @@ namespace Grasshopper.Kernel.Parameters
     public class Param_Rectangle : GH_Param<GH_Rectangle> { }
     public class Param_Curve : GH_Param<GH_Curve> { }
     public class Param_Mesh : GH_Param<GH_Mesh> { }
+    public class Param_Brep : GH_Param<GH_Brep> { }
+    public class Param_Surface : GH_Param<GH_Surface> { }
     public class Param_Geometry : GH_Param<IGH_GeometricGoo> { }
     public class Param_GenericObject : GH_Param<IGH_Goo> { }
 }

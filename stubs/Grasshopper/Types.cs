@@ -220,6 +220,18 @@ namespace Grasshopper.Kernel.Types
         public GH_Mesh(Mesh value) : base(value) { }
     }
 
+    public class GH_Brep : GH_GeometricGoo<Brep>
+    {
+        public GH_Brep() { }
+        public GH_Brep(Brep value) : base(value) { }
+    }
+
+    public class GH_Surface : GH_GeometricGoo<Surface>
+    {
+        public GH_Surface() { }
+        public GH_Surface(Surface value) : base(value) { }
+    }
+
     public class GH_GeometryGoo : GH_GeometricGoo<GeometryBase>
     {
         public GH_GeometryGoo() { }

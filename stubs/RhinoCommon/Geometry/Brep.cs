@@ -1,6 +1,7 @@
 // Stand-in for RhinoCommon's geometry kernel, simplified: a Brep is a list of faces, each keeping a
 // mesh of itself and its outline curves. Builders (planar curves, extrusions, pipes, two-rail sweeps,
 // boxes, cylinders, spheres, surfaces) mesh their shape directly; no trimming, booleans or splits.
+// Areas are those of the face meshes; a RevSurface turns its curve about its axis exactly.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,6 +73,8 @@ namespace Rhino.Geometry
 
         internal IEnumerable<Mesh> FaceMeshes => m_faces.Select(f => f.Mesh);
 
+        public double GetArea() => m_faces.Sum(f => f.Mesh.Triangles().Sum(t => 0.5 * Vector3d.CrossProduct(t.b - t.a, t.c - t.a).Length));
+
         public override BoundingBox GetBoundingBox(Transform xform)
         {
             var box = BoundingBox.Empty;
@@ -97,6 +100,9 @@ namespace Rhino.Geometry
             b.m_faces.AddRange(m_faces.Select(f => f.Duplicate()));
             return b;
         }
+
+        // One face that keeps the whole mesh (Rhino makes a face per mesh face).
+        public static Brep CreateFromMesh(Mesh mesh, bool trimmedTriangles) => mesh == null || mesh.Faces.Count == 0 ? null : new Brep().AddFace(mesh.DuplicateMesh(), null);
 
         // One flat face per closed planar curve, meshed by ear clipping of its outline.
         public static Brep[] CreatePlanarBreps(Curve inputLoop, double tolerance) => CreatePlanarBreps(new[] { inputLoop }, tolerance);
@@ -546,6 +552,41 @@ namespace Rhino.Geometry
         }
 
         public override GeometryBase Duplicate() => new Extrusion { m_profile = m_profile.DuplicateCurve(), m_direction = m_direction, m_capped = m_capped };
+    }
+
+    [Serializable]
+    public class RevSurface : Surface
+    {
+        private Curve m_curve;
+        private Line m_axis;
+        private Interval m_angle;
+
+        public static RevSurface Create(Curve revoluteCurve, Line axisOfRevolution) => Create(revoluteCurve, axisOfRevolution, 0, 2 * Math.PI);
+
+        // u is the angle about the axis, v the curve's parameter.
+        public static RevSurface Create(Curve revoluteCurve, Line axisOfRevolution, double startAngleRadians, double endAngleRadians)
+        {
+            if (revoluteCurve == null || !(axisOfRevolution.Length > 0) || !(endAngleRadians > startAngleRadians))
+            {
+                return null;
+            }
+            return new RevSurface { m_curve = revoluteCurve.DuplicateCurve(), m_axis = axisOfRevolution, m_angle = new Interval(startAngleRadians, endAngleRadians) };
+        }
+
+        public override Interval Domain(int direction) => direction == 0 ? m_angle : m_curve.Domain;
+
+        public override Point3d PointAt(double u, double v) => Geometry.Transform.Rotation(u, m_axis.Direction, m_axis.From) * m_curve.PointAt(v);
+
+        internal override int GridCount(int direction) => direction == 0 ? Math.Max(4, (int)Math.Ceiling(48 * m_angle.Length / (2 * Math.PI))) : Math.Max(16, m_curve.SpanCount);
+
+        public override bool Transform(Transform xform)
+        {
+            m_curve.Transform(xform);
+            m_axis.Transform(xform);
+            return true;
+        }
+
+        public override GeometryBase Duplicate() => new RevSurface { m_curve = m_curve.DuplicateCurve(), m_axis = m_axis, m_angle = m_angle };
     }
 
     [Serializable]
