@@ -25,6 +25,7 @@ namespace ELDEREX
             internal Plane Plane;
             internal double U0, V0, Scale, Step;
             internal Paths64 Outline = new Paths64();
+            internal readonly List<Curve> Curves = new List<Curve>();
             internal readonly List<(double Distance, Paths64 Paths)> Levels = new List<(double, Paths64)>();
 
             internal Point3d World(double x, double y, double z) => Plane.PointAt(x / Scale + U0, y / Scale + V0, z);
@@ -55,6 +56,7 @@ namespace ELDEREX
                 if (polyline.All(p => Math.Abs(plane.DistanceTo(p)) <= tolerance + diagonal * 1e-4))
                 {
                     paths.Add(new Path64(polyline.Select(region.Local)));
+                    region.Curves.Add(c);
                 }
             }
             region.Outline = Clipper.Union(paths, FillRule.EvenOdd);
@@ -270,13 +272,17 @@ namespace ELDEREX
                 {
                     continue;
                 }
+                // Points of one loop must be further apart along it than 3 spacings and than the circles' radius: this
+                // leaves out the branches to corners flatter than about 127 degrees (such as those of arcs made polygons).
+                var c0 = centres[pair.Value[0]];
+                var c1 = centres[pair.Value[1]];
+                var radius = Math.Min(Math.Sqrt(Square(c0.X - pair.Key.Item1.X) + Square(c0.Y - pair.Key.Item1.Y)), Math.Sqrt(Square(c1.X - pair.Key.Item1.X) + Square(c1.Y - pair.Key.Item1.Y)));
                 var along = Math.Abs(a.At - b.At);
-                if (a.Loop == b.Loop && Math.Min(along, a.Length - along) <= 3 * spacing)
+                along = Math.Min(along, a.Length - along);
+                if (a.Loop == b.Loop && (along <= 3 * spacing || along <= radius))
                 {
                     continue;
                 }
-                var c0 = centres[pair.Value[0]];
-                var c1 = centres[pair.Value[1]];
                 if (!InRegion(c0) || !InRegion(c1))
                 {
                     continue;
@@ -314,7 +320,7 @@ namespace ELDEREX
                 }
                 var curve = new PolyCurve();
                 for (var i = 1; i < polyline.Count; i++) curve.Append(new Line(polyline[i - 1], polyline[i]));
-                if (curve.SegmentCount > 0) result.Add(curve);
+                if (curve.SegmentCount > 0 && curve.GetLength() * region.Scale > spacing) result.Add(curve);
             }
             for (var i = 0; i < points.Count; i++)
             {
@@ -327,6 +333,8 @@ namespace ELDEREX
             }
             return result;
         }
+
+        private static double Square(double x) => x * x;
 
         private static (double X, double Y) Circumcentre(Point64 a, Point64 b, Point64 c)
         {
@@ -341,8 +349,8 @@ namespace ELDEREX
             return (a.X + (cy * b2 - by * c2) / d, a.Y + (bx * c2 - cx * b2) / d);
         }
 
-        // From points of the outline `spacing` apart along it, square to it into the region, up to where the roof
-        // stops rising (the ridge): one list per loop of the outline.
+        // From points of each curve `spacing` apart along it, square to it into the region, up to where the roof stops
+        // rising (the ridge): one list per curve.
         private static List<List<Line>> RidgeLines(Region region, double spacing)
         {
             var result = new List<List<Line>>();
@@ -351,35 +359,37 @@ namespace ELDEREX
                 return result;
             }
             var step = region.Step / 2;
-            foreach (var path in region.Outline)
+            foreach (var curve in region.Curves)
             {
                 var lines = new List<Line>();
-                var length = 0.0;
-                var next = 0.0;
-                for (var i = 0; i < path.Count; i++)
+                var count = (int)Math.Min(10000, Math.Floor(curve.GetLength() / spacing));
+                for (var k = 0; k < count; k++)
                 {
-                    Point64 a = path[i], b = path[(i + 1) % path.Count];
-                    double dx = (b.X - a.X) / region.Scale, dy = (b.Y - a.Y) / region.Scale;
-                    var segment = Math.Sqrt(dx * dx + dy * dy);
-                    if (segment == 0) continue;
-                    // The region lies on the left of every Clipper path.
-                    double nx = -dy / segment, ny = dx / segment;
-                    for (; next <= length + segment && lines.Count < 10000; next += spacing)
+                    curve.LengthParameter(k * spacing, out var t0);
+                    var b = region.Local(curve.PointAt(t0));
+                    var n = Vector3d.CrossProduct(region.Plane.ZAxis, curve.TangentAt(t0));
+                    double nx = n * region.Plane.XAxis, ny = n * region.Plane.YAxis;
+                    Point64 At(double t) => new Point64(b.X + t * nx * region.Scale, b.Y + t * ny * region.Scale);
+                    if (OffsetDistance(region, At(step / 4)) < 0)
                     {
-                        var f = (next - length) / segment;
-                        double x = a.X / region.Scale + f * dx, y = a.Y / region.Scale + f * dy;
-                        bool Rising(double t) => OffsetDistance(region, new Point64((x + t * nx) * region.Scale, (y + t * ny) * region.Scale)) >= t - region.Step / 20;
-                        double good = 0, bad = step;
-                        while (Rising(bad) && bad < region.Step * 400) { good = bad; bad += step; }
-                        for (var k = 0; k < 20; k++)
-                        {
-                            var mid = (good + bad) / 2;
-                            if (Rising(mid)) good = mid;
-                            else bad = mid;
-                        }
-                        lines.Add(new Line(region.World(x * region.Scale, y * region.Scale, 0), region.World((x + good * nx) * region.Scale, (y + good * ny) * region.Scale, 0)));
+                        nx = -nx;
+                        ny = -ny;
                     }
-                    length += segment;
+                    bool Rising(double t) => OffsetDistance(region, At(t)) >= t - region.Step / 8;
+                    double good = 0, bad = step;
+                    while (Rising(bad) && bad < region.Step * 400)
+                    {
+                        good = bad;
+                        bad += step;
+                    }
+                    for (var i = 0; i < 20; i++)
+                    {
+                        var mid = (good + bad) / 2;
+                        if (Rising(mid)) good = mid;
+                        else bad = mid;
+                    }
+                    var end = At(good);
+                    lines.Add(new Line(region.World(b.X, b.Y, 0), region.World(end.X, end.Y, 0)));
                 }
                 result.Add(lines);
             }
