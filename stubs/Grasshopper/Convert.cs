@@ -253,12 +253,14 @@ namespace Grasshopper.Kernel
                     return "Circle C" + Describe(c.Center) + " R=" + Describe(c.Radius);
                 case Mesh m:
                     return "Mesh (" + m.Vertices.Count + " vertices, " + m.Faces.Count + " faces)";
+                case Brep b:
+                    var box = b.GetBoundingBox(true);
+                    return "Brep (" + b.Faces.Count + " faces, area " + Describe(b.GetArea()) + ", box " + Describe(box.Min) + " to " + Describe(box.Max) + ")";
+                case Surface s:
+                    return s.GetType().Name + " (area " + Describe(s.ToBrep().GetArea()) + ")";
                 case Curve c:
                     var closed = c.IsClosed ? "closed" : "open";
                     return c.GetType().Name + " (" + closed + ", length " + Describe(c.GetLength()) + ", from " + Describe(c.PointAtStart) + " to " + Describe(c.PointAtEnd) + ")";
-                case Brep b:
-                    var box = b.GetBoundingBox(true);
-                    return "Brep (" + b.Faces.Count + " faces, box " + Describe(box.Min) + " to " + Describe(box.Max) + ")";
                 case Color col:
                     return col.A + "," + col.R + "," + col.G + "," + col.B;
                 case IFormattable f:

@@ -61,7 +61,7 @@ namespace Nautilus.Tests
         public void ExtrudesAPlanarCurveToBothSides()
         {
             var d = Host.Run("e = ExtrudeSheet Curve=polyline({0,0,5},{10,0,5},{10,10,5},{0,10,5},{0,0,5}) Thickness=2", "n = ExtrudeSheet Curve=polyline({0,0,0},{1,0,0},{1,1,0},{0,1,1})");
-            Assert.Equal("Brep (6 faces, box {0, 0, 4} to {10, 10, 6})", d.Items("e").Single());
+            Assert.Equal("Brep (6 faces, area 280, box {0, 0, 4} to {10, 10, 6})", d.Items("e").Single());
             Assert.Equal("Curve must be planar", d.Messages("n", GH_RuntimeMessageLevel.Error));
         }
 
