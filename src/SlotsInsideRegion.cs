@@ -1,5 +1,4 @@
 using Grasshopper.Kernel;
-using Nautilus.Parts;
 using Rhino.Geometry;
 using System;
 
