@@ -58,5 +58,26 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { "4", "5", "6", "1" }, definition.Components["k"].Params.Output[4].VolatileData[new Grasshopper.Kernel.Data.GH_Path(1)].ConvertAll(g => g.ToString()));
             Assert.Equal(new[] { "0", "1" }, definition.Components["k"].Params.Output[5].VolatileData[new Grasshopper.Kernel.Data.GH_Path(1)].ConvertAll(g => g.ToString()));
         }
+
+        [Fact]
+        public void TreeRadiusesAndRibs()
+        {
+            var definition = Host.Run(
+                "t = TreeRadiusTop Curves=[polyline({0,0,0},{0,0,10}), polyline({0,0,10},{5,0,15}), polyline({-5,0,15},{0,0,10}), "
+                    + "polyline({5,0,15},{8,0,20}), polyline({5,0,15},{2,0,20})] Power=2",
+                "d = TreeRadiusTop Curves=t.0 Power=2 Up=false",
+                "r = RadiusInterpolate Curves=[polyline({0,0,0},{0,0,1}), polyline({0,0,0},{2,0,0})] RadiusStart=[1, 2] RadiusEnd=[0.5] Alphas=[0.3, 0.7] Distance=0.5",
+                "b = TreeRibs Curves=t.0 Points=t.3 CPs=t.4 PCs=t.6 Radius=t.7 NumberOfRibs=0 Bulge=0");
+            Assert.Equal(new[] { "1", "1", "0.7071067812", "0.7071067812", "0.5", "0.5" }, definition.Items("t", 7));
+            Assert.Equal(new[] { "0", "2", "3" }, definition.Components["t"].Params.Output[5].VolatileData[new Grasshopper.Kernel.Data.GH_Path(1)].ConvertAll(g => g.ToString()));
+            Assert.Equal(new[] { "1", "1", "0.8164965809", "0.5773502692", "0.5773502692", "0.5773502692" }, definition.Items("d", 7));
+            Assert.Contains("Licence < 1", definition.Messages("t", GH_RuntimeMessageLevel.Error));
+            Assert.Equal(new[] { "1", "0.75", "0.5", "2", "1.625", "1.25", "0.875", "0.5" }, definition.Items("r", 1));
+            Assert.Equal(new[] { "0.3", "0.3", "0.3", "0.7", "0.7", "0.7", "0.7", "0.7" }, definition.Items("r", 2));
+            // One rib (at least one) for each two branches at the two forks, halfway along the shorter branch.
+            Assert.Equal(6, definition.Items("b").Length);
+            Assert.StartsWith("NurbsCurve (open, length 6.5328148", definition.Items("b")[0]);
+            Assert.Equal("0.8535533906", definition.Items("b", 2)[0]);
+        }
     }
 }
