@@ -79,5 +79,18 @@ namespace Nautilus.Tests
             Assert.StartsWith("NurbsCurve (open, length 6.5328148", definition.Items("b")[0]);
             Assert.Equal("0.8535533906", definition.Items("b", 2)[0]);
         }
+
+        [Fact]
+        public void StackedClosedCurvesBecomeOnePath()
+        {
+            var definition = Host.Run(
+                "j = JoinClosedCurves C=[polyline({0,0,0},{4,0,0},{4,4,0},{0,4,0},{0,0,0}), polyline({0,0,1},{0,4,1},{4,4,1},{4,0,1},{0,0,1}), "
+                    + "polyline({0,0,2},{4,0,2},{4,4,2},{0,4,2},{0,0,2})] P={2,-1,0} D=1",
+                "k = JoinClosedCurves C=[polyline({0,0,0},{4,0,0},{4,4,0},{0,4,0},{0,0,0})] D=0 T=0.0001");
+            // Three laps of 16 less the gap, two rises of sqrt(2), all turning the same way.
+            Assert.Equal(new[] { "PolylineCurve (open, length 47.82842712, from {2, 0, 0} to {1, 0, 2})" }, definition.Items("j"));
+            Assert.Equal(new[] { "PolylineCurve (open, length 15.996, from {0, 0, 0} to {0, 0.004, 0})" }, definition.Items("k"));
+            Assert.Contains("Gap too small => set to :0.004", definition.Messages("k", GH_RuntimeMessageLevel.Blank));
+        }
     }
 }
