@@ -49,14 +49,14 @@ namespace ELDEREX
             }
         }
 
-        private static double LengthAt(Polyline polyline, double t)
+        internal static double LengthAt(Polyline polyline, double t)
         {
             var i = Math.Min((int)Math.Floor(t), polyline.SegmentCount - 1);
             return Enumerable.Range(0, i).Sum(k => polyline.SegmentAt(k).Length) + (t - i) * polyline.SegmentAt(i).Length;
         }
 
         // Points of a closed polyline from length a to length b along it (b may go past the end: it goes round).
-        private static List<Point3d> SubPolyline(Polyline polyline, double a, double b)
+        internal static List<Point3d> SubPolyline(Polyline polyline, double a, double b)
         {
             var total = polyline.Length;
             var points = new List<Point3d> { PointAtLength(polyline, a % total) };
@@ -76,7 +76,7 @@ namespace ELDEREX
             return points;
         }
 
-        private static Point3d PointAtLength(Polyline polyline, double s)
+        internal static Point3d PointAtLength(Polyline polyline, double s)
         {
             for (var i = 1; i < polyline.Count; i++)
             {

@@ -92,5 +92,19 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { "PolylineCurve (open, length 15.996, from {0, 0, 0} to {0, 0.004, 0})" }, definition.Items("k"));
             Assert.Contains("Gap too small => set to :0.004", definition.Messages("k", GH_RuntimeMessageLevel.Blank));
         }
+
+        [Fact]
+        public void NestedCurvesAreBridgedIntoOnePath()
+        {
+            var definition = Host.Run(
+                "b = Bridge C=[polyline({0,0,0},{10,0,0},{10,10,0},{0,10,0},{0,0,0}), polyline({1,1,0},{9,1,0},{9,9,0},{1,9,0},{1,1,0}), "
+                    + "polyline({2,2,0},{2,8,0},{8,8,0},{8,2,0},{2,2,0}), polyline({20,0,0},{22,0,0},{22,2,0},{20,2,0},{20,0,0})] W=1",
+                "c = Bridge C=[polyline({0,0,0},{10,0,0},{10,10,0},{0,10,0},{0,0,0}), polyline({1,1,0},{9,1,0},{9,9,0},{1,9,0},{1,1,0})] W=0.5 T=0");
+            // 40 + 32 + 24, less two gaps of 1 in each bridged pair, plus two bridges of 1 each; the far square stays apart.
+            Assert.Equal(new[] { "PolylineCurve (closed, length 96, from {2.25, 1, 0} to {2.25, 1, 0})", "PolylineCurve (closed, length 8, from {20, 0, 0} to {20, 0, 0})" }, definition.Items("b"));
+            Assert.Equal("LineCurve (open, length 1, from {5, 0, 0} to {5, 1, 0})", definition.Items("b", 1)[0]);
+            Assert.Equal(2, definition.Items("c").Length);
+            Assert.Contains("Tolerance too small", definition.Messages("c", GH_RuntimeMessageLevel.Blank));
+        }
     }
 }
