@@ -119,7 +119,7 @@ namespace ELDEREX
                     {
                         var m = 0.5 * (a + b);
                         var d = curve.PointAt(m).DistanceTo(center);
-                        if (Math.Abs(d - distance) <= tolerance * 1e-3)
+                        if (Math.Abs(d - distance) <= tolerance * 1e-6)
                         {
                             a = b = m;
                             break;

@@ -16,8 +16,8 @@ namespace Nautilus.Tests
             Assert.Equal(GH_LoadingInstruction.Proceed, Host.Plugin.Loading);
             Assert.Equal('N', Grasshopper.Instances.ComponentServer.CategorySymbols["Nautilus"]);
             Assert.Contains("Topology | Index to Is True (IndexToTrue)", output.ToString());
-            // Vector Field Length gives no icon in its source (Icon => null).
-            Assert.DoesNotContain("icon none", output.ToString().Replace("ScalarFiedlFromVectorFieldLengthComponent1, icon none", ""));
+            // Vector Field Length and Curve Shatter Angle Of Turn give no icon in their source (Icon => null).
+            Assert.DoesNotContain("icon none", output.ToString().Replace("ScalarFiedlFromVectorFieldLengthComponent1, icon none", "").Replace("CurveShatterAngleOfTurn, icon none", ""));
         }
 
         [Fact]
