@@ -32,11 +32,10 @@ namespace ELDEREX
             public double Radius => Math.Abs(1 / K);
         }
 
-        // A gap between three mutually tangent circles, with the circle on its other side when known.
+        // A gap between three mutually tangent circles and the circle on its other side.
         private struct Gap
         {
-            public Bend A, B, C;
-            public Bend? Opposite;
+            public Bend A, B, C, Opposite;
         }
 
         // Three tangent circles of radii a, b, c in XY (the first at the origin, the second on X) and the circle around
@@ -46,6 +45,10 @@ namespace ELDEREX
             var a = Math.Abs(radiusA);
             var b = Math.Abs(radiusB);
             var c = Math.Abs(radiusC);
+            if (a * b * c == 0)
+            {
+                return Tuple.Create(new DataTree<Circle>(), new DataTree<Curve>());
+            }
             var ab = a + b;
             var ac = a + c;
             var cx = (ab * ab + ac * ac - (b + c) * (b + c)) / (2 * ab);
@@ -184,7 +187,8 @@ namespace ELDEREX
             var valid = candidates.Where(d => Error(d) <= Math.Max(tolerance, 1e-9 * scale) && (outer ? d.K < 0 : d.K > 0) && (accept == null || accept(d.Center))).ToList();
             if (valid.Count == 0)
             {
-                valid = candidates.Where(d => outer ? d.K < 0 : d.K > 0).ToList();
+                // No circle around them (one much smaller than the others): the tangent circle that is left.
+                valid = candidates.Where(d => accept == null || accept(d.Center)).ToList();
             }
             return valid.Count == 0 ? (Bend?)null : valid.OrderBy(d => Math.Abs(d.K)).ThenBy(Error).First();
         }
@@ -203,7 +207,7 @@ namespace ELDEREX
         }
 
         // Generation after generation, each gap gets the circle tangent to its three (the reflection of the opposite
-        // one) and splits into three gaps. Circles below minRadius end their branch.
+        // one, k' = 2 (k1 + k2 + k3) - k0 and the same on k z) and splits into three gaps. Circles below minRadius end their branch.
         private static Tuple<DataTree<Circle>, DataTree<Curve>> Build(Plane plane, IEnumerable<Bend> seeds, List<Gap> gaps, int recursions, double minRadius, bool parallel)
         {
             var circles = new DataTree<Circle>();
@@ -231,9 +235,7 @@ namespace ELDEREX
                 void Fill(int i)
                 {
                     var g = current[i];
-                    var bend = g.Opposite.HasValue
-                        ? new Bend(2 * (g.A.K + g.B.K + g.C.K) - g.Opposite.Value.K, 2 * (g.A.W + g.B.W + g.C.W) - g.Opposite.Value.W)
-                        : Fourth(g.A, g.B, g.C, 1e-6, false) ?? new Bend();
+                    var bend = new Bend(2 * (g.A.K + g.B.K + g.C.K) - g.Opposite.K, 2 * (g.A.W + g.B.W + g.C.W) - g.Opposite.W);
                     if (bend.K > 0 && bend.Radius >= minRadius)
                     {
                         made[i] = bend;
