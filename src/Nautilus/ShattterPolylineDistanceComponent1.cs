@@ -58,7 +58,7 @@ namespace Nautilus
             tolerance = Math.Max(1e-8, tolerance);
             lengthStep = Math.Max(tolerance, lengthStep);
 
-            DataTree<Curve> dt_curves = GH_Structure_Curve_to_DataTree(polylinesGH);
+            DataTree<Curve> dt_curves = GrasshopperTools.GH_Structure_Curve_to_DataTree(polylinesGH);
 
             var gh_curvesShattered = new GH_Structure<GH_Curve>();
             var options = new ParallelOptions() { MaxDegreeOfParallelism = Environment.ProcessorCount - 1 };

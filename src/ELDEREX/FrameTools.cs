@@ -1,0 +1,7 @@
+namespace ELDEREX
+{
+    /// <summary>Tools on frames; the Dubins and Shatter components import it with no member used.</summary>
+    public static partial class FrameTools
+    {
+    }
+}
