@@ -8,7 +8,6 @@ using Grasshopper;
 using ELDEREX;
 using Grasshopper.Kernel.Data;
 using Nautilus.Properties;
-using ClipperLib;
 
 
 namespace Nautilus

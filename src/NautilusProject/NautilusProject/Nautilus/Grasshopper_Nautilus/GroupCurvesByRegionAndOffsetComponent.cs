@@ -1,4 +1,3 @@
-using ClipperLib;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
