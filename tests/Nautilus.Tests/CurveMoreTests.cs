@@ -129,5 +129,21 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { 1.25, 2 }, Get<Circle>(d, "f", 1).Select(c => Math.Round(c.Radius, 6)));
             Assert.Equal(new[] { 0.125, 0.5 }, Get<double>(d, "f", 2).Select(x => Math.Round(x, 6)));
         }
+
+        [Fact]
+        public void MedialAxisOfARectangleFromTheDelaunayOfItsPoints()
+        {
+            var rectangle = "polyline({0,0,0},{10,0,0},{10,4,0},{0,4,0},{0,0,0})";
+            var d = Host.Run("m = MedialAxisFromOneCurveComponent C=" + rectangle + " N=28", "t = MedialAxisFromCurvesComponent Cs=[" + rectangle + ", polyline({0,0,3},{6,0,3},{6,6,3},{0,6,3},{0,0,3})] Di=1",
+                "x = MedialAxisFromCurvesComponent_DEPRECATED Cs=[" + rectangle + ", polyline({0,0,0},{1,0,0})] Di=1");
+            Assert.Equal(Round(1.5 * Math.Sqrt(2), 6, 1.5 * Math.Sqrt(2), 1.5 * Math.Sqrt(2), 1.5 * Math.Sqrt(2)), Lengths(d, "m", 4));
+            Assert.Contains(Get<Circle>(d, "m", 3), c => c.Center.DistanceTo(new Point3d(2, 2, 0)) < 1e-9 && Math.Abs(c.Radius - 2) < 1e-9);
+            Assert.Equal(28, Lengths(d, "m", 1).Length);
+            Assert.Equal(2, Lengths(d, "m", 1)[0]);
+            var square = Get<Curve>(d, "t", 4).Skip(5).ToArray();
+            Assert.Equal(10 * Math.Sqrt(2), square.Sum(c => c.GetLength()), 6);
+            Assert.All(square, c => Assert.Equal(3, c.PointAtStart.Z, 9));
+            Assert.Null(d.Items("x")[1]);
+        }
     }
 }
