@@ -145,5 +145,27 @@ namespace Nautilus.Tests
             Assert.All(square, c => Assert.Equal(3, c.PointAtStart.Z, 9));
             Assert.Null(d.Items("x")[1]);
         }
+
+        [Fact]
+        public void PearlsGrowWithTheBrightnessOfTheMeshUnderThem()
+        {
+            var d = Host.Run("s = StringOfPearlsOnImageComponent C=polyline({0,0,0},{10,0,0}) Rb=0.5 Rw=1 T=0.0001");
+            var mesh = new Mesh();
+            mesh.Vertices.Add(0, -1, 0);
+            mesh.Vertices.Add(10, -1, 0);
+            mesh.Vertices.Add(10, 1, 0);
+            mesh.Vertices.Add(0, 1, 0);
+            mesh.Faces.AddFace(0, 1, 2, 3);
+            foreach (var v in new[] { 0, 255, 255, 0 }) mesh.VertexColors.Add(v, v, v);
+            var source = new Grasshopper.Kernel.Parameters.Param_Mesh();
+            source.AddVolatileData(new Grasshopper.Kernel.Data.GH_Path(0), new Grasshopper.Kernel.Types.GH_Mesh(mesh));
+            d.Document.AddObject(source, false);
+            d.Components["s"].Params.Input[1].AddSource(source);
+            d.Components["s"].ExpireSolution(true);
+            var radii = Get<double>(d, "s", 1);
+            Assert.Equal(0.5, radii[0], 6);
+            Assert.Equal(1 / 0.95, Get<Point3d>(d, "s")[1].X, 3);
+            Assert.All(Get<Point3d>(d, "s").Zip(radii, (p, r) => (p, r)), c => Assert.InRange(c.r - (0.5 + 0.05 * c.p.X), -0.003, 0.003));
+        }
     }
 }
