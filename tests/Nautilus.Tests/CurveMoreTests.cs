@@ -167,5 +167,17 @@ namespace Nautilus.Tests
             Assert.Equal(1 / 0.95, Get<Point3d>(d, "s")[1].X, 3);
             Assert.All(Get<Point3d>(d, "s").Zip(radii, (p, r) => (p, r)), c => Assert.InRange(c.r - (0.5 + 0.05 * c.p.X), -0.003, 0.003));
         }
+
+        [Fact]
+        public void GilbertSegmentsGrowUntilTheyMeetATrace()
+        {
+            var d = Host.Run("g = GilbertTessellationXYComponent C=[polyline({0,0,0},{1,0,0}), polyline({3,-3,0},{3,-1.5,0}), polyline({-10,-10,0},{10,-10,0},{10,10,0},{-10,10,0},{-10,-10,0})] S=0 R=1",
+                "a = GilbertTessellationXYComponent C=[polyline({0,0,0},{1,0,0},{2,0.2,0})] S=[1,0] R=0.2");
+            Assert.Equal(new double[] { 13, 20, 80 }, Lengths(d, "g"));
+            Assert.Equal(new Point3d(3, 0, 0), Get<Curve>(d, "g")[0].PointAtEnd);
+            var (arc, line) = (Get<Curve>(d, "a")[0], Get<Curve>(d, "a")[1]);
+            Assert.Equal(arc.GetLength(), line.GetLength(), 6);
+            Assert.True(arc.PointAtEnd.Y > line.PointAtEnd.Y + 0.01);
+        }
     }
 }
