@@ -179,5 +179,18 @@ namespace Nautilus.Tests
             Assert.Equal(arc.GetLength(), line.GetLength(), 6);
             Assert.True(arc.PointAtEnd.Y > line.PointAtEnd.Y + 0.01);
         }
+
+        [Fact]
+        public void CurvesBecomeLinesAndArcs()
+        {
+            var d = Host.Run("l = CurveToLInesAndArcsComponent C=[polyline({0,0,0},{5,0,0},{10,0,0},{10,5,0}), circle({0,0,0}, 2)] T=0.01",
+                "e = CurveToLInesAndArcsComponent C=polyline({0,0,0},{5,0,0}) T=0");
+            var curves = Get<Curve>(d, "l").Cast<PolyCurve>().ToArray();
+            Assert.Equal(new[] { 2, 1 }, curves.Select(c => c.SegmentCount));
+            Assert.Equal(15, curves[0].GetLength(), 9);
+            Assert.True(curves[1].SegmentCurve(0).TryGetArc(out var arc));
+            Assert.Equal(2, arc.Radius, 9);
+            Assert.Contains("Tolerance can be null", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
     }
 }

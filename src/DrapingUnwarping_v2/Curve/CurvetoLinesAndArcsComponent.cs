@@ -75,7 +75,7 @@ namespace Nautilus
             }
 
             // All specilaities are done here
-            List<Curve> curves = CurveToLinesAndArcs(curve, tolerance, angletol, tolerance * 10, curve.GetLength() * 2.0);
+            List<Curve> curves = CurveTools.CurveToLinesAndArcs(curve, tolerance, angletol, tolerance * 10, curve.GetLength() * 2.0);
             if (curves.Count > 0)
             {
                 Curve curvefinal = curves[0];
