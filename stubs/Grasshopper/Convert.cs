@@ -21,6 +21,16 @@ namespace Grasshopper.Kernel
 
         public static bool ToMesh(object data, ref Mesh rc, GH_Conversion conversion_level) => Assign(data, ref rc);
 
+        // A surface, or the surface under a one-face Brep.
+        public static bool ToSurface(object data, ref Surface rc, GH_Conversion conversion_level)
+        {
+            Brep brep = null;
+            var surface = TryCast(data, out Surface s) ? s : Assign(data, ref brep) && brep.Faces.Count == 1 ? brep.Faces[0].UnderlyingSurface() : null;
+            if (surface == null) return false;
+            rc = surface;
+            return true;
+        }
+
         public static bool Assign<Q>(object data, ref Q rc)
         {
             if (!TryCast(data, out Q value))

@@ -192,5 +192,19 @@ namespace Nautilus.Tests
             Assert.Equal(2, arc.Radius, 9);
             Assert.Contains("Tolerance can be null", d.Messages("e", GH_RuntimeMessageLevel.Error));
         }
+
+        [Fact]
+        public void HexagonsGoRoundTheSeamOfAnEgg()
+        {
+            var d = Host.Run("e = Egg0", "h = HexagonOnSurfaceComponent S=e.0 N=6 O=[true,false]");
+            var aligned = d.Components["h"].Params.Output[0].VolatileData.Branches[0].Select(g => (Curve)g.ScriptVariable()).ToArray();
+            Assert.Equal(0, aligned.Length % 6);
+            Assert.All(aligned, c => Assert.True(c.IsClosed));
+            for (var ring = 0; ring < aligned.Length; ring += 6)
+            {
+                Assert.All(aligned.Skip(ring).Take(6), c => Assert.Equal(aligned[ring].GetLength(), c.GetLength(), 6));
+            }
+            Assert.Equal(aligned[1].PointAtStart.Z, aligned[0].PointAtStart.Z, 9);
+        }
     }
 }

@@ -4,6 +4,7 @@
 // A face answers TryGetFiniteCylinder by fitting a cylinder to its mesh vertices; IsPointInside counts
 // ray crossings of the face meshes; an extrusion's side splits where the profile turns by more than 30°.
 // Areas are those of the face meshes; a RevSurface turns its curve about its axis exactly.
+// A face made from a surface keeps it (UnderlyingSurface), transformed along with the face.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,10 +45,11 @@ namespace Rhino.Geometry
     {
         internal Mesh Mesh;
         internal List<Curve> Outline = new List<Curve>();
+        internal Surface Surface;
 
         internal BrepFacePiece Duplicate()
         {
-            return new BrepFacePiece { Mesh = Mesh.DuplicateMesh(), Outline = Outline.Select(c => c.DuplicateCurve()).ToList() };
+            return new BrepFacePiece { Mesh = Mesh.DuplicateMesh(), Outline = Outline.Select(c => c.DuplicateCurve()).ToList(), Surface = (Surface)Surface?.Duplicate() };
         }
     }
 
@@ -113,6 +115,7 @@ namespace Rhino.Geometry
             {
                 f.Mesh.Transform(xform);
                 foreach (var c in f.Outline) c.Transform(xform);
+                f.Surface?.Transform(xform);
             }
             return true;
         }
@@ -297,6 +300,8 @@ namespace Rhino.Geometry
 
         public Brep Brep => m_brep;
 
+        public Surface UnderlyingSurface() => (Surface)m_brep.m_faces[FaceIndex].Surface?.Duplicate();
+
         public Brep DuplicateFace(bool duplicateMeshes)
         {
             var b = new Brep();
@@ -476,7 +481,9 @@ namespace Rhino.Geometry
         {
             Interval du = Domain(0), dv = Domain(1);
             var outline = new[] { IsoCurve(0, dv.T0), IsoCurve(1, du.T1), IsoCurve(0, dv.T1), IsoCurve(1, du.T0) };
-            return new Brep().AddFace(GridMesh(), outline);
+            var brep = new Brep().AddFace(GridMesh(), outline);
+            if (brep.m_faces.Count == 1) brep.m_faces[0].Surface = (Surface)Duplicate();
+            return brep;
         }
 
         public override BoundingBox GetBoundingBox(Transform xform) => GridMesh().GetBoundingBox(xform);
