@@ -206,5 +206,15 @@ namespace Nautilus.Tests
             }
             Assert.Equal(aligned[1].PointAtStart.Z, aligned[0].PointAtStart.Z, 9);
         }
+
+        [Fact]
+        public void CurvesAreCutAndGroupedByTheSmallestReferenceAround()
+        {
+            var d = Host.Run("g = GroupCurvesUsingClosedPlanarCurvesComponent rC=[" + Square + ", polyline({2,2,0},{4,2,0},{4,4,0},{2,4,0},{2,2,0})] C=[polyline({-5,3,0},{15,3,0}), polyline({0,0,5},{1,1,5})]");
+            var branches = d.Components["g"].Params.Output[0].VolatileData.Branches;
+            Assert.Equal(new double[] { 2, 6 }, branches[0].Select(g => ((Curve)g.ScriptVariable()).GetLength()));
+            Assert.Equal(new double[] { 2 }, branches[1].Select(g => ((Curve)g.ScriptVariable()).GetLength()));
+            Assert.Equal(new double[] { 5, 5, Math.Round(Math.Sqrt(2), 6) }, Lengths(d, "g", 1));
+        }
     }
 }
