@@ -17,6 +17,12 @@ namespace Grasshopper.Kernel
         GH_ComponentParamServer Params { get; }
     }
 
+    // Viewport drawing is not done here: a preview only names the display it would draw on.
+    public interface IGH_PreviewArgs
+    {
+        Rhino.Display.DisplayPipeline Display { get; }
+    }
+
     public interface IGH_DataAccess
     {
         bool GetData<T>(int index, ref T destination);
@@ -65,6 +71,12 @@ namespace Grasshopper.Kernel
         protected abstract void SolveInstance(IGH_DataAccess DA);
 
         protected virtual void AppendAdditionalComponentMenuItems(ToolStripDropDown menu)
+        {
+        }
+
+        public virtual BoundingBox ClippingBox => BoundingBox.Empty;
+
+        public virtual void DrawViewportMeshes(IGH_PreviewArgs args)
         {
         }
 

@@ -54,6 +54,8 @@ namespace Grasshopper.Kernel
         {
         }
 
+        public bool Locked { get; set; }
+
         public GH_RuntimeMessageLevel RuntimeMessageLevel => messages.Count == 0 ? GH_RuntimeMessageLevel.Blank : messages.Max(m => m.Level);
 
         public void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text) => messages.Add((level, text));
@@ -71,8 +73,16 @@ namespace Grasshopper.Kernel
         }
     }
 
-    public class GH_Param<T> : GH_ActiveObject, IGH_Param where T : class, IGH_Goo
+    // Objects whose geometry Grasshopper previews; hidden ones are not drawn.
+    public interface IGH_PreviewObject
     {
+        bool Hidden { get; set; }
+    }
+
+    public class GH_Param<T> : GH_ActiveObject, IGH_Param, IGH_PreviewObject where T : class, IGH_Goo
+    {
+        public bool Hidden { get; set; }
+
         private readonly GH_Structure<IGH_Goo> volatileData = new GH_Structure<IGH_Goo>();
 
         public GH_Param()

@@ -16,8 +16,9 @@ namespace Nautilus.Tests
             Assert.Equal(GH_LoadingInstruction.Proceed, Host.Plugin.Loading);
             Assert.Equal('N', Grasshopper.Instances.ComponentServer.CategorySymbols["Nautilus"]);
             Assert.Contains("Topology | Index to Is True (IndexToTrue)", output.ToString());
-            // Vector Field Length and Component Names in File give no icon in their own code.
-            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !line.Contains("FileExtractPluginAndComponentNamesComponent1") && !line.Contains("ScalarFiedlFromVectorFieldLengthComponent1"));
+            // Vector Field Length, Component Names in File, Finger Angle and Make Tabs2 give no icon in their own code.
+            var noIcon = new[] { "FileExtractPluginAndComponentNamesComponent1", "ScalarFiedlFromVectorFieldLengthComponent1", "TabsAngleComponent", "MakeTabsComponent2_obsolete" };
+            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !noIcon.Any(line.Contains));
         }
 
         [Fact]

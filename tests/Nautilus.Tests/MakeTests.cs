@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using Grasshopper.Kernel;
+using NautilusHost;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Nautilus.Tests
+{
+    public class MakeTests
+    {
+        // The six faces of a 10 cube, counter-clockwise seen from outside; face 0 (the bottom) comes first.
+        private const string Cube = "Curves=[polyline({0,0,0},{0,10,0},{10,10,0},{10,0,0},{0,0,0}), polyline({0,0,10},{10,0,10},{10,10,10},{0,10,10},{0,0,10}), " +
+            "polyline({0,0,0},{10,0,0},{10,0,10},{0,0,10},{0,0,0}), polyline({0,10,0},{0,10,10},{10,10,10},{10,10,0},{0,10,0}), " +
+            "polyline({0,0,0},{0,0,10},{0,10,10},{0,10,0},{0,0,0}), polyline({10,0,0},{10,10,0},{10,10,10},{10,0,10},{10,0,0})]";
+
+        private static T[] Values<T>(Definition definition, string name, int output = 0) => definition.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
+
+        private static double Area(Curve curve) => Brep.CreatePlanarBreps(curve, 1e-6)[0].GetArea();
+
+        [Fact]
+        public void FingerJointObjectsKeepTheirPattern()
+        {
+            var d = Host.Run("f = FJRegular Width=3 Length=0.4", "t = FJ2 Ratio1=0.3 Ratio2=0.2", "b = FJBits nBits=5 Shuffle=true Seed=3", "c = FJBits nBits=5");
+            Assert.Equal("Finger Joint Regular (width 3, length 0.4, thickness 1)", d.Items("f").Single());
+            // 2 R1 + 2 R2 + Min(R1, R2) = 1.2 > 1: all scaled by 1 / 1.2.
+            Assert.StartsWith("Finger Joint Two (ratios 0.25, 0.167, 0.167", d.Items("t").Single());
+            // Codes of 5 bits up to reversal: (32 + 8) / 2; shuffled, the same codes in another order.
+            Assert.Equal("20", d.Items("b", 1).Single());
+            var codes = d.Items("c", 2);
+            Assert.Equal(20, codes.Distinct().Count());
+            Assert.All(codes, code => Assert.True(string.CompareOrdinal(code, new string(code.Reverse().ToArray())) <= 0));
+            Assert.NotEqual(codes, d.Items("b", 2));
+            Assert.Equal(codes.OrderBy(x => x), d.Items("b", 2).OrderBy(x => x));
+        }
+
+        [Fact]
+        public void MakeFingerJointInterlocksTheFacesOfACube()
+        {
+            var d = Host.Run("f = FJRegular Width=2", "m = FingerJoint " + Cube + " Finger=f.0", "w = FingerJoint " + Cube + " Finger=f.0 Method=false");
+            // Edges of 10 in 5 fingers of 2, going 0.5 out or in; the bottom face owns the ends of its edges, whose
+            // corner squares are cut: 100 + 4 (2.5 - 2) - 4 * 0.25.
+            var bottom = Values<Curve>(d, "m").First();
+            Assert.Equal(101, Area(bottom), 6);
+            Assert.Equal(60, bottom.GetLength(), 6);
+            Assert.Equal(6, d.Items("m", 2).Length);
+            // Left face: two fingers and three notches on each edge, the end notches overlapping at the corners.
+            Assert.Equal(100 + 4 * (2 - 3) * 2 * 0.5 + 4 * 0.25, Area(Values<Curve>(d, "m")[4]), 6);
+            // Walking the edges instead: the corners are where the offset edges cross (11 x 11 less eight notches).
+            Assert.Equal(121 - 16, Area(Values<Curve>(d, "w").First()), 6);
+        }
+
+        [Fact]
+        public void MakeFingerJoint2FillsTheCubeCornersAndExtrudes()
+        {
+            var d = Host.Run("f = FJRegular Width=2", "k = FingerJoint2 " + Cube + " Finger=f.0 Corner=true", "c = FingerJoint2 " + Cube + " Finger=f.0 Orient=2");
+            // With corner tabs the bottom keeps its four corner squares: 11 x 11 less eight notches of 2 x 1.
+            Assert.Equal(121 - 16, Area(Values<Curve>(d, "k").First()), 6);
+            // Breps: both sides of the face plus its outline times the thickness.
+            Assert.Equal(2 * 105 + 60, Values<Brep>(d, "k", 3).First().GetArea(), 6);
+            Assert.Equal(2 * 101 + 60, Values<Brep>(d, "c", 3).First().GetArea(), 6);
+            // Orient 2: the faces turned the other way, so the planes face in.
+            Assert.Equal(new Vector3d(0, 0, 1), Values<Plane>(d, "c", 2).First().ZAxis);
+        }
+
+        [Fact]
+        public void FingerAngleGivesTheDihedralAngles()
+        {
+            var d = Host.Run("f = FJRegular", "a = FingerAngle " + Cube + " Finger=f.0",
+                "t = FingerAngle Curves=[polyline({0,0,0},{0,10,0},{10,10,0},{10,0,0},{0,0,0}), polyline({0,0,0},{10,0,0},{10,-5,8.660254},{0,-5,8.660254},{0,0,0})] Finger=f.0");
+            Assert.Equal(12, Values<double>(d, "a", 1).Length);
+            Assert.All(Values<double>(d, "a", 1), a => Assert.Equal(Math.PI / 2, a, 9));
+            Assert.Equal(2 * Math.PI / 3, Values<double>(d, "t", 1).Single(), 6);
+            Assert.Equal(10, Values<Curve>(d, "t").Single().GetLength(), 9);
+            Assert.Equal("Licence < 1 => Component will output partial results", d.Messages("t", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void MakeTabs2KeepsHalfTheFacesAtLicenceZero()
+        {
+            var d = Host.Run("o = Tabs2 " + Cube + " TabWidth=2");
+            Assert.Equal(3, d.Components["o"].Params.Output[0].VolatileData.PathCount);
+            Assert.Equal(6, d.Items("o", 2).Length);
+            Assert.Equal(101, Area(Values<Curve>(d, "o").First()), 6);
+        }
+
+        [Fact]
+        public void ConnectorBasicIsATenonedBar()
+        {
+            var d = Host.Run("c = ConnectorBasic Width=6 SlotWidth=3 Thickness=1 SheetThickness=1 SheetDistance=10 OffsetInSheet=0.05");
+            // Body 6 x 9 between the sheets, tenons 3 x 1 through them.
+            var outline = Values<Curve>(d, "c", 1).Single();
+            Assert.Equal(60, Area(outline), 6);
+            Assert.Equal(34, outline.GetLength(), 6);
+            Assert.Equal(2 * 60 + 34, Values<Brep>(d, "c", 2).Single().GetArea(), 6);
+            Assert.Equal(2 * (3.1 + 1.1), Values<Curve>(d, "c", 3).Single().GetLength(), 6);
+        }
+
+        [Fact]
+        public void ConnectorOrientsAndPopulationsAreObjects()
+        {
+            var d = Host.Run("o = OrientOnCurve Adeg=45", "v = Orient V={0,2,0}", "r = ConnectorRadius D=15", "a = ConnectorAround D=20 Min=2 Max=5");
+            Assert.Equal("Connector Orient Curve (45 deg)", d.Items("o").Single());
+            Assert.Equal("Connector Orient On Vector 0,2,0", d.Items("v").Single());
+            Assert.Equal("Connector Populate Radius (distance 15, offset ratio 1.2)", d.Items("r").Single());
+            Assert.Equal("Connectors Populate Around (distance 20, offset ratio 1.2, 2 to 5)", d.Items("a").Single());
+        }
+
+        [Fact]
+        public void ConnectedSlicesPutConnectorsInBothSlices()
+        {
+            var box = Path.Combine(Path.GetTempPath(), "nautilus-make-box.obj");
+            File.WriteAllText(box, "v 0 0 0\nv 40 0 0\nv 40 30 0\nv 0 30 0\nv 0 0 25\nv 40 0 25\nv 40 30 25\nv 0 30 25\nf 1 4 3 2\nf 5 6 7 8\nf 1 2 6 5\nf 2 3 7 6\nf 3 4 8 7\nf 4 1 5 8\n");
+            var d = Host.Run("m = ReadOBJ FileName=\"" + box + "\" FlipYZ=false", "c = ConnectorBasic SheetDistance=10", "v = Orient V={0,1,0}",
+                "o = OrientOnCurve", "r = ConnectorRadius D=15", "a = ConnectorAround D=20 Min=2 Max=5",
+                "s = ConnectedSlices Geom=m.0 Pln={0,0,1} C=c.0 Pop=r.0 4=v.0", "t = ConnectedSlices Geom=m.0 Pln={0,0,1} C=c.0 Pop=a.0 4=o.0");
+            // Slices at z = 1, 11, 21: the box's section, then the slots (3.1 x 1.1) of the connectors below and above.
+            var slices = d.Components["s"].Params.Output[0].VolatileData;
+            Assert.Equal(3, slices.PathCount);
+            Assert.Equal(140, Values<Curve>(d, "s").First().GetLength(), 6);
+            // Kept 1.2 x 3.04 (half the diagonal of 6 x 1) from the sides: a grid of step 15 centred on the box fits
+            // x = 5, 20, 35 at y = 15, the connectors turned along Y.
+            var bars = Values<Brep>(d, "s", 2).Select(b => b.GetBoundingBox(true)).ToArray();
+            Assert.Equal(new[] { 5.0, 20, 35, 5, 20, 35 }, bars.Select(b => Math.Round(b.Center.X, 4)));
+            Assert.All(bars, b => Assert.Equal(new[] { 1.0, 6, 11 }, new[] { b.Diagonal.X, b.Diagonal.Y, b.Diagonal.Z }.Select(x => Math.Round(x, 4))));
+            Assert.Equal(7, slices.get_Branch(slices.Paths[1]).Count);
+            // Around: the inset outline (32.7 x 22.7) is 110.8 long, 6 connectors at 20 apart, at most 5.
+            Assert.Equal(10, Values<Curve>(d, "t", 1).Length);
+        }
+    }
+}
