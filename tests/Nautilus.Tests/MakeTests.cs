@@ -17,7 +17,12 @@ namespace Nautilus.Tests
 
         private static T[] Values<T>(Definition definition, string name, int output = 0) => definition.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
 
-        private static double Area(Curve curve) => Brep.CreatePlanarBreps(curve, 1e-6)[0].GetArea();
+        // Area of a closed planar polyline: half the length of the sum of the cross products of its points.
+        private static double Area(Curve curve)
+        {
+            curve.TryGetPolyline(out var pl);
+            return Enumerable.Range(0, pl.Count - 1).Aggregate(Vector3d.Zero, (sum, i) => sum + Vector3d.CrossProduct((Vector3d)pl[i], (Vector3d)pl[i + 1])).Length / 2;
+        }
 
         [Fact]
         public void FingerJointObjectsKeepTheirPattern()
@@ -127,6 +132,32 @@ namespace Nautilus.Tests
             Assert.Equal(7, slices.get_Branch(slices.Paths[1]).Count);
             // Around: the inset outline (32.7 x 22.7) is 110.8 long, 6 connectors at 20 apart, at most 5.
             Assert.Equal(10, Values<Curve>(d, "t", 1).Length);
+        }
+        // Two 10 x 6 upright rectangles crossing square in their middles, and a 10 x 10 floor at height 2.
+        private const string Crate = "C=[polyline({0,5,0},{10,5,0},{10,5,6},{0,5,6},{0,5,0}), polyline({5,0,0},{5,10,0},{5,10,6},{5,0,6},{5,0,0})";
+
+        [Fact]
+        public void RegionSlitsCutHalfWayIntoEachSheet()
+        {
+            var d = Host.Run("s = RegionSlitsExt " + Crate + "] Th=[1, 2]", "f = RegionSlitsExt " + Crate + ", polyline({0,0,2},{10,0,2},{10,10,2},{0,10,2},{0,0,2})] Th=[1, 2] I=4");
+            // Each slit half the height (3), as wide as the other sheet: 2 in the first, 1 in the second.
+            Assert.Equal(new[] { 60.0 - 6, 60 - 3 }, Values<Curve>(d, "s").Select(c => Math.Round(Area(c), 6)));
+            Assert.Equal(new[] { 32.0 + 6, 32 + 6 }, Values<Curve>(d, "s").Select(c => Math.Round(c.GetLength(), 6)));
+            // Index 4 of 3: the second sheet, slit by the first (1 wide, from the middle down) and by the floor (1 thick,
+            // from the middle to one end), which cuts off a piece 4.5 x 1.5 under it.
+            Assert.Equal(new[] { 60 - 3 - 4.5 - 4.5 * 1.5, 4.5 * 1.5 }, Values<Curve>(d, "f").Select(c => Math.Round(Area(c), 6)));
+            Assert.Equal("2", d.Items("f", 1).Single());
+        }
+
+        [Fact]
+        public void RegionSlitsV2GivesSheetsThicknessesAndPlanes()
+        {
+            var d = Host.Run("v = RegionSlitsExtV2 " + Crate + ", polyline({0,0,0},{1,0,0},{1,1,1},{0,1,0},{0,0,0})] Th=[1, 2]");
+            Assert.Equal(new[] { 60.0 - 6, 60 - 3 }, Values<Curve>(d, "v").Select(c => Math.Round(Area(c), 6)));
+            Assert.Equal(new[] { "1", "2" }, d.Items("v", 1));
+            Assert.Equal(new[] { new Vector3d(0, 1, 0), new Vector3d(1, 0, 0) }, Values<Plane>(d, "v", 2).Select(p => p.ZAxis));
+            Assert.Equal("Curve n°2 has a problem, null, not valid or planar", d.Messages("v", GH_RuntimeMessageLevel.Warning));
+            Assert.Equal("Licence < 1 => Component will output partial results", d.Messages("v", GH_RuntimeMessageLevel.Error));
         }
     }
 }
