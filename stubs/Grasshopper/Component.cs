@@ -297,6 +297,7 @@ namespace Grasshopper.Kernel
             {
                 return false;
             }
+            list.Clear(); // as Grasshopper: what the list held (a caller's default) gives way to the data
             foreach (var goo in data)
             {
                 if (Convert(goo, out T value))
