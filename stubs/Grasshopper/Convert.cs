@@ -20,6 +20,9 @@ namespace Grasshopper.Kernel
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
         public static bool ToMesh(object data, ref Mesh rc, GH_Conversion conversion_level) => Assign(data, ref rc);
+        public static bool ToPoint3d(object data, ref Point3d rc, GH_Conversion conversion_level) => Assign(data, ref rc);
+        public static bool ToCurve(object data, ref Curve rc, GH_Conversion conversion_level) => Assign(data, ref rc);
+        public static bool ToInt32(object data, ref int rc, GH_Conversion conversion_level) => Assign(data, ref rc);
 
         public static bool Assign<Q>(object data, ref Q rc)
         {
