@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Nautilus.Tests
+{
+    public class CurveOnMeshTests
+    {
+        // A grid of n x n unit quads, height z(x, y), read back through Read OBJ; vertices listed in the order the faces
+        // first use them, so that they keep their order in the mesh. Xs: the x of each vertex, in that order.
+        private static string Grid(string name, int n, Func<int, int, double> z, out List<double> xs)
+        {
+            var order = new Dictionary<(int, int), int>();
+            var text = "";
+            var faces = "";
+            xs = new List<double>();
+            for (var j = 0; j < n; j++)
+            {
+                for (var i = 0; i < n; i++)
+                {
+                    faces += "f";
+                    foreach (var c in new[] { (i, j), (i + 1, j), (i + 1, j + 1), (i, j + 1) })
+                    {
+                        if (!order.ContainsKey(c))
+                        {
+                            order[c] = order.Count + 1;
+                            text += string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}\n", c.Item1, c.Item2, z(c.Item1, c.Item2));
+                            xs.Add(c.Item1);
+                        }
+                        faces += " " + order[c];
+                    }
+                    faces += "\n";
+                }
+            }
+            var folder = Path.Combine(Path.GetTempPath(), "nautilus-curveonmesh");
+            Directory.CreateDirectory(folder);
+            var file = Path.Combine(folder, name);
+            File.WriteAllText(file, text + faces);
+            return "ReadOBJ FileName=\"" + file + "\" FlipYZ=false";
+        }
+
+        private static string List(IEnumerable<double> values) => "[" + string.Join(",", values.Select(v => v.ToString(CultureInfo.InvariantCulture))) + "]";
+
+        private static T[] Values<T>(NautilusHost.Definition definition, string name, int output = 0)
+        {
+            return definition.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => g == null ? default : ((GH_Goo<T>)g).Value).ToArray();
+        }
+
+        private static void Ends(Curve curve, Point3d start, Point3d end, double length)
+        {
+            Assert.True(curve.PointAtStart.DistanceTo(start) < 1e-6, curve.PointAtStart.ToString());
+            Assert.True(curve.PointAtEnd.DistanceTo(end) < 1e-6, curve.PointAtEnd.ToString());
+            Assert.Equal(length, curve.GetLength(), 6);
+        }
+
+        [Fact]
+        public void VectorsOnVerticesComeFromTheSlopeTheWeightsAndAField()
+        {
+            var definition = Host.Run(
+                "g = " + Grid("slope.obj", 4, (x, y) => 0.5 * x, out var xs), "f = " + Grid("flat.obj", 4, (x, y) => 0, out _),
+                "d = VectorOnMeshVerticesFromScalarWeightsComponentObsolete Mesh=g.0",
+                "s = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0",
+                "w = VectorOnMeshVerticesFromScalarWeightsVariableAngleComponent Mesh=f.0 Weights=" + List(xs) + " Av=[1.5707963267949]",
+                "r = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=w.0 Angle=-1.5707963267949",
+                "e = FieldFromEquation Ex=\"1\" Ey=\"2\" Ez=\"3\"", "p = VectorOnMeshFromFieldComponent Mesh=g.0 Field=e.0",
+                "x = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=[{1,0,0}]");
+            var down = new Vector3d(-2, 0, -1) / Math.Sqrt(5);
+            Assert.All(Values<Vector3d>(definition, "d"), v => Assert.True((v - down).Length < 1e-9, v.ToString()));
+            // Zero slope: the level lines, either way.
+            Assert.All(Values<Vector3d>(definition, "s", 0), v => Assert.True((v - new Vector3d(0, -1, 0)).Length < 1e-9, v.ToString()));
+            Assert.All(Values<Vector3d>(definition, "s", 1), v => Assert.True((v - new Vector3d(0, 1, 0)).Length < 1e-9, v.ToString()));
+            Assert.All(Values<Vector3d>(definition, "w"), v => Assert.True((v - new Vector3d(0, -1, 0)).Length < 1e-6, v.ToString()));
+            Assert.All(Values<Vector3d>(definition, "r"), v => Assert.True((v - new Vector3d(-1, 0, 0)).Length < 1e-6, v.ToString()));
+            // (1, 2, 3) less its part along the normal (-1, 0, 2)/sqrt(5).
+            Assert.All(Values<Vector3d>(definition, "p"), v => Assert.True((v - new Vector3d(2, 2, 1)).Length < 1e-6, v.ToString()));
+            Assert.All(Values<double>(definition, "p", 2), a => Assert.True(a >= 0 && a <= Math.PI / 2));
+            Assert.Contains("number of vectors must be equal", definition.Messages("x", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void CurvesFlowDownTheSlopeAndAlongTheVectors()
+        {
+            var definition = Host.Run(
+                "g = " + Grid("slope.obj", 4, (x, y) => 0.5 * x, out var xs), "f = " + Grid("flat.obj", 4, (x, y) => 0, out _),
+                "fg = MeshFlowGradientComponent Mesh=g.0 Points=[{3.5,1.5,1.75},{2.2,3.1,1.1}]",
+                "fo = MeshFlowGradientComponentObsolete Mesh=g.0 Points=[{3.5,1.5,1.75}] Reverse=true",
+                "w = VectorOnMeshVerticesFromScalarWeightsVariableAngleComponent Mesh=f.0 Weights=" + List(xs) + " Av=[1.5707963267949]",
+                "v = MeshFlowAlongVectorComponent Mesh=f.0 Vectors=w.0 Points=[{0.5,3.5,0},{2.2,3.1,0}] Direction=2",
+                "ve = MeshFlowAlongVectorExtComponent Mesh=f.0 Vectors=w.0 Points=[{0.5,3.5,0},{2.2,3.1,0}] Direction=1",
+                "vo = MeshFlowVectorsComponentObsolete Mesh=f.0 Vectors=w.0 Points=[{2.2,3.1,0}]",
+                "t = MeshFlowAlongVectorTime Mesh=f.0 Vectors=w.0 Points=[{0.5,3.5,0},{2.2,3.1,0}] Time=1.5",
+                "e = FieldFromEquation Ex=\"0\" Ey=\"-1\" Ez=\"0\"",
+                "l = MeshFlowFieldLineComponent Mesh=f.0 Field=e.0 Points=[{2.2,3.1,0}]",
+                "lo = MeshFlowFieldLineComponentObsolete Mesh=f.0 Field=e.0 Points=[{2.2,3.1,0}]",
+                "x = MeshFlowAlongVectorComponent Mesh=f.0 Vectors=[{1,0,0}] Points=[{0.5,0.5,0}]");
+            var fg = Values<Curve>(definition, "fg");
+            Ends(fg[0], new Point3d(3.5, 1.5, 1.75), new Point3d(0, 1.5, 0), Math.Sqrt(3.5 * 3.5 + 1.75 * 1.75));
+            Ends(fg[1], new Point3d(2.2, 3.1, 1.1), new Point3d(0, 3.1, 0), Math.Sqrt(2.2 * 2.2 + 1.1 * 1.1));
+            Ends(Values<Curve>(definition, "fo")[0], new Point3d(4, 1.5, 2), new Point3d(0, 1.5, 0), Math.Sqrt(20));
+            var v = Values<Curve>(definition, "v");
+            Ends(v[0], new Point3d(0.5, 4, 0), new Point3d(0.5, 0, 0), 4);
+            Ends(v[1], new Point3d(2.2, 4, 0), new Point3d(2.2, 0, 0), 4);
+            // Licence level 0: the first point only.
+            Ends(Values<Curve>(definition, "ve").Single(), new Point3d(0.5, 3.5, 0), new Point3d(0.5, 4, 0), 0.5);
+            Ends(Values<Curve>(definition, "vo")[0], new Point3d(2.2, 3.1, 0), new Point3d(2.2, 0, 0), 3.1);
+            Ends(Values<Curve>(definition, "t").Single(), new Point3d(0.5, 3.5, 0), new Point3d(0.5, 2, 0), 1.5);
+            Ends(Values<Curve>(definition, "l")[0], new Point3d(2.2, 3.1, 0), new Point3d(2.2, 0, 0), 3.1);
+            Ends(Values<Curve>(definition, "lo")[0], new Point3d(2.2, 3.1, 0), new Point3d(2.2, 0, 0), 3.1);
+            Assert.Contains("number of vectors must be equal", definition.Messages("x", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void RingsAndLoopsWalkTheQuads()
+        {
+            var definition = Host.Run(
+                "f = " + Grid("flat.obj", 4, (x, y) => 0, out _),
+                "r = EdgeRingComponent Mesh=f.0 EdgeIndex=0",
+                "l = FaceLoopComponent Mesh=f.0 EdgeIndex=1",
+                "fr = FaceRingsFromVerticesIndexesComponent Mesh=f.0 Iv=[0]",
+                "fp = FaceRingsFromVerticesIndexesComponent Mesh=f.0 Iv=[{2,2,0}] L=1",
+                "e = EdgeLoopAngleComponent Mesh=f.0 EdgeIndex=1",
+                "q = EdgeLoopAngleComponent Mesh=f.0 EdgeIndex=1 A=0");
+            // Edge 0 runs along x at y = 0: its ring is the five edges above it.
+            Assert.Equal(new[] { 0.0, 1, 2, 3, 4 }, Values<Line>(definition, "r").Select(line => line.From.Y).ToArray());
+            Assert.All(Values<Line>(definition, "r"), line => Assert.Equal(1, line.Length, 9));
+            Assert.Equal(new[] { 3, 2, 1, 0 }, Values<int>(definition, "l"));
+            Assert.Equal("Mesh (10 vertices, 4 faces)", definition.Items("l", 1)[0]);
+            var rings = definition.Components["fr"].Params.Output[0].VolatileData;
+            Assert.Equal(new[] { 1, 3, 5, 7 }, rings.Paths.Select(p => rings[p].Count).ToArray());
+            Assert.Equal(new[] { 0.0, 1, 1, 1 }, Values<double>(definition, "fr", 2).Take(4).ToArray());
+            Assert.Equal(4, Values<int>(definition, "fp").Length);
+            Assert.Equal(4, Values<Mesh>(definition, "fp", 1)[0].Faces.Count);
+            foreach (var name in new[] { "e", "q" })
+            {
+                Assert.Equal(4, Values<Curve>(definition, name)[0].GetLength(), 9);
+                Assert.Equal(4, Values<int>(definition, name, 1).Length);
+                Assert.Equal(5, Values<int>(definition, name, 2).Length);
+            }
+        }
+    }
+}
