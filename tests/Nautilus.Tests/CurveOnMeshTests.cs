@@ -143,5 +143,26 @@ namespace Nautilus.Tests
                 Assert.Equal(5, Values<int>(definition, name, 2).Length);
             }
         }
+
+        [Fact]
+        public void GeodesicsGoStraightOverTheRidge()
+        {
+            var definition = Host.Run(
+                "f = " + Grid("flat.obj", 4, (x, y) => 0, out _), "r = " + Grid("roof.obj", 4, (x, y) => 1 - Math.Abs(x - 2) * 0.5, out _),
+                "a = GeodesicFromPointComponent Mesh=f.0 Point={0.5,0.5,0} Direction={1,1,0} Length=2",
+                "b = GeodesicFromPoint2Component Mesh=r.0 Point={0.5,1.5,0.25} Direction={1,0,0} Length=10 SmoothMesh=false",
+                "c = GeodesicFromPoint2Component Mesh=r.0 Point={0.5,1.5,0.25} Direction={1,0.3,0} Length=10 E=false",
+                "p = GeodesicPointToPointComponent Mesh=f.0 Pfrom={0.5,0.5,0} Pto={3.2,2.9,0}",
+                "q = GeodesicsPointToPointComponent Mesh=r.0 Pfrom={0.5,0.5,0.25} Pto={3.5,3.5,0.25} S=false");
+            var h = Math.Sqrt(0.5);
+            Ends(Values<Curve>(definition, "a")[0], new Point3d(0.5, 0.5, 0), new Point3d(0.5 + 2 * h, 0.5 + 2 * h, 0), 2);
+            // Over the ridge and down to the naked edge, or on and off the naked edges for the whole length.
+            Ends(Values<Curve>(definition, "b")[0], new Point3d(0.5, 1.5, 0.25), new Point3d(4, 1.5, 0), 3.5 * Math.Sqrt(1.25));
+            Assert.Equal(10, Values<Curve>(definition, "c")[0].GetLength(), 6);
+            Assert.Equal(Math.Sqrt(2.7 * 2.7 + 2.4 * 2.4), Values<double>(definition, "p", 1)[0], 6);
+            // Unfolded, the roof is a plane: 3 across at slope 0.5 and 3 along.
+            Assert.Equal(Math.Sqrt(9 * 1.25 + 9), Values<double>(definition, "q", 1)[0], 2);
+            Assert.True(Values<Curve>(definition, "q")[0].PointAtEnd.DistanceTo(new Point3d(3.5, 3.5, 0.25)) <= 0.01);
+        }
     }
 }
