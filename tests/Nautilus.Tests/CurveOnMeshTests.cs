@@ -164,5 +164,21 @@ namespace Nautilus.Tests
             Assert.Equal(Math.Sqrt(9 * 1.25 + 9), Values<double>(definition, "q", 1)[0], 2);
             Assert.True(Values<Curve>(definition, "q")[0].PointAtEnd.DistanceTo(new Point3d(3.5, 3.5, 0.25)) <= 0.01);
         }
+
+        [Fact]
+        public void KruskalMazeJoinsEveryCellOnce()
+        {
+            var definition = Host.Run("f = " + Grid("flat.obj", 4, (x, y) => 0, out _),
+                "m = MazeComponent Mesh=f.0 Seed=3", "o = MazeComponentObsolete Mesh=f.0 Seed=3", "n = MazeComponent Mesh=f.0 Seed=4");
+            // 16 cells joined by a spanning tree of 15 paths, each through a unit edge; the other 25 of the 40 edges are walls.
+            var paths = Values<Line>(definition, "m");
+            Assert.Equal(15, paths.Length);
+            Assert.All(paths, line => Assert.Equal(1, line.Length, 9));
+            Assert.Equal(15, paths.SelectMany(line => new[] { line.From, line.To }).Distinct().Count() - 1);
+            Assert.Equal(25, Values<Line>(definition, "m", 1).Length);
+            Assert.Equal(15, Values<bool>(definition, "m", 2).Count(b => b));
+            Assert.Equal(definition.Items("m"), definition.Items("o"));
+            Assert.NotEqual(definition.Items("m"), definition.Items("n"));
+        }
     }
 }
