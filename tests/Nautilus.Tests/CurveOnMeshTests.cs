@@ -69,7 +69,9 @@ namespace Nautilus.Tests
                 "w = VectorOnMeshVerticesFromScalarWeightsVariableAngleComponent Mesh=f.0 Weights=" + List(xs) + " Av=[1.5707963267949]",
                 "r = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=w.0 Angle=-1.5707963267949",
                 "e = FieldFromEquation Ex=\"1\" Ey=\"2\" Ez=\"3\"", "p = VectorOnMeshFromFieldComponent Mesh=g.0 Field=e.0",
-                "x = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=[{1,0,0}]");
+                "x = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=[{1,0,0}]",
+                "ex = FieldFromEquation Ex=\"x\" Ey=\"0\" Ez=\"0\"", "vx = VectorOnMeshFromFieldComponent Mesh=f.0 Field=ex.0",
+                "ev = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{1.5,2.25,1},{3.2,0.4,0}]");
             var down = new Vector3d(-2, 0, -1) / Math.Sqrt(5);
             Assert.All(Values<Vector3d>(definition, "d"), v => Assert.True((v - down).Length < 1e-9, v.ToString()));
             // Zero slope: the level lines, either way.
@@ -81,6 +83,10 @@ namespace Nautilus.Tests
             Assert.All(Values<Vector3d>(definition, "p"), v => Assert.True((v - new Vector3d(2, 2, 1)).Length < 1e-6, v.ToString()));
             Assert.All(Values<double>(definition, "p", 2), a => Assert.True(a >= 0 && a <= Math.PI / 2));
             Assert.Contains("number of vectors must be equal", definition.Messages("x", GH_RuntimeMessageLevel.Error));
+            // Vectors (x, 0, 0) on the vertices, interpolated at the closest mesh points; normal Z; cross product.
+            Assert.Equal(new[] { new Vector3d(1.5, 0, 0), new Vector3d(3.2, 0, 0) }, Values<Vector3d>(definition, "ev").Select(v => new Vector3d(Math.Round(v.X, 9), v.Y, v.Z)));
+            Assert.All(Values<Vector3d>(definition, "ev", 1), n => Assert.Equal(Vector3d.ZAxis, n));
+            Assert.Equal(-3.2, Values<Vector3d>(definition, "ev", 2)[1].Y, 9);
         }
 
         [Fact]
@@ -179,6 +185,29 @@ namespace Nautilus.Tests
             Assert.Equal(15, Values<bool>(definition, "m", 2).Count(b => b));
             Assert.Equal(definition.Items("m"), definition.Items("o"));
             Assert.NotEqual(definition.Items("m"), definition.Items("n"));
+        }
+
+        [Fact]
+        public void IsoLinesAndEdgeValuesComeFromVertexWeights()
+        {
+            var definition = Host.Run("f = " + Grid("flat.obj", 4, (x, y) => 0, out var xs),
+                "i = MeshIsoLinesComponent Mesh=f.0 Wv=" + List(xs) + " I=[0.5,3.25]", "m = MeshIsoLinesComponent Mesh=f.0 Wv=" + List(xs) + " P=false",
+                "x = MeshIsoLinesComponent Mesh=f.0 Wv=[1,2]", "e = MeshValueOnVertexToEdgeComponent Mesh=f.0 Wv=" + List(xs));
+            // Weight x: the iso lines are the lines x = value across the grid (one segment per triangle); the median is 2 (lifted by the tolerance).
+            var tree = definition.Components["i"].Params.Output[0].VolatileData;
+            Assert.Equal(2, tree.PathCount);
+            foreach (var (path, x) in new[] { (0, 0.5), (1, 3.25) })
+            {
+                var lines = tree[new Grasshopper.Kernel.Data.GH_Path(path)].Cast<GH_Line>().Select(g => g.Value).ToList();
+                Assert.All(lines, line => Assert.True(Math.Abs(line.From.X - x) < 1e-9 && Math.Abs(line.To.X - x) < 1e-9));
+                Assert.Equal(4, lines.Sum(line => line.Length), 9);
+            }
+            Assert.All(Values<Line>(definition, "m"), line => Assert.Equal(2, line.From.X, 5));
+            Assert.Contains("number of weights is not the same", definition.Messages("x", GH_RuntimeMessageLevel.Error));
+            // Edge means of x remapped from [0, 4] (edges along x: 0.5 ... 3.5; along y: 0 ... 4).
+            var edges = Values<double>(definition, "e");
+            Assert.Equal(40, edges.Length);
+            Assert.Equal(new[] { 0, 0.125, 0.25, 0.375, 0.5, 0.625, 0.75, 0.875, 1 }, edges.Distinct().OrderBy(w => w).ToArray());
         }
     }
 }
