@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 
@@ -114,6 +115,17 @@ namespace Grasshopper.Kernel
                 if (target == typeof(string))
                 {
                     return Describe(raw);
+                }
+                if (target == typeof(Color) && raw is string text)
+                {
+                    // "r,g,b", "a,r,g,b" or a colour name, as Grasshopper reads text.
+                    var channels = text.Split(',').Select(c => int.TryParse(c.Trim(), out var v) && v >= 0 && v <= 255 ? v : -1).ToArray();
+                    if (channels.All(v => v >= 0) && (channels.Length == 3 || channels.Length == 4))
+                    {
+                        return channels.Length == 3 ? Color.FromArgb(channels[0], channels[1], channels[2]) : Color.FromArgb(channels[0], channels[1], channels[2], channels[3]);
+                    }
+                    var named = Color.FromName(text.Trim());
+                    return named.IsKnownColor ? (object)named : null;
                 }
                 if (target == typeof(Point3d))
                 {
