@@ -251,5 +251,65 @@ namespace Nautilus.Tests
             Assert.Equal(0.5738, double.Parse(definition.Items("z")[2], System.Globalization.CultureInfo.InvariantCulture), 4);
             Assert.Equal(new[] { "255,255,255", "0,0,255", "0,0,255", "255,255,255" }, Colors(Value<Mesh>(definition, "g")));
         }
+
+        // A white image with a black bar of 16 x 3 pixels (rows 3 to 5) and a black square ring 8 pixels wide, 2 thick.
+        private static string Shapes(bool ring)
+        {
+            var width = ring ? 12 : 20;
+            var height = ring ? 12 : 9;
+            return Png(width, Enumerable.Range(0, width * height).Select(i =>
+            {
+                int x = i % width, y = i / width;
+                var on = ring ? x >= 2 && x <= 9 && y >= 2 && y <= 9 && !(x >= 4 && x <= 7 && y >= 4 && y <= 7) : x >= 2 && x <= 17 && y >= 3 && y <= 5;
+                return on ? Color.Black : Color.White;
+            }).ToArray());
+        }
+
+        [Fact]
+        public void ImagesThinnedToSkeletons()
+        {
+            string bar = Shapes(false), ring = Shapes(true);
+            var definition = Host.Run(
+                "a = ImageThinner1Component Image=" + bar,
+                "b = ImageThinner2Component Image=" + ring,
+                "c = ImageThinner3Component1 Image=" + ring + " Reverse=true",
+                "d = ImageThinner3Component1 Image=" + bar + " Reverse=true",
+                "e = ImageThinnerOldnComponent Image=" + bar + " Prunning=2",
+                "f = ImageThinner1Component Image=\"/no/such.png\"");
+            Assert.Equal(Enumerable.Range(3, 13).Select(x => "{" + x + ", 4, 0}"), definition.Items("a", 2));
+            Assert.Equal(12, definition.Items("a", 1).Length);
+            Assert.Equal(Color.Black.ToArgb(), ((Bitmap)Value<Image>(definition, "a")).GetPixel(9, 4).ToArgb());
+            Assert.Equal(21, definition.Items("b", 2).Length);
+            Assert.Equal(definition.Items("b", 2).Length, definition.Items("b", 1).Length);
+            Assert.Equal("PolylineCurve (closed, length 24, from {3, 9, 0} to {3, 9, 0})", definition.Items("c", 1).Single());
+            Assert.Equal("PolylineCurve (open, length 12, from {3, 4, 0} to {15, 4, 0})", definition.Items("d", 1).Single());
+            Assert.Equal(Color.White.ToArgb(), ((Bitmap)Value<Image>(definition, "d")).GetPixel(9, 4).ToArgb());
+            Assert.Contains("{9, 4, 0}", definition.Items("e", 2));
+            Assert.DoesNotContain("{9, 5, 0}", definition.Items("e", 2));
+            Assert.Contains("does not exist", definition.Messages("f", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void UvCoordinatesFoundAndCopied()
+        {
+            var definition = Host.Run(
+                "m = ImageFromObjectComponent Image=" + Rgbw,
+                "u = MeshAddUVCoordinateComponent1 Mesh=m.1 PtUV=[{0,0.5,0}, {1,0.5,0}, {0,0,0}, {1,0,0}]",
+                "p = MeshUV_CoordinatesComponent Muv=u.0 P=[{0.5,0.5,3}, {0.25,1,0}, {2,0,0}]",
+                "c = UVfromMeshToMeshComponentObsolete MfromUV=u.0 Mto=m.1",
+                "s = UVfromMeshToMeshesComponent MfromUV=u.0 Mto=m.1",
+                "n = ImageFromObjectComponent Image=" + Png(3, Enumerable.Repeat(Color.Red, 9).ToArray()),
+                "x = UVfromMeshToMeshesComponent MfromUV=u.0 Mto=n.1 L=0.5 UV={0.75,0.25,0}",
+                "t = MeshUVToPointsComponent Muv=u.0 N=2",
+                "e = UVfromMeshToMeshComponentObsolete MfromUV=m.1 Mto=m.1");
+            Assert.Equal(new[] { "{0.5, 0.25, 0}", "{0.25, 0.5, 0}", "{1, 0, 0}" }, definition.Items("p"));
+            Assert.Equal(new[] { 0.5f, 0.5f, 0f, 0f }, Value<Mesh>(definition, "c").TextureCoordinates.Select(t => t.Y));
+            Assert.Equal(new[] { 0f, 0f, 0.5f, 0.5f }, Value<Mesh>(definition, "s").TextureCoordinates.Select(t => t.Y).OrderBy(y => y));
+            Assert.Equal(2, definition.Items("x").Length);
+            Assert.All(Value<Mesh>(definition, "x", 0, 1).TextureCoordinates, t => Assert.Equal(new Point2f(0.75f, 0.25f), t));
+            Assert.Equal(new Point3d(0, 0.5, 0), (Point3d)Value<Mesh>(definition, "t", 0).Vertices[0]);
+            Assert.Equal(new[] { "0.25,1,0", "0.75,1,0", "0.25,0.5,0", "0.75,0.5,0" }, Value<Mesh>(definition, "t", 1).Vertices.Select(v => v.X + "," + v.Y + "," + v.Z));
+            Assert.Equal("Mesh has no textures coordinates", definition.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
