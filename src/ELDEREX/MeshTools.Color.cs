@@ -10,15 +10,6 @@ namespace ELDEREX
 {
     public static partial class MeshTools
     {
-        // A copy of the mesh with one colour per vertex.
-        private static Mesh WithVertexColors(Mesh mesh, IEnumerable<Color> colors)
-        {
-            var colored = mesh.DuplicateMesh();
-            colored.VertexColors.Clear();
-            colored.VertexColors.AppendColors(colors.ToArray());
-            return colored;
-        }
-
         private static int Channel(double weight) => (int)Math.Round(255 * Math.Max(0, Math.Min(1, weight)));
 
         // Weights in [0, 1] (clamped) for red, green and blue of each vertex.
@@ -216,19 +207,6 @@ namespace ELDEREX
                 }
             }
             return meshes;
-        }
-
-        // One random named colour (no system or transparent colour) for all the vertices of each mesh.
-        public static List<Mesh> ColorMeshesRandomlySystemColor(List<Mesh> meshes, int seed)
-        {
-            var names = Enum.GetValues(typeof(KnownColor)).Cast<KnownColor>().Select(Color.FromKnownColor)
-                .Where(c => !c.IsSystemColor && c.A == 255).ToList();
-            var random = new Random(seed);
-            return meshes.Select(m =>
-            {
-                var color = names[random.Next(names.Count)];
-                return WithVertexColors(m, Enumerable.Repeat(color, m.Vertices.Count));
-            }).ToList();
         }
     }
 }
