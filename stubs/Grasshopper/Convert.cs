@@ -154,6 +154,22 @@ namespace Grasshopper.Kernel
                     }
                     return null;
                 }
+                if (target == typeof(Interval))
+                {
+                    // As Grasshopper: a number N is the domain 0 To N; text reads "a To b".
+                    var ends = raw is string t ? t.Split(new[] { "To" }, StringSplitOptions.None) : null;
+                    if (ends != null && ends.Length == 2 && double.TryParse(ends[0].Trim(), NumberStyles.Float, Inv, out var a) && double.TryParse(ends[1].Trim(), NumberStyles.Float, Inv, out var b))
+                    {
+                        return new Interval(a, b);
+                    }
+                    return raw is double || raw is int ? new Interval(0, Convert.ToDouble(raw, Inv)) : null;
+                }
+                if (target == typeof(Box))
+                {
+                    // As Grasshopper's Box parameter: geometry gives its bounding box.
+                    var box = raw is Polyline p ? new BoundingBox(p) : BoundingBoxOf(raw);
+                    return box.IsValid ? new Box(box) : null;
+                }
                 if (typeof(GeometryBase).IsAssignableFrom(target))
                 {
                     GeometryBase g = raw switch

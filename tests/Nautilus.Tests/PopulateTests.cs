@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using Grasshopper.Kernel;
+using NautilusHost;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Nautilus.Tests
+{
+    public class PopulateTests
+    {
+        private const string Cube = "v 0 0 0\nv 4 0 0\nv 4 4 0\nv 0 4 0\nv 0 0 4\nv 4 0 4\nv 4 4 4\nv 0 4 4\nf 1 4 3 2\nf 5 6 7 8\nf 1 2 6 5\nf 2 3 7 6\nf 3 4 8 7\nf 4 1 5 8\n";
+
+        private static T[] Get<T>(Definition d, string name, int output = 0)
+        {
+            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
+        }
+
+        private static string Obj(string name, string text)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "populate-" + name + ".obj");
+            File.WriteAllText(path, text);
+            return "ReadOBJ FlipYZ=false FileName=\"" + path + "\"";
+        }
+
+        private static bool In(Point3d p, double x, double y, double z) => p.X >= 0 && p.X <= x && p.Y >= 0 && p.Y <= y && p.Z >= 0 && p.Z <= z;
+
+        private static double MinDistance(Point3d[] p) => p.SelectMany((a, i) => p.Skip(i + 1).Select(b => a.DistanceTo(b))).Min();
+
+        [Fact]
+        public void BoxGetsRandomPointsInsideIt()
+        {
+            var d = Host.Run("b = PopBox B=[polyline({0,0,0},{10,5,2}), polyline({0,0,0},{1,1,1})] N=[50, 3]");
+            var p = Get<Point3d>(d, "b");
+            Assert.Equal(53, p.Length);
+            Assert.All(p.Take(50), q => Assert.True(In(q, 10, 5, 2)));
+            Assert.All(p.Skip(50), q => Assert.True(In(q, 1, 1, 1)));
+        }
+
+        [Fact]
+        public void BoxGetsCubicCentredOrangeAndHexagonalGrids()
+        {
+            var d = Host.Run("u = PopBoxU B=polyline({0,0,0},{2,2,2}) S=1 T=[0, 1, 2, 3]", "l = PopBoxU B=polyline({0,0,0},{10,10,10}) L=100");
+            var u = d.Components["u"].Params.Output[0].VolatileData;
+            Assert.Equal(new[] { 27, 35, 22, 20 }, u.Paths.Select(path => u[path].Count).ToArray());
+            Assert.Equal(new Point3d(0.5, 0.5, 0.5), (Point3d)u[u.Paths[1]][9].ScriptVariable());
+            Assert.Equal(Math.Sqrt(0.5), ((Point3d)u[u.Paths[2]][9].ScriptVariable()).Z, 9);
+            Assert.Equal(1, MinDistance(u[u.Paths[3]].Select(g => (Point3d)g.ScriptVariable()).ToArray()), 9);
+            Assert.Equal(64, Get<Point3d>(d, "l").Length);
+        }
+
+        [Fact]
+        public void MeshGetsRandomPointsOnItsFaces()
+        {
+            var d = Host.Run("m = " + Obj("cube", Cube), "p = FastPopRnd M=m.0 N=[10, 100]");
+            var p = Get<Point3d>(d, "p");
+            Assert.InRange(p.Length, 100, 120);
+            Assert.All(p, q => Assert.True(In(q, 4, 4, 4) && new[] { q.X, q.Y, q.Z }.Any(c => c == 0 || c == 4)));
+        }
+
+        [Fact]
+        public void ClosedMeshGetsPointsInsideApartByTheRadius()
+        {
+            var d = Host.Run("m = " + Obj("cube", Cube), "r = " + Obj("square", "v 0 0 0\nv 2 0 0\nv 2 1 0\nv 0 1 0\nf 1 2 3 4\n"),
+                "v = PointVolume G=m.0 R=1", "o = PointVolume G=r.0");
+            var p = Get<Point3d>(d, "v");
+            Assert.InRange(p.Length, 20, 100);
+            Assert.True(MinDistance(p) >= 1);
+            Assert.All(p, q => Assert.True(In(q, 4, 4, 4)));
+            Assert.Contains("Mesh is not closed", d.Messages("o", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void FieldSetsTheRadiusBetweenPointsOnAndInAMesh()
+        {
+            var d = Host.Run("m = " + Obj("cube", Cube), "r = " + Obj("square", "v 0 0 0\nv 2 0 0\nv 2 1 0\nv 0 1 0\nf 1 2 3 4\n"),
+                "s = PointField G=m.0 SF=\"x/4\" Rint=\"0.3 To 1\"", "v = PointField G=m.0 SF=1 Rint=\"0.5 To 0.5\" onSrf=false",
+                "o = PointField G=r.0 SF=1 Rint=\"0.2 To 0.2\" onSrf=false");
+            var p = Get<Point3d>(d, "s");
+            var radius = Get<double>(d, "s", 2);
+            Assert.All(p.Select((q, i) => (q, i)), t => Assert.Equal(0.3 + 0.7 * t.q.X / 4, radius[t.i], 9));
+            Assert.All(p.Select((q, i) => (q, i)), t => Assert.All(p.Skip(t.i + 1), b => Assert.True(t.q.DistanceTo(b) >= radius[t.i] - 1e-9)));
+            Assert.Equal(new Vector3d(0, 0, 1), Get<Vector3d>(d, "s", 1)[Array.FindIndex(p, q => q.Z == 4 && q.X > 0 && q.X < 4 && q.Y > 0 && q.Y < 4)]);
+            Assert.True(MinDistance(Get<Point3d>(d, "v")) >= 0.5);
+            Assert.All(Get<Point3d>(d, "o"), q => Assert.True(In(q, 2, 1, 0)));
+            Assert.Contains("Mesh is not closed", d.Messages("o", GH_RuntimeMessageLevel.Warning));
+        }
+    }
+}
