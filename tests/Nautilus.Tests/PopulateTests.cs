@@ -86,5 +86,24 @@ namespace Nautilus.Tests
             Assert.All(Get<Point3d>(d, "o"), q => Assert.True(In(q, 2, 1, 0)));
             Assert.Contains("Mesh is not closed", d.Messages("o", GH_RuntimeMessageLevel.Warning));
         }
+
+        [Fact]
+        public void BranchesArePackedOnGridCells()
+        {
+            var d = Host.Run("t = CreateTree Objects=[polyline({0,0,0},{2,0,0},{2,1,0}), polyline({5,5,0},{6,8,0}), {1,1,1}, polyline({0,0,0},{4,0,0})] Indexes=[0, 1, 1, 2]",
+                "g = PackOnGrid2Component G=t.0 O=0.5", "c = PackOnGridComponentObsolete G=t.0 C=false R=3",
+                "s = SizedGridPack G=t.0 GridSize=4 O=0.5 Sort=false", "u = GridUnitPack G=t.0");
+            // Cells 6 x 8 (largest box 5 x 7 and the offset), 2 columns: box centres go to cell centres.
+            Assert.Equal(new[] { "2", "2" }, new[] { d.Items("g", 3)[0], d.Items("g", 4)[0] });
+            Assert.Equal(new[] { new Vector3d(2, 3.5, 0), new Vector3d(5.5, -0.5, 0), new Vector3d(1, 12, 0) },
+                Get<Transform>(d, "g", 2).Select(x => new Vector3d(x.M03, x.M13, x.M23)));
+            Assert.Equal(new Point3d(5, 0, 1), Get<object>(d, "c")[2]);
+            // Cells 4 x 4, each branch scaled to 3 (4 less the offsets) at most.
+            var s = Get<Transform>(d, "s", 2);
+            Assert.Equal(new[] { 1.5, 3.0 / 7, 0.75 }, s.Select(x => x.M00));
+            Assert.Equal(new Point3d(2, 2, 0), s[0] * new Point3d(1, 0.5, 0));
+            // Sorted by height, the first branch goes to the second cell, scaled to 1.
+            Assert.Equal(new Point3d(2, 0.75, 0), ((Curve)Get<object>(d, "u")[0]).PointAtEnd);
+        }
     }
 }

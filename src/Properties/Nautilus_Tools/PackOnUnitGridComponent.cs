@@ -1,5 +1,7 @@
 using System;
 using Grasshopper.Kernel;
+using Grasshopper;
+using Grasshopper.Kernel.Types;
 using ELDEREX;
 using Grasshopper.Kernel.Data;
 using Rhino.Geometry;
