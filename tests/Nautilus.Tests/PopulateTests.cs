@@ -105,5 +105,22 @@ namespace Nautilus.Tests
             // Sorted by height, the first branch goes to the second cell, scaled to 1.
             Assert.Equal(new Point3d(2, 0.75, 0), ((Curve)Get<object>(d, "u")[0]).PointAtEnd);
         }
+
+        [Fact]
+        public void RectanglesArePackedWithoutOverlapWithinTheBin()
+        {
+            var objects = "Objects=[polyline({0,0,0},{2,1,0}), polyline({5,5,0},{6,8,0}), polyline({0,0,0},{1,1,0}), polyline({1,1,0},{3,2,0})] Pixels=10";
+            var d = Host.Run("r = RectPackComponent1 " + objects, "w = RectPackComponent1 " + objects + " Width=2 1=1", "x = RectPackComponent1 " + objects + " Width=1.5");
+            foreach (var (name, width, height) in new[] { ("r", 3.0, 3.0), ("w", 2.0, 6.0) })
+            {
+                var r = Get<Rectangle3d>(d, name);
+                Assert.Equal(new[] { 2.0, 1, 1, 2 }, r.Select(q => q.Width));
+                Assert.Equal(r[1].Corner(0), Get<Transform>(d, name, 1)[1] * new Point3d(5, 5, 0));
+                var b = r.Select(q => q.BoundingBox).ToArray();
+                Assert.All(b, q => Assert.True(q.Min.X >= 0 && q.Min.Y >= 0 && q.Max.X <= width + 1e-9 && q.Max.Y <= height + 1e-9));
+                Assert.All(b.SelectMany((p, i) => b.Skip(i + 1).Select(q => (p, q))), t => Assert.False(Math.Min(t.p.Max.X, t.q.Max.X) - Math.Max(t.p.Min.X, t.q.Min.X) > 1e-9 && Math.Min(t.p.Max.Y, t.q.Max.Y) - Math.Max(t.p.Min.Y, t.q.Min.Y) > 1e-9));
+            }
+            Assert.Contains("larger than the maximum bounds", d.Messages("x", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
