@@ -122,5 +122,20 @@ namespace Nautilus.Tests
             }
             Assert.Contains("larger than the maximum bounds", d.Messages("x", GH_RuntimeMessageLevel.Error));
         }
+
+        [Fact]
+        public void RegionsGetPointsApartByTheRadiusAwayFromBordersAndHoles()
+        {
+            var d = Host.Run("p = PoissonDiskComponent R=1 C=[polyline({0,0,0},{10,0,0},{10,10,0},{0,10,0},{0,0,0}), polyline({4,4,0},{6,4,0},{6,6,0},{4,6,0},{4,4,0}), polyline({20,0,0},{24,0,0},{24,4,0},{20,0,0})]",
+                "b = PoissonDiskComponent R=1 B=true C=polyline({0,0,0},{4,0,0},{4,4,0},{0,4,0},{0,0,0})");
+            var tree = d.Components["p"].Params.Output[3].VolatileData;
+            Assert.Equal(2, tree.PathCount);
+            var square = tree[tree.Paths[0]].Select(g => (Point3d)g.ScriptVariable()).ToArray();
+            Assert.InRange(square.Length, 30, 80);
+            Assert.True(MinDistance(square) >= 1);
+            Assert.All(square, q => Assert.True(q.X >= 0.5 && q.X <= 9.5 && q.Y >= 0.5 && q.Y <= 9.5 && (q.X < 3.5 || q.X > 6.5 || q.Y < 3.5 || q.Y > 6.5)));
+            Assert.All(tree[tree.Paths[1]], g => Assert.True(((Point3d)g.ScriptVariable()).X > 20));
+            Assert.Contains(Get<Point3d>(d, "b", 3), q => q.X < 0.5 || q.Y < 0.5 || q.X > 3.5 || q.Y > 3.5);
+        }
     }
 }
