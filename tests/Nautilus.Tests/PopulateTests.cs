@@ -137,5 +137,20 @@ namespace Nautilus.Tests
             Assert.All(tree[tree.Paths[1]], g => Assert.True(((Point3d)g.ScriptVariable()).X > 20));
             Assert.Contains(Get<Point3d>(d, "b", 3), q => q.X < 0.5 || q.Y < 0.5 || q.X > 3.5 || q.Y > 3.5);
         }
+
+        [Fact]
+        public void HexagonalGridCoversTheMeshSeenAlongTheVector()
+        {
+            var d = Host.Run("r = " + Obj("rectangle", "v 0 0 0\nv 2 0 0\nv 2 1 0\nv 0 1 0\nf 1 2 3 4\n"), "m = " + Obj("cube", Cube),
+                "h = HexGrid G=r.0 S=0.25", "c = HexGrid G=m.0 V={1,0,0} R=0 J=0.5", "e = HexGrid G=\"x\"");
+            var h = Get<Point3d>(d, "h");
+            Assert.Equal(13, h.Length);
+            Assert.Equal(0.5, MinDistance(h), 9);
+            Assert.All(h, q => Assert.True(In(q, 2, 1, 0)));
+            Assert.Equal(new Point3d(1, 0.5, 0), h[6]);
+            Assert.Equal(0.25, Get<Circle>(d, "h", 1)[0].Radius);
+            Assert.All(Get<Point3d>(d, "c"), q => Assert.True(q.X == 0 && In(q, 0, 4, 4)));
+            Assert.Contains("could not be converted to a mesh", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
