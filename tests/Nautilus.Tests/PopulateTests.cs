@@ -152,5 +152,26 @@ namespace Nautilus.Tests
             Assert.All(Get<Point3d>(d, "c"), q => Assert.True(q.X == 0 && In(q, 0, 4, 4)));
             Assert.Contains("could not be converted to a mesh", d.Messages("e", GH_RuntimeMessageLevel.Error));
         }
+
+        [Fact]
+        public void CurvatureOfAParaboloidAtItsTop()
+        {
+            // z = (x² + 2y²) / 2 on a 9 x 9 grid from -1 to 1, normals up: it bends towards them, k1 = -1, k2 = -2.
+            var grid = Enumerable.Range(0, 81).Select(k => (X: -1 + 0.25 * (k % 9), Y: -1 + 0.25 * (k / 9)));
+            var obj = string.Concat(grid.Select(q => FormattableString.Invariant($"v {q.X} {q.Y} {(q.X * q.X + 2 * q.Y * q.Y) / 2}\n")))
+                + string.Concat(Enumerable.Range(0, 64).Select(k => k / 8 * 9 + k % 8 + 1).Select(a => $"f {a} {a + 1} {a + 10} {a + 9}\n"));
+            var d = Host.Run("m = " + Obj("paraboloid", obj), "c = CurvatureEdge M=m.0 Radius=0.6", "n = CurvatureEdge M=m.0 UseRadius=false NPoints=8");
+            foreach (var name in new[] { "c", "n" })
+            {
+                Assert.Equal(-1.5, Get<double>(d, name, 1)[40], 6);
+                Assert.Equal(2, Get<double>(d, name, 2)[40], 6);
+                Assert.Equal(-1, Get<double>(d, name, 3)[40], 6);
+                Assert.Equal(-2, Get<double>(d, name, 4)[40], 6);
+                Assert.Equal(1, Math.Abs(Get<Vector3d>(d, name, 5)[40].X), 6);
+                Assert.Equal(1, Math.Abs(Get<Vector3d>(d, name, 6)[40].Y), 6);
+            }
+            Assert.Equal(new[] { "7", "8" }, new[] { d.Items("c")[40], d.Items("n")[40] });
+            Assert.Contains("Radius is surely too large", d.Messages("c", GH_RuntimeMessageLevel.Warning));
+        }
     }
 }
