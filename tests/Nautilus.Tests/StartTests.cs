@@ -16,8 +16,9 @@ namespace Nautilus.Tests
             Assert.Equal(GH_LoadingInstruction.Proceed, Host.Plugin.Loading);
             Assert.Equal('N', Grasshopper.Instances.ComponentServer.CategorySymbols["Nautilus"]);
             Assert.Contains("Topology | Index to Is True (IndexToTrue)", output.ToString());
-            // Vector Field Length and Component Names in File give no icon in their own code.
-            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !line.Contains("FileExtractPluginAndComponentNamesComponent1") && !line.Contains("ScalarFiedlFromVectorFieldLengthComponent1"));
+            // Vector Field Length, Component Names in File, Points in 2D Region and Mesh Curvature Radius give no icon in their own code.
+            var iconless = new[] { "FileExtractPluginAndComponentNamesComponent1", "ScalarFiedlFromVectorFieldLengthComponent1", "PoissonDiskComponent", "MeshCurvatureComponent" };
+            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !iconless.Any(line.Contains));
         }
 
         [Fact]
