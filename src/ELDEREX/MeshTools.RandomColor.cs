@@ -6,7 +6,6 @@ using Rhino.Geometry;
 
 namespace ELDEREX
 {
-    // Copied from the image helper's MeshTools.RandomColor.cs (same member), needed here before it is merged.
     public static partial class MeshTools
     {
         // One random named colour (no system or transparent colour) for all the vertices of each mesh.
@@ -18,11 +17,17 @@ namespace ELDEREX
             return meshes.Select(m =>
             {
                 var color = names[random.Next(names.Count)];
-                var colored = m.DuplicateMesh();
-                colored.VertexColors.Clear();
-                colored.VertexColors.AppendColors(Enumerable.Repeat(color, m.Vertices.Count).ToArray());
-                return colored;
+                return WithVertexColors(m, Enumerable.Repeat(color, m.Vertices.Count));
             }).ToList();
+        }
+
+        // A copy of the mesh with one colour per vertex.
+        private static Mesh WithVertexColors(Mesh mesh, IEnumerable<Color> colors)
+        {
+            var colored = mesh.DuplicateMesh();
+            colored.VertexColors.Clear();
+            colored.VertexColors.AppendColors(colors.ToArray());
+            return colored;
         }
     }
 }

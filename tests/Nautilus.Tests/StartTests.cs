@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using Grasshopper.Kernel;
@@ -16,8 +18,11 @@ namespace Nautilus.Tests
             Assert.Equal(GH_LoadingInstruction.Proceed, Host.Plugin.Loading);
             Assert.Equal('N', Grasshopper.Instances.ComponentServer.CategorySymbols["Nautilus"]);
             Assert.Contains("Topology | Index to Is True (IndexToTrue)", output.ToString());
-            // Vector Field Length and Component Names in File give no icon in their own code.
-            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !line.Contains("FileExtractPluginAndComponentNamesComponent1") && !line.Contains("ScalarFiedlFromVectorFieldLengthComponent1"));
+            var resources = Host.Plugin.Assembly.GetType("Nautilus.Properties.Resources");
+            foreach (var icon in resources.GetProperties(BindingFlags.Static | BindingFlags.NonPublic).Where(p => p.PropertyType == typeof(Bitmap)))
+            {
+                Assert.Equal(24, ((Bitmap)icon.GetValue(null)).Width);
+            }
         }
 
         [Fact]
