@@ -5,7 +5,6 @@ using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 using ELDEREX;
-using Nautilus.Userobject;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
