@@ -7,7 +7,7 @@ namespace ELDEREX
 {
     public static partial class GrasshopperTools
     {
-        // The same tree with the meshes themselves (null for empty items).
+        // The meshes of a tree, branch by branch, empty items left out.
         public static DataTree<Mesh> GH_Structure_Mesh_to_DataTree(GH_Structure<GH_Mesh> structure)
         {
             var tree = new DataTree<Mesh>();
@@ -16,7 +16,7 @@ namespace ELDEREX
                 var branch = tree.EnsurePath(path);
                 foreach (var mesh in structure[path])
                 {
-                    branch.Add(mesh?.Value);
+                    if (mesh?.Value != null) branch.Add(mesh.Value);
                 }
             }
             return tree;
