@@ -27,7 +27,8 @@ namespace ELDEREX
         // dY the height of a wave), each print width apart (square to the wave at its steepest), run in pairs into
         // closed loops along the region's border; 3: a spiral of offsets. With border curves (and extraBorders more)
         // the region is first run round. The closed loops are joined by parallel bridges of bridgeWidth when at most
-        // searchDistance apart, into one closed polyline when all could be joined. Corners cut by smoothFactor if smooth.
+        // searchDistance apart (plus half a wave's height, by which waves keep off the border), into one closed polyline
+        // when all could be joined. Corners cut by smoothFactor if smooth.
         public static void ContinuousFill(List<Curve> curves, List<Curve> directionCurves, double tolerance, double angleTolerance, double printWidth, double bridgeWidth, double searchDistance,
             double smoothFactor, bool smooth, double dX, double dY, int pattern, bool useBorders, bool parallel, int extraBorders, int seamIndex,
             out DataTree<Polyline> polylines, out DataTree<Plane> planes, out DataTree<Polyline> closedPatterns, out DataTree<Polyline> openedPatterns, out DataTree<Polyline> bridges, out DataTree<Polyline> singleLines)
@@ -90,7 +91,7 @@ namespace ELDEREX
             loops.AddRange(PairPieces(pieces, area, single));
             loops = loops.Select(l => Smooth(l, smoothFactor)).ToList();
             var bridges = new List<Polyline>();
-            var joined = JoinLoops(loops, bridgeWidth, searchDistance, bridges);
+            var joined = JoinLoops(loops, bridgeWidth, searchDistance + (pattern == 1 || pattern == 2 ? 0.5 * Math.Abs(dY) : 0.0), bridges);
             if (seamIndex > 0)
             {
                 joined = joined.Select(l => Reseat(l, seamIndex)).ToList();
