@@ -32,9 +32,9 @@ namespace ELDEREX
             return result;
         }
 
-        // Unifies the faces' orientation, then flips the whole mesh when its face normals disagree (area-weighted,
-        // over the faces within maxDistance of the guide) with the guide's normals at the closest points.
-        public static void OrientMesh(GeometryBase guide, ref Mesh mesh, double maxDistance)
+        // Unifies the faces' orientation, then flips the whole mesh when its face normals disagree with the guide's
+        // normals at the closest points (weighted by face area, and by 1 / (1 + d / distance) so near faces count more).
+        public static void OrientMesh(GeometryBase guide, ref Mesh mesh, double distance)
         {
             var guideMesh = guide as Mesh;
             if (guideMesh == null)
@@ -52,9 +52,8 @@ namespace ELDEREX
             for (var i = 0; i < mesh.Faces.Count; i++)
             {
                 var center = mesh.Faces.GetFaceCenter(i);
-                if (guideMesh.ClosestPoint(center, out _, out var normal, maxDistance) < 0) continue;
-                var plane = MeshFacePlane(mesh, i);
-                agreement += plane.ZAxis * normal * FaceArea(mesh, i);
+                if (guideMesh.ClosestPoint(center, out var point, out var normal, 0) < 0) continue;
+                agreement += MeshFacePlane(mesh, i).ZAxis * normal * FaceArea(mesh, i) / (1 + point.DistanceTo(center) / Math.Max(distance, 1e-12));
             }
             if (agreement < 0)
             {

@@ -204,10 +204,10 @@ namespace ELDEREX
         // Each triangle in four; the midpoints, shared by the two triangles of an edge, go onto the unit sphere.
         private static List<int[]> SplitOnSphere(List<Vector3d> points, List<int[]> faces)
         {
-            var middles = new Dictionary<long, int>();
+            var middles = new Dictionary<(int, int), int>();
             int Middle(int a, int b)
             {
-                var key = a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+                var key = a < b ? (a, b) : (b, a);
                 if (!middles.TryGetValue(key, out var index))
                 {
                     var m = points[a] + points[b];

@@ -58,7 +58,7 @@ namespace ELDEREX
                 while (parent[x] != x) x = parent[x] = parent[parent[x]];
                 return x;
             }
-            var owner = new Dictionary<long, int>();
+            var owner = new Dictionary<(int, int), int>();
             for (var f = 0; f < mesh.Faces.Count; f++)
             {
                 foreach (var key in EdgeKeys(mesh.Faces[f]))
@@ -81,7 +81,7 @@ namespace ELDEREX
         // Same parts found by flood fill: from each face not yet reached, spread over the welded edges.
         public static List<Mesh> DisjoinMeshAlongEdgesGrok(Mesh mesh, out int[] materials)
         {
-            var byEdge = new Dictionary<long, List<int>>();
+            var byEdge = new Dictionary<(int, int), List<int>>();
             for (var f = 0; f < mesh.Faces.Count; f++)
             {
                 foreach (var key in EdgeKeys(mesh.Faces[f]))
@@ -194,13 +194,13 @@ namespace ELDEREX
             return Enumerable.Range(0, count).Select(p => ExtractFaces(mesh, Enumerable.Range(0, materials.Length).Where(f => materials[f] == p))).ToList();
         }
 
-        private static IEnumerable<long> EdgeKeys(MeshFace f)
+        private static IEnumerable<(int, int)> EdgeKeys(MeshFace f)
         {
             var n = f.IsQuad ? 4 : 3;
             for (var k = 0; k < n; k++)
             {
                 int a = f[k], b = f[(k + 1) % n];
-                yield return a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+                yield return a < b ? (a, b) : (b, a);
             }
         }
 
