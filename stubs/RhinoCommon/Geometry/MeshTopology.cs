@@ -15,7 +15,8 @@ namespace Rhino.Geometry.Collections
         internal readonly Dictionary<long, int> EdgeLookup = new Dictionary<long, int>();
         internal int[][] FaceEdges;
 
-        internal static long Key(int a, int b) => a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+        // Unique for vertex indices below 2^31, and spread over both halves so that Mono's long hash does not collide.
+        internal static long Key(int a, int b) => a < b ? a * 2654435761L + b : b * 2654435761L + a;
 
         internal MeshTopologyData(Mesh mesh)
         {
