@@ -113,20 +113,21 @@ namespace NautilusHost
 
         private void Wire(IGH_Param input, object value)
         {
-            Param_GenericObject literal = null;
-            foreach (var item in value is List<object> list ? list : new List<object> { value })
+            // Outputs (alone or in a list) become sources; the literals, even none ([]), go to one literal parameter.
+            var items = value is List<object> list ? list : new List<object> { value };
+            foreach (var output in items.OfType<IGH_Param>())
             {
-                if (item is IGH_Param output)
-                {
-                    input.AddSource(output);
-                    continue;
-                }
-                if (literal == null)
-                {
-                    literal = new Param_GenericObject { Name = "Literal", NickName = "Literal" };
-                    Document.AddObject(literal, false);
-                    input.AddSource(literal);
-                }
+                input.AddSource(output);
+            }
+            if (items.Count > 0 && items.All(i => i is IGH_Param))
+            {
+                return;
+            }
+            var literal = new Param_GenericObject { Name = "Literal", NickName = "Literal" };
+            Document.AddObject(literal, false);
+            input.AddSource(literal);
+            foreach (var item in items.Where(i => !(i is IGH_Param)))
+            {
                 literal.AddVolatileData(new GH_Path(0), item);
             }
         }

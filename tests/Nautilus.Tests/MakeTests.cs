@@ -103,6 +103,34 @@ namespace Nautilus.Tests
         }
 
         [Fact]
+        public void ConnectorClickEndsInBarbs()
+        {
+            var d = Host.Run("c = Click SheetDistance=10 GripAngleDeg=20 GripLateralMovement=0.5 GripHeight=1 GripDepth=4");
+            // Past the sheet (0.5 beyond its middle), barbs 1 high whose outer faces lean 20 degrees over 0.5.
+            var top = 0.5 + 1 + 0.5 / Math.Tan(Math.PI / 9);
+            var box = Values<Brep>(d, "c", 2).Single().GetBoundingBox(true);
+            Assert.Equal(-top, box.Min.Z, 5);
+            Assert.Equal(10 + top, box.Max.Z, 5);
+            Assert.Equal(6, box.Diagonal.X, 5);
+            // Split tenons: the slit (0.5 each side of the axis) goes 4 down from the top; the barbs stick out 0.5 past
+            // the slot (3) on a face rising 5 degrees from the sheet.
+            Values<Curve>(d, "c", 1).Single().TryGetPolyline(out var pl);
+            Assert.Contains(pl, p => p.DistanceTo(new Point3d(0.5, 10 + top - 4, 0)) < 1e-9);
+            Assert.Contains(pl, p => p.DistanceTo(new Point3d(2, 10.5 + 0.5 * Math.Tan(Math.PI / 36), 0)) < 1e-9);
+        }
+
+        [Fact]
+        public void ConnectorClickAndBasicSlidesInOneSheetAndClicksInTheOther()
+        {
+            var d = Host.Run("c = ConnectorClic SheetDistance=10", "k = Click SheetDistance=10");
+            var box = Values<Brep>(d, "c", 2).Single().GetBoundingBox(true);
+            Assert.Equal(-0.5, box.Min.Z, 5);
+            Assert.Equal(Values<Brep>(d, "k", 2).Single().GetBoundingBox(true).Max.Z, box.Max.Z, 5);
+            Assert.Equal(Values<Curve>(d, "k", 1).Single().GetLength(), Values<Curve>(d, "c", 4).Single().GetLength(), 9);
+            Assert.Equal(8.4, Values<Curve>(d, "c", 3).Single().GetLength(), 9);
+        }
+
+        [Fact]
         public void ConnectorOrientsAndPopulationsAreObjects()
         {
             var d = Host.Run("o = OrientOnCurve Adeg=45", "v = Orient V={0,2,0}", "r = ConnectorRadius D=15", "a = ConnectorAround D=20 Min=2 Max=5");

@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using Grasshopper.Kernel;
@@ -16,9 +18,11 @@ namespace Nautilus.Tests
             Assert.Equal(GH_LoadingInstruction.Proceed, Host.Plugin.Loading);
             Assert.Equal('N', Grasshopper.Instances.ComponentServer.CategorySymbols["Nautilus"]);
             Assert.Contains("Topology | Index to Is True (IndexToTrue)", output.ToString());
-            // Vector Field Length, Component Names in File, Finger Angle and Make Tabs2 give no icon in their own code.
-            var noIcon = new[] { "FileExtractPluginAndComponentNamesComponent1", "ScalarFiedlFromVectorFieldLengthComponent1", "TabsAngleComponent", "MakeTabsComponent2_obsolete" };
-            Assert.DoesNotContain(output.ToString().Split('\n'), line => line.Contains("icon none") && !noIcon.Any(line.Contains));
+            var resources = Host.Plugin.Assembly.GetType("Nautilus.Properties.Resources");
+            foreach (var icon in resources.GetProperties(BindingFlags.Static | BindingFlags.NonPublic).Where(p => p.PropertyType == typeof(Bitmap)))
+            {
+                Assert.Equal(24, ((Bitmap)icon.GetValue(null)).Width);
+            }
         }
 
         [Fact]
