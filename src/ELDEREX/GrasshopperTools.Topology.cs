@@ -6,6 +6,8 @@ namespace ELDEREX
 {
     public static partial class GrasshopperTools
     {
+        public static DataTree<int> GH_Structure_Int_to_DataTree(GH_Structure<GH_Integer> structure) => GH_Structure_Int_to_DataTree(structure, false);
+
         // Integers of a Grasshopper structure, branch by branch on the same paths, or all in {0} when flatten.
         public static DataTree<int> GH_Structure_Int_to_DataTree(GH_Structure<GH_Integer> structure, bool flatten)
         {
