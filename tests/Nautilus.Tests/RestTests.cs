@@ -156,5 +156,22 @@ namespace Nautilus.Tests
             Assert.Empty(definition.Items("c", 3));
             Assert.Contains("partial results", definition.Messages("c", GH_RuntimeMessageLevel.Error));
         }
+
+        [Fact]
+        public void GilbertRaysStopOnEarlierTraces()
+        {
+            var definition = Host.Run("m = " + Grid("flat8.obj", 8, x => 0, out _, out _),
+                "f = GTFM Mesh=m.0 Points=[{2,4,0},{6,4,0}] V=[{1,0,0},{-1,0,0}] nRot=[3] D=5",
+                "s = GTSM Mesh=m.0 Points=[{2,4,0},{6,4,0}] nRot=4 D=5",
+                "g = GT3D Curves=[polyline({0,0,0},{1,0,0}), polyline({3,-2,0},{3,2,0})] V=[1, 0.5] R=2");
+            // Fans of 3 at -90, 0 and 90 degrees: the two middle rays meet head on at x = 4, the others reach the border.
+            Assert.Equal(new[] { 4.0, 2, 4, 4, 2, 4 }, Values<Curve>(definition, "f").Select(c => Math.Round(c.GetLength(), 9)));
+            var stars = Values<Curve>(definition, "s");
+            Assert.Equal(8, stars.Length);
+            Assert.All(stars, c => Assert.True(c.GetLength() < 5 - 1e-6, c.ToString()));
+            // Extensions of 2 x 5 at both ends: the horizontal one stops on the vertical curve, which runs free.
+            Assert.Equal(new[] { 13.0, 24 }, Values<Curve>(definition, "g").Select(c => Math.Round(c.GetLength(), 9)));
+            Assert.Contains("partial results", definition.Messages("s", GH_RuntimeMessageLevel.Error));
+        }
     }
 }

@@ -122,7 +122,7 @@ namespace Nautilus
             DA.GetData(8, ref tol);
 
             List<List<Rhino.Geometry.Curve>> lstResult = GilbertTessellation.GilbertTessellationGeodesicOnMeshFan(mesh, lst_points, lst_Dirs, lst_minAngles, lst_maxAngles, lst_nRotations, maxL, iseed, tol);
-            DA.SetDataList(0, lstResult);
+            DA.SetDataList(0, System.Linq.Enumerable.SelectMany(lstResult, l => l));
         }
 
         protected override System.Drawing.Bitmap Icon
