@@ -160,7 +160,7 @@ namespace Nautilus.Tests
             var grid = Enumerable.Range(0, 81).Select(k => (X: -1 + 0.25 * (k % 9), Y: -1 + 0.25 * (k / 9)));
             var obj = string.Concat(grid.Select(q => FormattableString.Invariant($"v {q.X} {q.Y} {(q.X * q.X + 2 * q.Y * q.Y) / 2}\n")))
                 + string.Concat(Enumerable.Range(0, 64).Select(k => k / 8 * 9 + k % 8 + 1).Select(a => $"f {a} {a + 1} {a + 10} {a + 9}\n"));
-            var d = Host.Run("m = " + Obj("paraboloid", obj), "c = CurvatureEdge M=m.0 Radius=0.6", "n = CurvatureEdge M=m.0 UseRadius=false NPoints=8");
+            var d = Host.Run("m = " + Obj("paraboloid", obj), "c = MeshCurvatureComponent M=m.0 Radius=0.6", "n = MeshCurvatureComponent M=m.0 UseRadius=false NPoints=8");
             foreach (var name in new[] { "c", "n" })
             {
                 Assert.Equal(-1.5, Get<double>(d, name, 1)[40], 6);

@@ -173,5 +173,33 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { 13.0, 24 }, Values<Curve>(definition, "g").Select(c => Math.Round(c.GetLength(), 9)));
             Assert.Contains("partial results", definition.Messages("s", GH_RuntimeMessageLevel.Error));
         }
+
+        [Fact]
+        public void ScreensFrameACubeAndXRaysMeasureIt()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "nautilus-rest-cube.obj");
+            File.WriteAllText(file, "v 0 0 0\nv 2 0 0\nv 2 2 0\nv 0 2 0\nv 0 0 2\nv 2 0 2\nv 2 2 2\nv 0 2 2\nf 1 4 3 2\nf 5 6 7 8\nf 1 2 6 5\nf 2 3 7 6\nf 3 4 8 7\nf 4 1 5 8\n");
+            var definition = Host.Run("m = ReadOBJ FileName=\"" + file + "\" FlipYZ=false",
+                "s = ScreenFromObjectsComponent Objects=m.0 V={0,0,0} W=5 H=3",
+                "a = ScreenFromObjectsAnglesComponent Objects=m.0 xyDeg=90 zDeg=0 W=4 H=4 All=false",
+                "x = XrayComponent Objects=m.0 Mscr=s.0 M=1", "t = XrayComponent Objects=m.0 Mscr=s.0 M=0",
+                "c = XRayAroundComponent Objects=m.0 Mscr=s.1 M=3 Th=0.5", "f = XRayAroundComponent Objects=m.0 Mscr=s.1 M=2");
+            // View along x (the zero vector's stand-in): pixels 1 apart to hold the 2 x 2 side in 5 x 3, y from 3 to -1.
+            var front = Values<Mesh>(definition, "s")[0];
+            Assert.Equal(new Point3d(0, 3, 0), (Point3d)front.Vertices[0]);
+            Assert.Equal(new Point3d(0, -1, 2), (Point3d)front.Vertices[14]);
+            Assert.Equal(2, ((Point3d)Values<Mesh>(definition, "s", 1)[0].Vertices[0]).X);
+            // Along y, filled: 4 x 4 pixels 2/3 apart on the cube's side.
+            var side = Values<Mesh>(definition, "a")[0];
+            Assert.True(((Point3d)side.Vertices[0]).DistanceTo(Point3d.Origin) < 1e-9 && ((Point3d)side.Vertices[15]).DistanceTo(new Point3d(2, 0, 2)) < 1e-6);
+            // Thickness 2 through the cube, 0 beside it (licence level 0: the first 8 of 15 pixels); 2 hits x 0.5.
+            var expected = new[] { 0.0, 2, 2, 2, 0, 0, 2, 2 };
+            Assert.Equal(expected, Values<double>(definition, "x", 1).Select(v => Math.Round(v, 9)));
+            Assert.Equal(expected, Values<double>(definition, "t", 1).Select(v => Math.Round(v, 9)));
+            Assert.Equal(expected, Values<double>(definition, "f", 1).Select(v => Math.Round(v, 9)));
+            Assert.Equal(expected.Select(e => e / 2), Values<double>(definition, "c", 1).Select(v => Math.Round(v, 9)));
+            Assert.Equal(15, Values<Mesh>(definition, "x")[0].VertexColors.Count);
+            Assert.Contains("partial results", definition.Messages("x", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
