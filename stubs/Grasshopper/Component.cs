@@ -42,6 +42,8 @@ namespace Grasshopper.Kernel
         bool SetDataTree(int paramIndex, IGH_DataTree tree);
 
         bool SetDataTree(int paramIndex, IGH_Structure tree);
+
+        bool SetDataTree(string paramName, IGH_DataTree tree);
     }
 
     public abstract class GH_Component : GH_ActiveObject, IGH_Component
@@ -353,6 +355,8 @@ namespace Grasshopper.Kernel
         public bool SetDataList(string paramName, IEnumerable data) => SetDataList(OutputIndex(paramName), data);
 
         public bool SetDataTree(int paramIndex, IGH_DataTree tree) => tree != null && Write(paramIndex, tree.Paths.SelectMany(p => tree.BranchObjects(p).Select(d => (p, d))), false);
+
+        public bool SetDataTree(string paramName, IGH_DataTree tree) => SetDataTree(OutputIndex(paramName), tree);
 
         public bool SetDataTree(int paramIndex, IGH_Structure tree) => tree != null && Write(paramIndex, tree.Paths.SelectMany(p => tree.BranchObjects(p).Select(d => (p, d))), false);
 
