@@ -11,12 +11,46 @@ namespace ELDEREX
         private readonly Mesh mesh;
         private readonly List<int> materials;
 
-        // materials: one index a face (faces past the list take the last one). fixedBorder, tolerance and the last
-        // integer set the subdivision of the parts, which is not written here.
+        private readonly bool fixedBorder;
+        private readonly int decimals;
+
+        // materials: one index a face (faces past the list take the last one). fixedBorder: naked vertices stay put
+        // when subdividing; vertices closer than tolerance are welded first (when no face collapses), and decimals is
+        // kept for the meshes made from this one.
         public MeshMultiMaterial(Mesh mesh, List<int> materials, bool fixedBorder, double tolerance, int decimals)
         {
-            this.mesh = mesh;
             this.materials = Enumerable.Range(0, mesh.Faces.Count).Select(f => materials.Count == 0 ? 0 : materials[System.Math.Min(f, materials.Count - 1)]).ToList();
+            var welded = tolerance > 0 ? MeshTools.WeldVerticesWithTolerance_Optimized(mesh, tolerance) : mesh;
+            this.mesh = welded.Faces.Count == mesh.Faces.Count ? welded : mesh;
+            this.fixedBorder = fixedBorder;
+            this.decimals = decimals;
+        }
+
+        // Catmull-Clark steps where the edges between two materials are creases (so each part keeps its outline,
+        // smoothed as a curve) and naked edges too; with fixedBorder the naked vertices do not move. factor blends
+        // between the plain split (0) and full smoothing (1). Each new face keeps its parent's material.
+        public MeshMultiMaterial GetSubdividedMesh(int iterations, double factor = 1)
+        {
+            var current = mesh;
+            var currentMaterials = materials.ToArray();
+            for (var i = 0; i < iterations; i++)
+            {
+                var fixedVertices = fixedBorder ? MeshTools.MeshFixBoundary(current, new List<bool>()).ToArray() : new bool[current.Vertices.Count];
+                var faceMaterials = currentMaterials;
+                var step = MeshTools.CatmullClarkStep(current, fixedVertices, null, faces => faces.Count != 2 || faceMaterials[faces[0]] != faceMaterials[faces[1]], factor);
+                current = step.Mesh;
+                currentMaterials = step.Parent.Select(f => faceMaterials[f]).ToArray();
+            }
+            return new MeshMultiMaterial(current, currentMaterials.ToList(), fixedBorder, 0, decimals);
+        }
+
+        // The whole mesh.
+        public Mesh GetMesh() => mesh.DuplicateMesh();
+
+        // One mesh for each material present, in ascending order of material, its faces with their own vertices.
+        public IEnumerable<Mesh> GetSeparateMeshes()
+        {
+            return materials.Distinct().OrderBy(m => m).Select(material => MeshTools.ExtractFaces(mesh, Enumerable.Range(0, mesh.Faces.Count).Where(f => materials[f] == material)));
         }
 
         // One mesh for each material present, in ascending order of material, its faces with their own vertices, all
