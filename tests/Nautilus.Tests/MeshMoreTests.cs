@@ -46,6 +46,37 @@ namespace Nautilus.Tests
         }
 
         [Fact]
+        public void ImageGivesOneColouredSquareAPixel()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "nautilus-mesh2.png");
+            using (var bitmap = new System.Drawing.Bitmap(3, 2))
+            {
+                bitmap.SetPixel(2, 0, System.Drawing.Color.Red);
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            var d = Host.Run("i = IMGf I=[\"" + path + "\", \"" + path + ".none\"]");
+            var mesh = Meshes(d, "i").Single();
+            Assert.Equal((24, 6), (mesh.Vertices.Count, mesh.Faces.Count));
+            // the red pixel is the top right one: the square around (2, 1)
+            var red = Enumerable.Range(0, 24).Where(v => mesh.VertexColors[v].ToArgb() == System.Drawing.Color.Red.ToArgb()).Select(v => (Point3d)mesh.Vertices[v]);
+            Assert.Equal(new Point3d(2, 1, 0), new Point3d(red.Average(p => p.X), red.Average(p => p.Y), 0));
+            Assert.Contains("does not exist", d.Messages("i", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void TestModelIsReadFromTheTemporaryFolderWithoutDownloading()
+        {
+            // suzanne.obj (item 20) already in the temporary folder; nothing is downloaded when Download is false
+            Obj("suzanne.obj", "v 0 0 0\nv 1 0 0\nv 1 0 1\nv 0 2 0\nf 1 2 3\nf 1 2 4\n");
+            var d = Host.Run("t = TestModels Item=[20, 30] FlipYZ=true Download=false");
+            var mesh = Meshes(d, "t").Single();
+            Assert.Equal(2, mesh.Faces.Count);
+            Assert.Equal(new Point3d(0, 0, 2), (Point3d)mesh.Vertices[3]);
+            Assert.EndsWith("suzanne.obj", d.Items("t", 1)[0]);
+            Assert.Contains("out of range", d.Messages("t", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
         public void FastIsosurfaceEnclosesASphereAndCapsAHalfSpace()
         {
             var sphere = Grid((x, y, z) => Math.Sqrt(x * x + y * y + z * z) - 1.5);
