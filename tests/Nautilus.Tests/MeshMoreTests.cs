@@ -45,6 +45,41 @@ namespace Nautilus.Tests
             return "Box=polyline({-2,-2,-2},{2,2,2}) NX=9 NY=9 NZ=9 Values=[" + string.Join(",", values.Select(v => v.ToString("R", CultureInfo.InvariantCulture))) + "]";
         }
 
+        // An n x n grid of unit quads in XY.
+        private static string Squares(int n)
+        {
+            var v = from j in Enumerable.Range(0, n + 1) from i in Enumerable.Range(0, n + 1) select "v " + i + " " + j + " 0\n";
+            var f = from j in Enumerable.Range(0, n) from i in Enumerable.Range(0, n) let a = j * (n + 1) + i + 1 select "f " + a + " " + (a + 1) + " " + (a + n + 2) + " " + (a + n + 1) + "\n";
+            return "m = ReadOBJ FlipYZ=false FileName=\"" + Obj("squares" + n + ".obj", string.Concat(v.Concat(f))) + "\"";
+        }
+
+        private static double Area(Mesh mesh) => mesh.Faces.Sum(f => 0.5 * Vector3d.CrossProduct((Point3d)mesh.Vertices[f.B] - (Point3d)mesh.Vertices[f.A], (Point3d)mesh.Vertices[f.C] - (Point3d)mesh.Vertices[f.A]).Length
+            + (f.IsQuad ? 0.5 * Vector3d.CrossProduct((Point3d)mesh.Vertices[f.C] - (Point3d)mesh.Vertices[f.A], (Point3d)mesh.Vertices[f.D] - (Point3d)mesh.Vertices[f.A]).Length : 0));
+
+        [Fact]
+        public void ClustersGrowRingByRingFromTheirSeeds()
+        {
+            var d = Host.Run(Squares(6), "c = ClusterMesh Mesh=m.0 Seeds=[{0.5,0.5,0},{5.5,5.5,0}] RowsNumber=[2, 10]");
+            // two rings around a corner square: the 6 squares with i + j <= 2; ten rings share the grid, the first
+            // cluster taking the diagonal
+            Assert.Equal(new[] { 6, 6, 21, 15 }, Meshes(d, "c", 1).Select(m => m.Faces.Count));
+            Assert.Contains("Line {0.5, 0.5, 0} to {1.5, 0.5, 0}", d.Items("c"));
+        }
+
+        [Fact]
+        public void PuzzleClustersCoverTheMeshAndKeepTheFrameApart()
+        {
+            var seeds = " Seeds=[{0.5,0.5,0},{5.5,5.5,0},{5.5,0.5,0}] RowsNumber=2 Seed=1";
+            var d = Host.Run(Squares(6), "e = ClusterMeshExt Mesh=m.0" + seeds + " Limit=[3, 20] Border=[true, false]", "s = SmoothClusters Mesh=m.0" + seeds + " Limit=3 Border=true Level=1");
+            var materials = d.Items("e", 1).Select(int.Parse).ToArray();
+            // three pieces of 3 faces or more; without the border the 20 frame squares are one piece, the inner 16 another
+            Assert.Equal(3, materials.Take(36).Distinct().Count());
+            Assert.All(materials.Take(36).GroupBy(m => m), g => Assert.True(g.Count() >= 3));
+            Assert.Equal(new[] { 20, 16 }, Meshes(d, "e").Skip(3).Select(m => m.Faces.Count));
+            Assert.Equal(36 * 4, Meshes(d, "s").Sum(m => m.Faces.Count) + Meshes(d, "e")[2].Faces.Count * 4);
+            Assert.Contains("Licence < 1", d.Messages("s", GH_RuntimeMessageLevel.Error));
+        }
+
         [Fact]
         public void ImageGivesOneColouredSquareAPixel()
         {
@@ -94,6 +129,19 @@ namespace Nautilus.Tests
             Assert.True(block[2].IsClosed);
             Assert.InRange(Volume(block[2]), 35, 36);
             Assert.Contains("(729)", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void ScalarFieldIsosurfaceSplitsTheBoxSides()
+        {
+            var box = "Box=polyline({-2,-2,-2},{2,2,2}) NX=9 NY=9 NZ=9 Merge=true Type=0";
+            var d = Host.Run("s = IsoMeshSF " + box + " ScalarField=\"x*x+y*y+z*z\" Iso=2.25", "h = IsoMeshSF " + box + " ScalarField=\"z\" Iso=0.25 Capping=1");
+            Assert.True(Meshes(d, "s")[0].IsClosed);
+            Assert.All(Meshes(d, "s")[0].Vertices, v => Assert.InRange(((Point3d)v).DistanceTo(Point3d.Origin), 1.3, 1.55));
+            Assert.Equal((0.0, 96.0), (Area(Meshes(d, "s", 1)[0]), Math.Round(Area(Meshes(d, "s", 2)[0]), 6)));
+            // below z = 0.25: the bottom and 2.25 of each side, the rest above
+            Assert.Equal(36, Volume(Meshes(d, "h")[0]), 6);
+            Assert.Equal((52.0, 44.0), (Math.Round(Area(Meshes(d, "h", 1)[0]), 6), Math.Round(Area(Meshes(d, "h", 2)[0]), 6)));
         }
     }
 }
