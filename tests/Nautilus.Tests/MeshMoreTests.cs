@@ -81,6 +81,21 @@ namespace Nautilus.Tests
         }
 
         [Fact]
+        public void InscribedRectangleSurfaceMeetsItselfAboveTheRectangleCentre()
+        {
+            var rectangle = "polyline({0,0,0},{4,0,0},{4,2,0},{0,2,0},{0,0,0})";
+            var d = Host.Run("r = InsRect PlanarCurve=" + rectangle + " DistType=[0, 1, 3] Pow=0 nDiv=12");
+            var up = Meshes(d, "r");
+            // 12 points: 12 on the curve and 66 pairs; both diagonals end above (2, 1) at their length
+            Assert.Equal((78, 78, 144), (up[0].Vertices.Count, up[0].Faces.Count, Meshes(d, "r", 2)[0].Vertices.Count));
+            Assert.Equal(2, up[0].Vertices.Count(v => ((Point3d)v).DistanceTo(new Point3d(2, 1, Math.Sqrt(20))) < 1e-5));
+            Assert.Equal(2, up[1].Vertices.Count(v => ((Point3d)v).DistanceTo(new Point3d(2, 1, 6)) < 1e-5));
+            // a Minkowski power of 0 is taken as 2
+            Assert.Equal(up[0].Vertices.Select(v => v.Z), up[2].Vertices.Select(v => v.Z));
+            Assert.Equal(-Math.Sqrt(20), Meshes(d, "r", 1)[0].Vertices.Min(v => v.Z), 5);
+        }
+
+        [Fact]
         public void ImageGivesOneColouredSquareAPixel()
         {
             var path = Path.Combine(Path.GetTempPath(), "nautilus-mesh2.png");
