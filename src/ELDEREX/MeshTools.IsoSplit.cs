@@ -104,38 +104,5 @@ namespace ELDEREX
             // and does not cross another value along a mesh edge)
             return Tuple.Create(p.A, p.B);
         }
-
-        // Each quad cut into four triangles around a new vertex at its centre, whose weight is the inverse distance
-        // weighting of the four corners' weights (factor distance^power); triangles stay. Weights of old vertices kept.
-        public static Tuple<Mesh, List<double>> SplitQuadsInTriangles(Mesh mesh, int power, List<double> weigthOnVertices)
-        {
-            var result = new Mesh();
-            result.Vertices.AddVertices(mesh.Vertices.Select(v => (Point3d)v));
-            var weights = new List<double>(weigthOnVertices);
-            for (var i = 0; i < mesh.Faces.Count; i++)
-            {
-                var f = mesh.Faces[i];
-                if (!f.IsQuad)
-                {
-                    result.Faces.AddFace(f.A, f.B, f.C);
-                    continue;
-                }
-                var corners = new[] { f.A, f.B, f.C, f.D };
-                var centre = mesh.Faces.GetFaceCenter(i);
-                double sum = 0, total = 0;
-                foreach (var c in corners)
-                {
-                    var d = centre.DistanceTo(mesh.Vertices[c]);
-                    var factor = d < 1e-12 ? 1e12 : Math.Pow(d, power);
-                    sum += factor * weigthOnVertices[c];
-                    total += factor;
-                }
-                var id = result.Vertices.Add(centre);
-                weights.Add(sum / total);
-                for (var k = 0; k < 4; k++) result.Faces.AddFace(corners[k], corners[(k + 1) % 4], id);
-            }
-            result.Normals.ComputeNormals();
-            return Tuple.Create(result, weights);
-        }
     }
 }
