@@ -74,5 +74,22 @@ namespace Nautilus.Tests
             Assert.InRange(Area(mesh), 100, 108);
             Assert.Empty(d.Items("e"));
         }
+
+        [Fact]
+        public void ContourWithThicknessKeepsTheSheetInsideOrOutside()
+        {
+            var pyramid = Path.Combine(Path.GetTempPath(), "nautilus-make-pyramid.obj");
+            File.WriteAllText(pyramid, "v 0 0 0\nv 10 0 0\nv 10 10 0\nv 0 10 0\nv 5 5 10\nf 1 4 3 2\nf 1 2 5\nf 2 3 5\nf 3 4 5\nf 4 1 5\n");
+            var d = Host.Run("m = ReadOBJ FileName=\"" + pyramid + "\" FlipYZ=false", "c = \"Make Contour with thickness\" Geom=m.0 Pln={0,0,5} Th=2 I=[true, false]",
+                "o = \"Make Contour with thickness\" Geom=m.0 Pln={0,0,5} Th=2 Offset=1 NC=1", "e = \"Make Contour with thickness\" Geom={1,2,3}");
+            // A sheet from z = 4 to 6 through a pyramid 10 high on a 10 square: cuts at z = 4.01, 5 and 5.99 (squares of
+            // 5.99, 5 and 4.01, on a grid of 0.01; both runs fill the same branches); inside, the smallest; outside, the largest.
+            Assert.Equal(new[] { 23.96, 20, 16.04 }, Values<Curve>(d, "c").Select(c => Math.Round(c.GetLength(), 6)).Distinct());
+            Assert.Equal(new[] { 16.0, 24 }, Values<Curve>(d, "c", 1).Select(c => Math.Round(c.GetLength(), 6)));
+            Assert.All(Values<Curve>(d, "c", 1), c => Assert.Equal(5, c.PointAtStart.Z, 9));
+            // One cut, offset by 1 with round corners: 20 + 2 pi.
+            Assert.InRange(Values<Curve>(d, "o", 1).Single().GetLength(), 20 + 2 * Math.PI - 0.01, 20 + 2 * Math.PI + 0.01);
+            Assert.Contains("should be either Brep, Mesh", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
