@@ -1,0 +1,115 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Grasshopper.Kernel;
+using NautilusHost;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Nautilus.Tests
+{
+    public class PopulateMoreTests
+    {
+        private const string Quads = "v 0 0 0\nv 1 0 0\nv 2 0 0\nv 0 1 0\nv 1 1 0\nv 2 1 0\nf 1 2 5 4\nf 2 3 6 5\n";
+        private const string Triangles = "v 0 0 0\nv 2 0 0\nv 0 2 0\nv 2 2 1\nf 1 2 3\nf 2 4 3\n";
+
+        private static T[] Get<T>(Definition d, string name, int output = 0)
+        {
+            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
+        }
+
+        private static string Obj(string name, string text)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "populate-more-" + name + ".obj");
+            File.WriteAllText(path, text);
+            return "ReadOBJ FlipYZ=false FileName=\"" + path + "\"";
+        }
+
+        // A grey PNG of the given size, brightness from the pixel (x, y).
+        private static string Png(string name, int width, int height, Func<int, int, int> grey)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "populate-more-" + name + ".png");
+            using (var bitmap = new Bitmap(width, height))
+            {
+                for (var x = 0; x < width; x++)
+                {
+                    for (var y = 0; y < height; y++)
+                    {
+                        bitmap.SetPixel(x, y, Color.FromArgb(grey(x, y), grey(x, y), grey(x, y)));
+                    }
+                }
+                bitmap.Save(path);
+            }
+            return "\"" + path + "\"";
+        }
+
+        [Fact]
+        public void LoopSubdivisionSplitsTrianglesAndWeights()
+        {
+            var d = Host.Run("t = " + Obj("tris", Triangles), "q = " + Obj("quads", Quads),
+                "l = Subdivide Mesh=t.0 Weights=[0, 1, 2, 3]", "s = Subdivide Mesh=t.0 Weights=[0, 1, 2, 3] Interpolation=false",
+                "q2 = Subdivide Mesh=q.0 Level=2", "e = Subdivide Mesh=t.0 Weights=[0, 1]");
+            Assert.Equal(new[] { 0, 1, 2, 3, 0.5, 1.5, 1, 2, 2.5 }, Get<double>(d, "l", 1));
+            Assert.Equal(8, Get<Mesh>(d, "l")[0].Faces.Count);
+            Assert.Equal(212, Get<Mesh>(d, "l")[0].VertexColors[8].R);
+            // naked vertex 0: 3/4 of itself and 1/8 of its two naked neighbours; inner edge 1-2: 3/8 3/8 1/8 1/8 of 1, 2, 0, 3
+            Assert.Equal(new[] { 0.375, 1.125, 1.5 }, Get<double>(d, "s", 1).Where((w, i) => i < 2 || i == 5).ToArray());
+            Assert.Equal(new Point3d(0.25, 0.25, 0), (Point3d)Get<Mesh>(d, "s")[0].Vertices[0]);
+            Assert.Equal(64, Get<Mesh>(d, "q2")[0].Faces.Count);
+            Assert.Contains("Not enough weights compared to the number of vertices 2 vs 4", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void ValleyEdgesGetZeroWeightsOnTheirMiddles()
+        {
+            var edges = "UseEdge=[false, false, true, false, false, false, false]";
+            var d = Host.Run("q = " + Obj("quads", Quads), "v0 = ColorMeshValleyOnEdges Mesh=q.0 " + edges,
+                "v1 = ColorMeshValleyOnEdges Mesh=q.0 Method=1 Negate=true " + edges, "v2 = ColorMeshValleyOnEdges Mesh=q.0 Method=2 " + edges,
+                "e = ColorMeshValleyOnEdges Mesh=q.0 UseEdge=[true]");
+            var mesh = Get<Mesh>(d, "q")[0];
+            var edge = mesh.TopologyEdges.EdgeLine(2).PointAt(0.5);
+            var m0 = Get<Mesh>(d, "v0")[0];
+            var w0 = Get<double>(d, "v0", 1);
+            Assert.Equal((8, 15), (m0.Faces.Count, w0.Length));
+            Assert.Equal(new[] { edge }, m0.Vertices.Select(p => (Point3d)p).Where((p, i) => w0[i] == 0).ToArray());
+            Assert.Equal(0, m0.VertexColors[Array.IndexOf(w0, 0.0)].R);
+            var w1 = Get<double>(d, "v1", 1);
+            Assert.Equal((16, 15, 8), (Get<Mesh>(d, "v1")[0].Faces.Count, w1.Length, w1.Count(w => w == 0)));
+            Assert.Equal((16, 1), (Get<Mesh>(d, "v2")[0].Faces.Count, Get<double>(d, "v2", 1).Count(w => w == 0)));
+            Assert.Contains("there must be 7 values", d.Messages("e", GH_RuntimeMessageLevel.Warning));
+        }
+
+        [Fact]
+        public void CurveBecomesOutlineOfPixelsInside()
+        {
+            var d = Host.Run("r = C2R Curves=circle({0,0,0}, 5) Size=1", "m = C2R Curves=circle({0,0,0}, 5) Size=0.01 Max=100");
+            var outline = Get<Curve>(d, "r")[0];
+            Assert.True(outline.TryGetPolyline(out var polyline));
+            Assert.Equal(40, outline.GetLength(), 6);
+            Assert.All(polyline.Skip(1).Select((p, i) => p - polyline[i]), v => Assert.True(v.X == 0 || v.Y == 0));
+            Assert.Equal(40, Get<Curve>(d, "m")[0].GetLength(), 3);
+        }
+
+        [Fact]
+        public void ImageIsPopulatedWithCirclesByBrightness()
+        {
+            var image = Png("half", 20, 10, (x, y) => x < 10 ? 0 : 255);
+            var d = Host.Run("o = OverPopImg Image=" + image + " nRadiusBlack=0.05 nRadiusWhite=0.2 Division=1 Max=20",
+                "p = PopImg Image=" + image + " nRadiusBlack=0.05 nRadiusWhite=0.2 Division=2 Max=20 SortCircles=-1",
+                "c = OverPopImg Image=" + Png("grey", 4, 4, (x, y) => x < 2 ? 100 : 150) + " MaxContrast=true nRadiusBlack=0.25 nRadiusWhite=0.5",
+                "e = PopImg Image=\"/nowhere.png\"");
+            var circles = Get<Circle>(d, "o", 1);
+            Assert.Equal((1, 4), (Get<double>(d, "o", 2)[0], Get<double>(d, "o", 3)[0]));
+            Assert.All(circles, c => Assert.Equal(c.Center.X < 9.5 ? 1 : 4, c.Radius));
+            Assert.All(circles, c => Assert.True(circles.All(o => o.Equals(c) || o.Center.DistanceTo(c.Center) >= Math.Min(o.Radius, c.Radius))));
+            Assert.True(circles.Count(c => c.Radius == 1) > 4 * circles.Count(c => c.Radius == 4));
+            Assert.Equal(200, Get<Mesh>(d, "o")[0].Vertices.Count);
+            var sorted = Get<Circle>(d, "p", 2);
+            Assert.Equal(Get<Circle>(d, "p", 1).Length, sorted.Length);
+            Assert.Equal(sorted.Select(c => c.Radius).OrderByDescending(r => r), sorted.Select(c => c.Radius));
+            Assert.Equal(new[] { 1.0, 2.0 }, Get<Circle>(d, "c", 1).Select(c => c.Radius).Distinct().OrderBy(r => r));
+            Assert.Contains("does not exist", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
+    }
+}
