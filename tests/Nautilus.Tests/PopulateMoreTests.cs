@@ -111,5 +111,20 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { 1.0, 2.0 }, Get<Circle>(d, "c", 1).Select(c => c.Radius).Distinct().OrderBy(r => r));
             Assert.Contains("does not exist", d.Messages("e", GH_RuntimeMessageLevel.Error));
         }
+        [Fact]
+        public void StipplingPutsEqualShareOfDarknessToEachPoint()
+        {
+            var d = Host.Run("s = Stippling Image=" + Png("half", 20, 10, (x, y) => x < 10 ? 0 : 255) + " nPoints=50",
+                "g = Stippling Image=" + Png("ramp", 400, 20, (x, y) => x * 255 / 399) + " nPoints=400 maxPixels=200",
+                "w = Stippling Image=" + Png("white", 4, 4, (x, y) => 255) + " nPoints=10", "e = Stippling Image=3");
+            var p = Get<Point3d>(d, "s", 1);
+            Assert.Equal(50, p.Length);
+            Assert.All(p, q => Assert.True(q.X < 9.5 && q.Y > -0.5 && q.Y < 9.5));
+            Assert.True(p.SelectMany((a, i) => p.Skip(i + 1).Select(b => a.DistanceTo(b))).Min() > 0.6);
+            var g = Get<Point3d>(d, "g", 1);
+            Assert.True(g.All(q => q.X < 200) && g.Count(q => q.X < 100) > 2.5 * g.Count(q => q.X >= 100));
+            Assert.Empty(Get<Point3d>(d, "w", 1));
+            Assert.Contains("not an image", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
