@@ -126,5 +126,42 @@ namespace Nautilus.Tests
             Assert.Empty(Get<Point3d>(d, "w", 1));
             Assert.Contains("not an image", d.Messages("e", GH_RuntimeMessageLevel.Error));
         }
+        // A grid of n x n unit quads as OBJ text.
+        private static string Grid(int n)
+        {
+            var v = Enumerable.Range(0, (n + 1) * (n + 1)).Select(i => "v " + i % (n + 1) + " " + i / (n + 1) + " 0");
+            var f = Enumerable.Range(0, n * n).Select(i => i / n * (n + 1) + i % n + 1).Select(a => "f " + a + " " + (a + 1) + " " + (a + n + 2) + " " + (a + n + 1));
+            return string.Join("\n", v.Concat(f)) + "\n";
+        }
+
+        [Fact]
+        public void CyclicAutomatonAdvancesCellsWithEnoughNextStateNeighbours()
+        {
+            var d = Host.Run("g = " + Obj("grid", Grid(10)), "v = ReactionAutomatonV Mesh=g.0 States=3 Th=1 N=4 nR=4 C=true t=1",
+                "f = ReactionAutomatonFs Mesh=g.0 States=3 Th=2 N=4 nR=4 C=true t=1", "w = ReactionAutomatonFs Mesh=g.0 N=500 nR=2 C=true",
+                "o = ReactionAutomatonV Mesh=g.0");
+            var mesh = Get<Mesh>(d, "g")[0];
+            void Check(string name, int threshold, Func<int, int[]> neighbours)
+            {
+                var tree = d.Components[name].Params.Output[1].VolatileData;
+                Assert.Equal(4, tree.PathCount);
+                var records = tree.Paths.Select(p => tree[p].Select(g => (int)(double)g.ScriptVariable()).ToArray()).ToArray();
+                for (var r = 0; r + 1 < records.Length; r++)
+                {
+                    var (now, next) = (records[r], records[r + 1]);
+                    Assert.All(Enumerable.Range(0, now.Length), c => Assert.Equal(neighbours(c).Count(n => now[n] == (now[c] + 1) % 3) >= threshold ? (now[c] + 1) % 3 : now[c], next[c]));
+                }
+            }
+            Check("v", 1, mesh.TopologyVertices.ConnectedTopologyVertices);
+            Check("f", 2, mesh.Faces.AdjacentFaces);
+            var colored = Get<Mesh>(d, "v")[0];
+            Assert.Equal(mesh.Vertices.Count, colored.VertexColors.Count);
+            var parts = Get<Mesh>(d, "f");
+            Assert.Equal(100, parts.Sum(p => p.Faces.Count));
+            Assert.Equal(new[] { 0, 128, 255 }, parts.Select(p => (int)p.VertexColors[0].R));
+            Assert.Equal(2, d.Components["w"].Params.Output[1].VolatileData.PathCount);
+            Assert.Contains("Number of records will be more than", d.Messages("w", GH_RuntimeMessageLevel.Warning));
+            Assert.Empty(Get<Mesh>(d, "o"));
+        }
     }
 }
