@@ -163,5 +163,22 @@ namespace Nautilus.Tests
             Assert.Contains("Number of records will be more than", d.Messages("w", GH_RuntimeMessageLevel.Warning));
             Assert.Empty(Get<Mesh>(d, "o"));
         }
+        [Fact]
+        public void FurGrowsBentTwistedRibbonsAlongSpines()
+        {
+            var d = Host.Run("f = FurGen Points=[{0,0,0}, {5,0,0}] DirVF={1,0,0} W=0.5 Wf=1 Lf=8 N=4 7={0,0,-1}", "t = FurGen Points=[{0,0,0}] Lf=2 N=2 T=0.5 W=1 Wf=1");
+            var spines = Get<Curve>(d, "f", 1);
+            Assert.True(spines[0].TryGetPolyline(out var spine));
+            Assert.Equal(5, spine.Count);
+            Assert.Equal(8, spine.Length, 9);
+            Assert.Equal(new Point3d(5, 0, 0) + (spine[4] - spine[0]), spines[1].PointAtEnd);
+            var first = spine[1] - spine[0];
+            Assert.Equal(-0.25, first.Z / first.X, 9);
+            Assert.True(spine[4].Z < spine[3].Z && spine[3].Z < spine[2].Z);
+            Assert.Equal(20, Get<Mesh>(d, "f")[0].Vertices.Count);
+            var ribbon = Get<Mesh>(d, "t")[0].Vertices.Select(p => (Point3d)p).ToArray();
+            var expected = new[] { new Point3d(-0.5, 0, 0), new Point3d(0.5, 0, 0), new Point3d(0, -0.5, 1), new Point3d(0, 0.5, 1), new Point3d(0.5, 0, 2), new Point3d(-0.5, 0, 2) };
+            Assert.All(expected.Zip(ribbon, (a, b) => a.DistanceTo(b)), e => Assert.True(e < 1e-6));
+        }
     }
 }
