@@ -1,8 +1,6 @@
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using ELDEREX;
-using Nautilus.Goo;
-using Nautilus.Tools;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;

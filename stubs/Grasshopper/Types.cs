@@ -102,11 +102,11 @@ namespace Grasshopper.Kernel.Types
             return copy;
         }
 
+        // As Grasshopper: the goo itself is transformed, and returned.
         public IGH_GeometricGoo Transform(Transform xform)
         {
-            var copy = (GH_GeometricGoo<T>)DuplicateGeometry();
-            copy.Value = (T)GH_Convert.Transformed(copy.Value, xform);
-            return copy;
+            Value = (T)GH_Convert.Transformed(Value, xform);
+            return this;
         }
     }
 

@@ -180,5 +180,33 @@ namespace Nautilus.Tests
             var expected = new[] { new Point3d(-0.5, 0, 0), new Point3d(0.5, 0, 0), new Point3d(0, -0.5, 1), new Point3d(0, 0.5, 1), new Point3d(0.5, 0, 2), new Point3d(-0.5, 0, 2) };
             Assert.All(expected.Zip(ribbon, (a, b) => a.DistanceTo(b)), e => Assert.True(e < 1e-6));
         }
+        // Boxes on XY that overlap with a positive area, or that leave the 10 x 10 sheet.
+        private static bool Overlapping(BoundingBox[] boxes) => boxes.Any(b => b.Min.X < -1e-9 || b.Min.Y < -1e-9 || b.Max.X > 10 + 1e-9 || b.Max.Y > 10 + 1e-9)
+            || boxes.SelectMany((a, i) => boxes.Skip(i + 1).Select(b => Math.Min(a.Max.X, b.Max.X) - Math.Max(a.Min.X, b.Min.X) > 1e-9 && Math.Min(a.Max.Y, b.Max.Y) - Math.Max(a.Min.Y, b.Min.Y) > 1e-9)).Any(o => o);
+
+        [Fact]
+        public void WordlesPlaceObjectsWithoutOverlapOnTheSheet()
+        {
+            var d = Host.Run("s = " + Obj("sheet", "v 0 0 0\nv 10 0 0\nv 10 10 0\nv 0 10 0\nf 1 2 3 4\n"), "r = " + Obj("rect", "v 0 0 0\nv 2 0 0\nv 2 1 0\nv 0 1 0\nf 1 2 3 4\n"),
+                "q = " + Obj("square", "v 0 0 0\nv 1 0 0\nv 1 1 0\nv 0 1 0\nf 1 2 3 4\n"), "h = " + Obj("ramp", "v 0 0 0\nv 10 0 0\nv 10 10 5\nv 0 10 5\nf 1 2 3 4\n"),
+                "f = FieldFromEquation Ex=\"0\" Ey=\"1\" Ez=\"0\"", "w = Wordle Objects=[r.0, q.0] Sheet=s.0 Trys=2000 nDiv=20",
+                "o = Wordle Objects=[r.0, q.0] Sheet=s.0 RndPlace=false RndObj=false nDiv=20",
+                "fr = WordleFieldRotate Objects=[r.0] nRot=4 Sheet=s.0 Field=f.0 Trys=2000 nDiv=20 Calc=true",
+                "hm = WordleMap Objects=[r.0, q.0] Sheet=s.0 Mesh=h.0 Trys=2000 nDiv=20 Calc=true",
+                "ep = WordleField Objects=[{0,0,0}] Sheet=s.0 Field=f.0", "es = WordleFieldRotateNo Objects=[r.0] Sheet={1,2,3} Field=f.0");
+            var size = new[] { new Vector3d(2, 1, 0), new Vector3d(1, 1, 0) };
+            BoundingBox[] Boxes(string name) => Get<int>(d, name).Zip(Get<Point3d>(d, name, 1), (i, p) => new BoundingBox(p, p + size[i])).ToArray();
+            Assert.True(Boxes("w").Length > 12 && !Overlapping(Boxes("w")));
+            Assert.Equal(new[] { new Point3d(0, 0, 0), new Point3d(2.5, 0, 0), new Point3d(4, 0, 0) }, Get<Point3d>(d, "o", 1).Take(3));
+            Assert.Equal(24, Boxes("o").Length);
+            var turned = Get<Transform>(d, "fr", 2);
+            Assert.All(turned, t => Assert.True(new Point3d(t.M03, t.M13 + 2, 0).DistanceTo(t * new Point3d(2, 0, 0)) < 1e-9));
+            Assert.False(Overlapping(Get<Mesh>(d, "fr", 3).Select(m => m.GetBoundingBox(true)).ToArray()));
+            var placed = Get<Mesh>(d, "hm", 3).Select(m => m.GetBoundingBox(true)).ToArray();
+            Assert.False(Overlapping(placed));
+            Assert.Equal(placed.Select(b => b.Min.Y + 0.25 > 5 ? 1 : 0), Get<int>(d, "hm", 1));
+            Assert.Contains("not possible to convert geometry to mesh in branch n°0 and index=0", d.Messages("ep", GH_RuntimeMessageLevel.Error));
+            Assert.Contains("not possible to convert sheet in mesh", d.Messages("es", GH_RuntimeMessageLevel.Error));
+        }
     }
 }

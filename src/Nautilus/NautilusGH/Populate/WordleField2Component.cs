@@ -10,7 +10,6 @@ using System.Diagnostics;
 using Grasshopper.Kernel.Data;
 
 using ELDEREX;
-using StringUtilsNamespace;
 
 
 namespace Nautilus.Populate

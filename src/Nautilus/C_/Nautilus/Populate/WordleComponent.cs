@@ -93,7 +93,7 @@ namespace Nautilus
             {
                 arrIndexes[j] = -1;
                 Mesh c_mesh = null;
-                if (GH_Convert.ToMesh(lst_Wordle[j], out c_mesh, GH_Conversion.Both))
+                if (GH_Convert.ToMesh(lst_Wordle[j], ref c_mesh, GH_Conversion.Both))
                 {
                     arrIndexes[j] = current_index;
                     lst_myIndexes.Add(j);               
@@ -109,7 +109,7 @@ namespace Nautilus
             IGH_GeometricGoo encompassing_geo = null;
             DA.GetData(1, ref encompassing_geo);
             Mesh encompassingMesh = null;
-            if (!GH_Convert.ToMesh(encompassing_geo, out encompassingMesh, GH_Conversion.Both))
+            if (!GH_Convert.ToMesh(encompassing_geo, ref encompassingMesh, GH_Conversion.Both))
             {
                 return;
             }

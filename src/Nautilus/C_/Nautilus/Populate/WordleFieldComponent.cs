@@ -91,7 +91,7 @@ namespace Nautilus
                 for (int j = 0; j < allMesh_dataTree.Branch(i).Count; j++)
                 {
                     Mesh mesh_j = null;
-                    if (GH_Convert.ToMesh(allMesh_dataTree.Branch(i)[j], out mesh_j, GH_Conversion.Both))
+                    if (GH_Convert.ToMesh(allMesh_dataTree.Branch(i)[j], ref mesh_j, GH_Conversion.Both))
                     {
                         lst_meshData.Add(mesh_j, new GH_Path(i));
                     }
@@ -104,7 +104,7 @@ namespace Nautilus
             IGH_GeometricGoo encompassing_geo = null;
             DA.GetData(1, ref encompassing_geo);
             Mesh encompassingMesh = null;
-            if (!GH_Convert.ToMesh(encompassing_geo, out encompassingMesh, GH_Conversion.Both))
+            if (!GH_Convert.ToMesh(encompassing_geo, ref encompassingMesh, GH_Conversion.Both))
             {
                 return;
             }
