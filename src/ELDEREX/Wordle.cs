@@ -85,8 +85,33 @@ namespace ELDEREX
             }
             var inside = new HashSet<(int, int)>();
             Rasterize(sheet, size, false, (i, j, z) => inside.Add((i, j)));
+            if (inside.Count == 0)
+            {
+                return result;
+            }
             var places = inside.OrderBy(p => p.Item2).ThenBy(p => p.Item1).ToList();
-            // pixels of each version, first pixel (row after row) first, as offsets from it
+            int iMin = inside.Min(p => p.Item1), jMin = inside.Min(p => p.Item2);
+            var free = new bool[inside.Max(p => p.Item1) - iMin + 1, inside.Max(p => p.Item2) - jMin + 1];
+            foreach (var (i, j) in inside)
+            {
+                free[i - iMin, j - jMin] = true;
+            }
+            int width = free.GetLength(0), height = free.GetLength(1);
+            bool Free(int i, int j) => i >= iMin && j >= jMin && i - iMin < width && j - jMin < height && free[i - iMin, j - jMin];
+            bool Fits(ValueTuple<int, int>[] offsets, int i, int j)
+            {
+                for (var k = 0; k < offsets.Length; k++)
+                {
+                    int x = i + offsets[k].Item1 - iMin, y = j + offsets[k].Item2 - jMin;
+                    if (x < 0 || y < 0 || x >= width || y >= height || !free[x, y])
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            // pixels of each version as offsets from its first pixel (row after row), nearest that one first so that
+            // a place too small fails soon
             var masks = objects.Select(versions => versions.Select(mesh =>
             {
                 (ValueTuple<int, int> First, ValueTuple<int, int>[] Offsets)? mask = null;
@@ -95,34 +120,34 @@ namespace ELDEREX
                 var sorted = cells.OrderBy(p => p.Item2).ThenBy(p => p.Item1).ToList();
                 if (sorted.Count > 0)
                 {
-                    mask = (sorted[0], sorted.Select(c => (c.Item1 - sorted[0].Item1, c.Item2 - sorted[0].Item2)).ToArray());
+                    var first = sorted[0];
+                    mask = (first, sorted.Select(c => (c.Item1 - first.Item1, c.Item2 - first.Item2)).OrderBy(o => Math.Abs(o.Item1) + Math.Abs(o.Item2)).ToArray());
                 }
                 return mask;
             }).ToList()).ToList();
-            var taken = new HashSet<(int, int)>();
             var random = new Random(seed);
             var current = rndObj ? random.Next(objects.Count) : 0;
             var next = 0;
-            for (var t = 0; t < trys && places.Count > 0; t++)
+            for (var t = 0; t < trys; t++)
             {
                 if (!rndPlace && next >= places.Count)
                 {
                     break;
                 }
                 var (i, j) = rndPlace ? places[random.Next(places.Count)] : places[next++];
-                if (taken.Contains((i, j)))
+                if (!Free(i, j))
                 {
                     continue;
                 }
                 var version = Math.Max(0, Math.Min(objects[current].Count - 1, versionAt(new Point3d((i + 0.5) * size, (j + 0.5) * size, 0), objects[current].Count)));
                 var mask = masks[current][version];
-                if (mask == null || !mask.Value.Offsets.All(o => inside.Contains((i + o.Item1, j + o.Item2)) && !taken.Contains((i + o.Item1, j + o.Item2))))
+                if (mask == null || !Fits(mask.Value.Offsets, i, j))
                 {
                     continue;
                 }
-                foreach (var o in mask.Value.Offsets)
+                foreach (var o in mask.Value.Offsets.OrderBy(o => o.Item2).ThenBy(o => o.Item1))
                 {
-                    taken.Add((i + o.Item1, j + o.Item2));
+                    free[i + o.Item1 - iMin, j + o.Item2 - jMin] = false;
                     result.Pixels.Add(new Point3d((i + o.Item1 + 0.5) * size, (j + o.Item2 + 0.5) * size, 0));
                 }
                 result.Moves.Add(new Point3d((i - mask.Value.First.Item1) * size, (j - mask.Value.First.Item2) * size, 0));
