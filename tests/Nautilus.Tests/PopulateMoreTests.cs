@@ -193,6 +193,7 @@ namespace Nautilus.Tests
                 "o = Wordle Objects=[r.0, q.0] Sheet=s.0 RndPlace=false RndObj=false nDiv=20",
                 "fr = WordleFieldRotate Objects=[r.0] nRot=4 Sheet=s.0 Field=f.0 Trys=2000 nDiv=20 Calc=true",
                 "hm = WordleMap Objects=[r.0, q.0] Sheet=s.0 Mesh=h.0 Trys=2000 nDiv=20 Calc=true",
+                "f2 = WordleField2Component Objects=[q.0, r.0] Sheet=s.0 Field=f.0 Trys=2000 nDiv=20 Calc=true",
                 "ep = WordleField Objects=[{0,0,0}] Sheet=s.0 Field=f.0", "es = WordleFieldRotateNo Objects=[r.0] Sheet={1,2,3} Field=f.0");
             var size = new[] { new Vector3d(2, 1, 0), new Vector3d(1, 1, 0) };
             BoundingBox[] Boxes(string name) => Get<int>(d, name).Zip(Get<Point3d>(d, name, 1), (i, p) => new BoundingBox(p, p + size[i])).ToArray();
@@ -202,6 +203,7 @@ namespace Nautilus.Tests
             var turned = Get<Transform>(d, "fr", 2);
             Assert.All(turned, t => Assert.True(new Point3d(t.M03, t.M13 + 2, 0).DistanceTo(t * new Point3d(2, 0, 0)) < 1e-9));
             Assert.False(Overlapping(Get<Mesh>(d, "fr", 3).Select(m => m.GetBoundingBox(true)).ToArray()));
+            Assert.True(Get<int>(d, "f2", 1).All(i => i == 0) && !Overlapping(Get<Mesh>(d, "f2", 3).Select(m => m.GetBoundingBox(true)).ToArray()));
             var placed = Get<Mesh>(d, "hm", 3).Select(m => m.GetBoundingBox(true)).ToArray();
             Assert.False(Overlapping(placed));
             Assert.Equal(placed.Select(b => b.Min.Y + 0.25 > 5 ? 1 : 0), Get<int>(d, "hm", 1));
