@@ -48,8 +48,8 @@ namespace Nautilus.Tests
         public void LoopSubdivisionSplitsTrianglesAndWeights()
         {
             var d = Host.Run("t = " + Obj("tris", Triangles), "q = " + Obj("quads", Quads),
-                "l = Subdivide Mesh=t.0 Weights=[0, 1, 2, 3]", "s = Subdivide Mesh=t.0 Weights=[0, 1, 2, 3] Interpolation=false",
-                "q2 = Subdivide Mesh=q.0 Level=2", "e = Subdivide Mesh=t.0 Weights=[0, 1]");
+                "l = SubdivideMeshAndWeightsLoopComponent Mesh=t.0 Weights=[0, 1, 2, 3]", "s = SubdivideMeshAndWeightsLoopComponent Mesh=t.0 Weights=[0, 1, 2, 3] Interpolation=false",
+                "q2 = SubdivideMeshAndWeightsLoopComponent Mesh=q.0 Level=2", "e = SubdivideMeshAndWeightsLoopComponent Mesh=t.0 Weights=[0, 1]");
             Assert.Equal(new[] { 0, 1, 2, 3, 0.5, 1.5, 1, 2, 2.5 }, Get<double>(d, "l", 1));
             Assert.Equal(8, Get<Mesh>(d, "l")[0].Faces.Count);
             Assert.Equal(212, Get<Mesh>(d, "l")[0].VertexColors[8].R);
