@@ -29,5 +29,20 @@ namespace Nautilus.Tests
             Assert.Equal(8 * Math.Sqrt(2) / 2, Area(Values<Mesh>(d, "s", 2).Single()), 4);
             Assert.Equal(9.0, Area(Values<Mesh>(d, "q", 2).Single()), 4);
         }
+    
+        [Fact]
+        public void ObjectToCylindersKeepsTheWallsInsideTheSolid()
+        {
+            var cube = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "nautilus-last-cube.obj");
+            System.IO.File.WriteAllText(cube, "v -5 -5 -5\nv 5 -5 -5\nv 5 5 -5\nv -5 5 -5\nv -5 -5 5\nv 5 -5 5\nv 5 5 5\nv -5 5 5\nf 1 4 3 2\nf 1 2 6 5\nf 2 3 7 6\nf 3 4 8 7\nf 4 1 5 8\nf 5 6 7 8\n");
+            var d = Host.Run("m = ReadOBJ FileName=\"" + cube + "\" FlipYZ=false", "c = ToCylinders Geometry=m.0 Circles=[circle({0,0,-10}, 2), circle({3,0,-10}, 1.5), circle({4,0,-10}, 2)]",
+                "e = ToCylinders Geometry=5 Circles=[circle({0,0,-10}, 2)]");
+            // Walls of 40-gon prisms cut at z = ±5, the third one also at x = 5: 10 times the perimeters inside the cube.
+            var mesh = Values<Mesh>(d, "c").Single();
+            Assert.Equal(303.441, Area(mesh), 2);
+            var box = mesh.GetBoundingBox(true);
+            Assert.Equal(new[] { -5.0, 5, 5 }, new[] { box.Min.Z, box.Max.Z, box.Max.X }.Select(v => Math.Round(v, 3)));
+            Assert.Contains("could not be converted to a mesh", d.Messages("e", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
