@@ -7,7 +7,7 @@ using Rhino.Geometry.Intersect;
 namespace ELDEREX
 {
     /// <summary>Grids of points over geometry.</summary>
-    public static class GridTools
+    public static partial class GridTools
     {
         // Hexagonal grid (points spacing apart, rows spacing * sqrt(3) / 2 apart, every other row shifted by half a
         // spacing) in the plane, centred on its origin, kept where the line along the plane's normal meets the mesh.
