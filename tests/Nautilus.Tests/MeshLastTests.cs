@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using Xunit;
+
+namespace Nautilus.Tests
+{
+    public class MeshLastTests
+    {
+        // A 2 x 2 grid of unit quads facing up; the second face starts from another corner (its A-B side runs along y).
+        private static readonly string Grid = Read("last-grid.obj", "v 0 0 0\nv 1 0 0\nv 2 0 0\nv 0 1 0\nv 1 1 0\nv 2 1 0\nv 0 2 0\nv 1 2 0\nv 2 2 0\nf 1 2 5 4\nf 3 6 5 2\nf 4 5 8 7\nf 5 6 9 8\n");
+
+        private static string Read(string name, string text)
+        {
+            var path = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllText(path, text);
+            return "m = ReadOBJ FlipYZ=false FileName=\"" + path + "\"";
+        }
+
+        private static Mesh[] Meshes(NautilusHost.Definition d, string name, int output = 0) =>
+            d.Components[name].Params.Output[output].VolatileData.FlattenData().Cast<GH_Mesh>().Select(g => g.Value).ToArray();
+
+        private static Vector3d Cross(Mesh m, int a, int b, int c) => Vector3d.CrossProduct(m.Vertices[b] - m.Vertices[a], m.Vertices[c] - m.Vertices[a]);
+
+        private static double Area(Mesh m) => m.Faces.Sum(f => Cross(m, f.A, f.B, f.C).Length / 2 + (f.IsQuad ? Cross(m, f.A, f.C, f.D).Length / 2 : 0));
+
+        private static double[] Zs(Mesh m) => m.Vertices.Select(v => Math.Round((double)v.Z, 4)).ToArray();
+
+        [Fact]
+        public void GroovesFollowTheStrips()
+        {
+            var d = Host.Run(Grid, "g = Groove Mesh=m.0 N=2 D=1", "s = Groove Mesh=m.0 N=2 D=0.5 S=false", "f = Groove Mesh=m.0 N=2 Fast=true", "h = Groove2 Mesh=m.0 N=2 Dv=[1, 2]");
+            var g = Meshes(d, "g").Single();
+            Assert.Equal(25, g.Vertices.Count);
+            Assert.Equal(new[] { 0.5, 1.5 }, g.Vertices.Where(v => Math.Abs(v.Z - 1) < 1e-4).Select(v => (double)v.Y).Distinct().OrderBy(y => y));
+            Assert.Equal(15, Zs(g).Count(z => z == 0));
+            var s = Meshes(d, "s").Single();
+            Assert.Equal(new[] { 0.0, 1.0, 2.0 }, s.Vertices.Where(v => Math.Abs(v.Z - 0.5) < 1e-4).Select(v => (double)v.Y).Distinct().OrderBy(y => y));
+            Assert.Equal(36, Meshes(d, "f").Single().Vertices.Count);
+            var h = Meshes(d, "h").Single();
+            Assert.Equal(27, h.Vertices.Count);
+            Assert.Equal(2, Zs(h).Max());
+        }
+
+        [Fact]
+        public void BlendGoesFromTheMeshToItsDual()
+        {
+            var d = Host.Run(Grid, "a = CrochetMesh Mesh=m.0", "z = CrochetMesh Mesh=m.0 Wv=0", "o = CrochetMesh Mesh=m.0 Wv=1 C=1", "n = CrochetMesh Mesh=m.0 Wv=1 C=1 E=false",
+                "p = CrochetMesh Mesh=m.0 Wv=[0.5, 0.2] H=[1, 0] 4=false");
+            var a = Meshes(d, "a").Single();
+            Assert.Equal(4, Area(a), 6);
+            Assert.All(a.Faces, f => Assert.True(Cross(a, f.A, f.B, f.C).Z > -1e-9));
+            Assert.Equal((9, 4), (Meshes(d, "z")[0].Vertices.Count, Meshes(d, "z")[0].Faces.Count));
+            Assert.Equal((25, 32), (Meshes(d, "o")[0].Vertices.Count, Meshes(d, "o")[0].Faces.Count));
+            Assert.Equal(2, Area(Meshes(d, "n")[0]), 6);
+            Assert.Equal(1, Zs(Meshes(d, "p")[0]).Max());
+        }
+    }
+}
