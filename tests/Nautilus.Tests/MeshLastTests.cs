@@ -58,5 +58,18 @@ namespace Nautilus.Tests
             Assert.Equal(2, Area(Meshes(d, "n")[0]), 6);
             Assert.Equal(1, Zs(Meshes(d, "p")[0]).Max());
         }
+        [Fact]
+        public void EllipsoidsSitOnTheMesh()
+        {
+            var rectangle = "polyline({-2,-1,0},{2,-1,0},{2,1,0},{-2,1,0},{-2,-1,0})";
+            var d = Host.Run(Read("last-flat.obj", "v -9 -9 3\nv 9 -9 3\nv 9 9 3\nv -9 9 3\nf 1 2 3 4\n"), Read("last-fold.obj", "v -9 -9 0\nv 1 -9 0\nv 1 9 0\nv -9 9 0\nv 9 -9 8\nv 9 9 8\nf 1 2 3 4\nf 2 5 6 3\n").Replace("m = ", "n = "),
+                $"a = Ellipsoid C=[{rectangle}, polyline({{10,0,0}},{{12,0,0}},{{11,1,0}},{{10,0,0}})]", $"b = Ellipsoid C=[{rectangle}] M=m.0 R=0.5 S=2", $"c = Ellipsoid C=[{rectangle}] M=n.0 D=true");
+            string Box(Mesh mesh) => string.Join(" ", new[] { mesh.GetBoundingBox(true).Min, mesh.GetBoundingBox(true).Max }.SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(x => Math.Round(x, 3)));
+            Assert.Equal(2, Meshes(d, "a").Length);
+            Assert.Equal("-2.828 -1.414 -1.414 2.828 1.414 1.414", Box(Meshes(d, "a")[0]));
+            Assert.Equal("-5.657 -2.828 1.586 5.657 2.828 4.414", Box(Meshes(d, "b")[0]));
+            Assert.Equal(1.828, Math.Round((double)Meshes(d, "c")[0].Vertices.OrderBy(v => -v.X).ThenBy(v => Math.Abs(v.Y)).First().Z, 3));
+            Assert.Contains("Licence < 1", d.Messages("c", GH_RuntimeMessageLevel.Error));
+        }
     }
 }
