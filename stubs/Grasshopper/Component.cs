@@ -210,6 +210,7 @@ namespace Grasshopper.Kernel
             public int AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access, Plane @default) => Add<Param_Plane>(name, nickname, description, access, @default);
             public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Point>(name, nickname, description, access);
             public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access, Point3d @default) => Add<Param_Point>(name, nickname, description, access, @default);
+            public int AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Surface>(name, nickname, description, access);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_String>(name, nickname, description, access);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default) => Add<Param_String>(name, nickname, description, access, @default);
             public int AddTimeParameter(string name, string nickname, string description, GH_ParamAccess access, DateTime @default) => Add<Param_Time>(name, nickname, description, access, @default);

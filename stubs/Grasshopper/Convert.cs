@@ -210,6 +210,7 @@ namespace Grasshopper.Kernel
                         Arc a => a.ToNurbsCurve(),
                         Sphere s => s.ToBrep(),
                         Surface s when target == typeof(Brep) => s.ToBrep(),
+                        Brep b when target == typeof(Surface) && b.Faces.Count == 1 => b.Faces[0].UnderlyingSurface(),
                         _ => null
                     };
                     return target.IsInstanceOfType(g) ? g : null;

@@ -27,6 +27,9 @@ namespace Nautilus.Tests
 
         private static double Area(Mesh m) => m.Faces.Sum(f => Cross(m, f.A, f.B, f.C).Length / 2 + (f.IsQuad ? Cross(m, f.A, f.C, f.D).Length / 2 : 0));
 
+        private static double Volume(Mesh m) => m.Faces.Sum(f => (f.IsQuad ? new[] { (f.A, f.B, f.C), (f.A, f.C, f.D) } : new[] { (f.A, f.B, f.C) })
+            .Sum(t => (Vector3d)(Point3d)m.Vertices[t.Item1] * Vector3d.CrossProduct((Vector3d)(Point3d)m.Vertices[t.Item2], (Vector3d)(Point3d)m.Vertices[t.Item3]) / 6));
+
         private static double[] Zs(Mesh m) => m.Vertices.Select(v => Math.Round((double)v.Z, 4)).ToArray();
 
         [Fact]
@@ -70,6 +73,19 @@ namespace Nautilus.Tests
             Assert.Equal("-5.657 -2.828 1.586 5.657 2.828 4.414", Box(Meshes(d, "b")[0]));
             Assert.Equal(1.828, Math.Round((double)Meshes(d, "c")[0].Vertices.OrderBy(v => -v.X).ThenBy(v => Math.Abs(v.Y)).First().Z, 3));
             Assert.Contains("Licence < 1", d.Messages("c", GH_RuntimeMessageLevel.Error));
+        }
+        [Fact]
+        public void CagesAreExtrudedOnTheSurface()
+        {
+            var d = Host.Run("s = Egg1Component H=4 B=1 N=2", "a = MeshCage P=polyline({0,0,0},{2,0,0},{2,1,0},{1,1,0},{1,2,0},{0,2,0},{0,0,0})",
+                "b = MeshCage P=polyline({-0.5,-0.5,10},{0.5,-0.5,10},{0.5,0.5,10},{-0.5,0.5,10},{-0.5,-0.5,10}) S=s.0 R=0.5");
+            // The L (area 3) rises half its mean side (8/6); the square on the sphere of radius 2 goes out by 0.5 along its normals.
+            var a = Meshes(d, "a").Single();
+            Assert.True(a.IsClosed);
+            Assert.Equal(2, Volume(a), 6);
+            var b = Meshes(d, "b").Single();
+            Assert.Equal(new[] { 2.0, 2.5 }, b.Vertices.Select(v => Math.Round(((Point3d)v).DistanceTo(new Point3d(0, 0, 2)), 4)).Distinct().OrderBy(x => x));
+            Assert.True(Volume(b) > 0);
         }
     }
 }
