@@ -87,5 +87,27 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { 2.0, 2.5 }, b.Vertices.Select(v => Math.Round(((Point3d)v).DistanceTo(new Point3d(0, 0, 2)), 4)).Distinct().OrderBy(x => x));
             Assert.True(Volume(b) > 0);
         }
+        [Fact]
+        public void LakesFillThePitsUpToTheirRim()
+        {
+            // A 4 x 4 grid at height 0 with pits of depth 2 at (1,1) and 1 at (3,3), split by a bump of 1 at (2,2).
+            var pits = Read("last-pits.obj", string.Concat(Enumerable.Range(0, 25).Select(k => $"v {k % 5} {k / 5} {(k == 6 ? -2 : k == 18 ? -1 : k == 12 ? 1 : 0)}\n"))
+                + string.Concat(Enumerable.Range(0, 16).Select(k => 5 * (k / 4) + k % 4 + 1).Select(a => $"f {a} {a + 1} {a + 6} {a + 5}\n")));
+            var z = Host.Run(pits).Components["m"].Params.Output[0].VolatileData.FlattenData().Cast<GH_Mesh>().Single().Value.Vertices.Select(v => -v.Z);
+            var d = Host.Run(pits, "a = Lake Mesh=m.0", "b = Lake Mesh=m.0 Bh=0.5", $"w = Lake Mesh=m.0 Wv=[{string.Join(", ", z)}]");
+            var tops = Meshes(d, "a");
+            Assert.Equal(2, tops.Length);
+            Assert.All(tops, t => Assert.All(Zs(t), h => Assert.Equal(0, h)));
+            Assert.Equal(new[] { -2.0, -1.0 }, Meshes(d, "a", 1).Select(m => Zs(m).Min()));
+            Assert.Equal(new[] { 1.0, 0.5 }, tops.Select(t => Math.Round((double)t.TextureCoordinates.Max(c => c.X), 4)));
+            Assert.Equal(new[] { "2" }, d.Items("a", 3));
+            Assert.Empty(Meshes(d, "a", 2));
+            // A border at 0.5 floods the whole grid below it, closed on the border by walls 0.5 high.
+            Assert.Equal(new[] { "2.5" }, d.Items("b", 3));
+            Assert.Equal(8, Area(Meshes(d, "b", 2).Single()), 6);
+            // Weights -z: only the bump holds water, 1 deep.
+            Assert.Single(Meshes(d, "w"));
+            Assert.Equal(new[] { "1" }, d.Items("w", 3));
+        }
     }
 }
