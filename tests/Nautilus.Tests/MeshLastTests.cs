@@ -109,5 +109,20 @@ namespace Nautilus.Tests
             Assert.Single(Meshes(d, "w"));
             Assert.Equal(new[] { "1" }, d.Items("w", 3));
         }
+        [Fact]
+        public void StripsRunAlongTheRowsOfQuads()
+        {
+            // A wall two quads high along (0,0) (1,0) (2,0) (2,1): a right angle between its second and third columns.
+            var wall = Read("last-wall.obj", string.Concat(Enumerable.Range(0, 12).Select(k => $"v {Math.Min(k % 4, 2)} {(k % 4 == 3 ? 1 : 0)} {k / 4}\n"))
+                + string.Concat(Enumerable.Range(0, 6).Select(k => 4 * (k / 3) + k % 3 + 1).Select(a => $"f {a} {a + 1} {a + 5} {a + 4}\n")));
+            var d = Host.Run(wall, "a = Strip Mesh=m.0", "z = Strip Mesh=m.0 A=1.7", "o = Strip Mesh=m.0 A=1.7 I=1", "l = Strip Mesh=m.0 A=1.7 LF=2 LS=3");
+            Assert.Equal(new[] { 2, 1, 2, 1 }, Meshes(d, "a").Select(m => m.Faces.Count));
+            Assert.Equal(new[] { 2, 1, 2 }, Meshes(d, "l").Select(m => m.Faces.Count));
+            string Starts(string name) => string.Join(" ", Meshes(d, name).Select(m => m.Faces.GetFaceCenter(0)).Select(c => $"{c.X},{c.Y},{c.Z}"));
+            Assert.Equal("2,0.5,0.5 0.5,0,1.5", Starts("z"));
+            Assert.Equal("2,0.5,0.5 2,0.5,1.5", Starts("o"));
+            Assert.Equal(3, Meshes(d, "z")[1].Faces.Count);
+            Assert.Single(Meshes(d, "z")[0].VertexColors.Distinct());
+        }
     }
 }
