@@ -124,5 +124,21 @@ namespace Nautilus.Tests
             Assert.Equal(3, Meshes(d, "z")[1].Faces.Count);
             Assert.Single(Meshes(d, "z")[0].VertexColors.Distinct());
         }
+        [Fact]
+        public void GrowthMovesAlongTheFieldAndSplitsLongEdges()
+        {
+            var d = Host.Run(Grid, "f = FieldFromEquation Ex=\"0\" Ey=\"0\" Ez=\"1\"", "a = DiffGrowth Mesh=m.0 F=f.0 Step=0.1 fR=0 N=3 Calc=true",
+                "b = DiffGrowth Mesh=m.0 F=f.0 Step=0.1 N=4 M=false Calc=true", "c = DiffGrowth Mesh=m.0 F=f.0", "e = DiffGrowth Mesh=m.0 Calc=true");
+            // Without repulsion every vertex rises by step x field each time; edges above 0.5 are cut in two each step.
+            Assert.Equal(new[] { 13, 25, 41 }, Meshes(d, "a").Select(m => m.Vertices.Count));
+            var a = Meshes(d, "a", 2).Single();
+            Assert.All(Zs(a), z => Assert.Equal(0.3, z));
+            Assert.Equal(2, a.GetBoundingBox(true).Diagonal.X, 6);
+            Assert.All(a.TextureCoordinates, t => Assert.Equal(1, t.X));
+            // Repulsion pushes the border out.
+            Assert.True(Meshes(d, "b", 2).Single().GetBoundingBox(true).Diagonal.X > 2.1);
+            Assert.Empty(Meshes(d, "c", 2));
+            Assert.Contains("failed to collect data", d.Messages("e", GH_RuntimeMessageLevel.Warning));
+        }
     }
 }
