@@ -8,18 +8,6 @@ namespace ELDEREX
     public static partial class GrasshopperTools
     {
         // Same paths and items; empty goo becomes null.
-        public static DataTree<Curve> GH_Structure_Curve_to_DataTree(this GH_Structure<GH_Curve> structure)
-        {
-            var tree = new DataTree<Curve>();
-            foreach (var path in structure.Paths)
-            {
-                var branch = tree.EnsurePath(path);
-                foreach (var curve in structure[path])
-                {
-                    branch.Add(curve?.Value);
-                }
-            }
-            return tree;
-        }
+        public static DataTree<Curve> GH_Structure_Curve_to_DataTree(this GH_Structure<GH_Curve> structure) => ToDataTree(structure, c => c?.Value);
     }
 }

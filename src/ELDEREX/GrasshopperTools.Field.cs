@@ -9,19 +9,7 @@ namespace ELDEREX
 {
     public static partial class GrasshopperTools
     {
-        public static DataTree<Point3d> GH_Structure_Point_to_DataTree(GH_Structure<GH_Point> structure)
-        {
-            var tree = new DataTree<Point3d>();
-            foreach (var path in structure.Paths)
-            {
-                var branch = tree.EnsurePath(path);
-                foreach (var point in structure[path])
-                {
-                    branch.Add(point == null ? Point3d.Unset : point.Value);
-                }
-            }
-            return tree;
-        }
+        public static DataTree<Point3d> GH_Structure_Point_to_DataTree(GH_Structure<GH_Point> structure) => ToDataTree(structure, p => p == null ? Point3d.Unset : p.Value);
 
         /// <summary>
         /// A scalar field from whatever an input holds: a Func&lt;Point3d, double&gt;; the length of a vector field
