@@ -5,17 +5,14 @@ using NautilusHost;
 using Rhino.Geometry;
 using Xunit;
 
+using static Nautilus.Tests.Host;
+
 namespace Nautilus.Tests
 {
     public class CurveMoreTests
     {
         private const string Square = "polyline({0,0,0},{10,0,0},{10,10,0},{0,10,0},{0,0,0})";
         private const string Grid = "[polyline({0,0,0},{1,0,0}), polyline({1,0,0},{2,0,0}), polyline({0,1,0},{1,1,0}), polyline({1,1,0},{2,1,0}), polyline({0,0,0},{0,1,0}), polyline({1,0,0},{1,1,0}), polyline({2,0,0},{2,1,0})]";
-
-        private static T[] Get<T>(Definition d, string name, int output = 0)
-        {
-            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
-        }
 
         private static double[] Round(params double[] values) => values.Select(v => Math.Round(v, 6)).ToArray();
 

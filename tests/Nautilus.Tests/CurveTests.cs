@@ -5,17 +5,14 @@ using NautilusHost;
 using Rhino.Geometry;
 using Xunit;
 
+using static Nautilus.Tests.Host;
+
 namespace Nautilus.Tests
 {
     public class CurveTests
     {
         private const string Square = "polyline({0,0,0},{10,0,0},{10,10,0},{0,10,0},{0,0,0})";
         private const string Corner = "polyline({0,0,0},{10,0,0},{10,10,0})";
-
-        private static T[] Get<T>(Definition d, string name, int output = 0)
-        {
-            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
-        }
 
         private static double[] Radii(Definition d, string name, int count) => Get<Circle>(d, name).Take(count).Select(c => Math.Round(c.Radius, 9)).ToArray();
 

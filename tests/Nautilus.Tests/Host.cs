@@ -28,6 +28,19 @@ namespace Nautilus.Tests
             return definition.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => g?.ToString()).ToArray();
         }
 
+        public static T[] Get<T>(Definition d, string name, int output = 0)
+        {
+            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
+        }
+
+        // A Read OBJ line for a mesh written to the temporary folder.
+        public static string Obj(string name, string text)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "nautilus-" + name + ".obj");
+            File.WriteAllText(path, text);
+            return "ReadOBJ FlipYZ=false FileName=\"" + path + "\"";
+        }
+
         public static string Messages(this Definition definition, string name, GH_RuntimeMessageLevel level)
         {
             return string.Join("\n", definition.Components[name].RuntimeMessages(level));

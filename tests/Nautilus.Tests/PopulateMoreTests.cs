@@ -7,24 +7,14 @@ using NautilusHost;
 using Rhino.Geometry;
 using Xunit;
 
+using static Nautilus.Tests.Host;
+
 namespace Nautilus.Tests
 {
     public class PopulateMoreTests
     {
         private const string Quads = "v 0 0 0\nv 1 0 0\nv 2 0 0\nv 0 1 0\nv 1 1 0\nv 2 1 0\nf 1 2 5 4\nf 2 3 6 5\n";
         private const string Triangles = "v 0 0 0\nv 2 0 0\nv 0 2 0\nv 2 2 1\nf 1 2 3\nf 2 4 3\n";
-
-        private static T[] Get<T>(Definition d, string name, int output = 0)
-        {
-            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
-        }
-
-        private static string Obj(string name, string text)
-        {
-            var path = Path.Combine(Path.GetTempPath(), "populate-more-" + name + ".obj");
-            File.WriteAllText(path, text);
-            return "ReadOBJ FlipYZ=false FileName=\"" + path + "\"";
-        }
 
         // A grey PNG of the given size, brightness from the pixel (x, y).
         private static string Png(string name, int width, int height, Func<int, int, int> grey)

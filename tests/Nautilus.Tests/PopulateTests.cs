@@ -6,23 +6,13 @@ using NautilusHost;
 using Rhino.Geometry;
 using Xunit;
 
+using static Nautilus.Tests.Host;
+
 namespace Nautilus.Tests
 {
     public class PopulateTests
     {
         private const string Cube = "v 0 0 0\nv 4 0 0\nv 4 4 0\nv 0 4 0\nv 0 0 4\nv 4 0 4\nv 4 4 4\nv 0 4 4\nf 1 4 3 2\nf 5 6 7 8\nf 1 2 6 5\nf 2 3 7 6\nf 3 4 8 7\nf 4 1 5 8\n";
-
-        private static T[] Get<T>(Definition d, string name, int output = 0)
-        {
-            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
-        }
-
-        private static string Obj(string name, string text)
-        {
-            var path = Path.Combine(Path.GetTempPath(), "populate-" + name + ".obj");
-            File.WriteAllText(path, text);
-            return "ReadOBJ FlipYZ=false FileName=\"" + path + "\"";
-        }
 
         private static bool In(Point3d p, double x, double y, double z) => p.X >= 0 && p.X <= x && p.Y >= 0 && p.Y <= y && p.Z >= 0 && p.Z <= z;
 

@@ -7,16 +7,13 @@ using NautilusHost;
 using Rhino.Geometry;
 using Xunit;
 
+using static Nautilus.Tests.Host;
+
 namespace Nautilus.Tests
 {
     public class SpiralTests
     {
         private const string Square = "polyline({0,0,0},{10,0,0},{10,10,0},{0,10,0},{0,0,0})";
-
-        private static T[] Get<T>(Definition d, string name, int output = 0)
-        {
-            return d.Components[name].Params.Output[output].VolatileData.FlattenData().Select(g => (T)g.ScriptVariable()).ToArray();
-        }
 
         private static Polyline Points(Definition d, string name, int index = 0)
         {
