@@ -98,7 +98,9 @@ namespace ELDEREX.Make
         // twice the lateral movement and gripDepth deep, so that the arms can close and the barbs (gripLateralMovement
         // wide, gripHeight high) pass the slot. The barbs' undersides rise outwards by underAngle (radians) to take up a
         // thinner or thicker sheet, their outer faces lean in by gripAngle (radians) to enter the slot.
-        protected List<Point3d> ClickEnd(double lateral, double gripDepth, double gripHeight, double gripAngle, double underAngle)
+        // With more barbs, each arm carries them one above the other (clicking at as many depths); the slit then goes bend
+        // further down and, for a relief above 0, ends in a round hole of that radius (at least the slit's half width).
+        protected List<Point3d> ClickEnd(double lateral, double gripDepth, double gripHeight, double gripAngle, double underAngle, int barbs = 1, double bend = 0, double relief = 0)
         {
             var t = SheetThickness / 2;
             var s = SlotWidth / 2;
@@ -106,21 +108,40 @@ namespace ELDEREX.Make
             var yUnder = t + lateral * Math.Tan(underAngle);
             var yBarb = Math.Max(t + gripHeight, yUnder);
             var yTop = yBarb + (gripAngle > 1e-6 ? lateral / Math.Tan(gripAngle) : 0);
-            var points = new List<Point3d>
+            var points = new List<Point3d> { new Point3d(Width / 2, -t, 0), new Point3d(s, -t, 0), new Point3d(s, t, 0) };
+            for (var k = 0; k < barbs; k++)
             {
-                new Point3d(Width / 2, -t, 0), new Point3d(s, -t, 0), new Point3d(s, t, 0),
-                new Point3d(s + lateral, yUnder, 0), new Point3d(s + lateral, yBarb, 0), new Point3d(s, yTop, 0)
-            };
-            if (lateral > 0 && gripDepth > 0)
+                var dy = k * (yTop - t);
+                points.Add(new Point3d(s + lateral, yUnder + dy, 0));
+                points.Add(new Point3d(s + lateral, yBarb + dy, 0));
+                points.Add(new Point3d(s, yTop + dy, 0));
+            }
+            var yEnd = yTop + (barbs - 1) * (yTop - t);
+            if (lateral > 0 && gripDepth + bend > 0)
             {
-                var yBottom = Math.Max(yTop - gripDepth, -SheetDistance / 2);
-                points.Add(new Point3d(lateral, yTop, 0));
+                var yBottom = Math.Max(yTop - gripDepth - bend, -SheetDistance / 2);
+                points.Add(new Point3d(lateral, yEnd, 0));
+                if (relief > 0)
+                {
+                    // The hole stays in the body where it is wider than the slot, and half an arm clear of the connector's middle.
+                    var r = Math.Min(Math.Max(relief, lateral), 0.9 * Width / 2);
+                    if (r > 0.9 * s) yBottom = Math.Min(yBottom, -t - Math.Sqrt(r * r - 0.81 * s * s));
+                    yBottom = Math.Max(yBottom, -SheetDistance / 2 + r + (s - lateral) / 2);
+                    var a0 = Math.Asin(lateral / r);
+                    var segments = (int)Math.Ceiling((Math.PI - a0) / (Math.PI / 16));
+                    for (var i = 0; i <= segments; i++)
+                    {
+                        var a = a0 + (Math.PI - a0) * i / segments;
+                        points.Add(new Point3d(i == segments ? 0 : r * Math.Sin(a), yBottom + r * Math.Cos(a), 0));
+                    }
+                    return points;
+                }
                 points.Add(new Point3d(lateral, yBottom, 0));
                 points.Add(new Point3d(0, yBottom, 0));
             }
             else
             {
-                points.Add(new Point3d(0, yTop, 0));
+                points.Add(new Point3d(0, yEnd, 0));
             }
             return points;
         }
