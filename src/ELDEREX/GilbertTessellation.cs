@@ -56,7 +56,7 @@ namespace ELDEREX
         {
             var random = new Random(seed);
             var n = Math.Max(1, nRotations);
-            var angles = points.Select(_ => Enumerable.Range(0, n).Select(k => random.NextDouble() * 2 * Math.PI / n + k * 2 * Math.PI / n).ToList()).ToList();
+            var angles = points.Select(_ => random.NextDouble() * 2 * Math.PI / n).Select(offset => Enumerable.Range(0, n).Select(k => offset + k * 2 * Math.PI / n).ToList()).ToList();
             var directions = points.Select(p => TangentFrame(mesh, p)[0]).ToList();
             return GeodesicRays(mesh, points, directions, angles, maxL, tolerance).SelectMany(r => r).ToList();
         }

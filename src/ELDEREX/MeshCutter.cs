@@ -100,6 +100,7 @@ namespace ELDEREX
         {
             var points = new List<Point3d>();
             if (vectors.Length < triangles.Points.Length || !triangles.Closest(point, maxDistance, out var face, out var p)) return points;
+            if (!FlowsInto(vectors, face, p) && Around(vectors, face, p) is var start && start >= 0) face = start;
             points.Add(p);
             var elapsed = 0.0;
             for (var sample = 0; sample < samples; sample++)
@@ -122,7 +123,8 @@ namespace ELDEREX
                         elapsed += t / speed;
                         points.Add(p);
                         next = triangles.Neighbours[face][corner];
-                        if (next < 0 || !FlowsInto(vectors, next, p)) return points;
+                        if (next < 0 || !FlowsInto(vectors, next, p)) next = Around(vectors, face, p);
+                        if (next < 0) return points;
                     }
                     else
                     {
@@ -139,6 +141,19 @@ namespace ELDEREX
                 face = next;
             }
             return points;
+        }
+
+        // On a corner of the triangle face, a triangle around that vertex that the vectors at p flow into; -1 elsewhere or when none.
+        private int Around(Vector3d[] vectors, int face, Point3d p)
+        {
+            var k = Array.FindIndex(triangles.Triangles[face], i => triangles.Points[i].DistanceTo(p) <= 1e-9 * triangles.LongestEdge(face));
+            if (k < 0) return -1;
+            var topo = triangles.Mesh.TopologyVertices;
+            foreach (var f in topo.ConnectedFaces(topo.TopologyVertexIndex(triangles.Triangles[face][k])))
+            {
+                if (f != face && FlowsInto(vectors, f, p)) return f;
+            }
+            return -1;
         }
 
         // False when the vectors at a point of the edge push back out of the triangle (the curve would stall on the edge).
