@@ -129,6 +129,7 @@ namespace ELDEREX
                 var step = curve.GetLength() / count;
                 var run = new Polyline();
                 var runFace = -1;
+                var last = Point3d.Unset;
                 void Close()
                 {
                     if (run.Count > 1) parts.Add((runFace, new PolylineCurve(run)));
@@ -140,11 +141,15 @@ namespace ELDEREX
                     var flat = hit.Face < 0 ? Point3d.Unset : Flatten(hit.Face, hit.Point);
                     if (hit.Face < 0 || (runFace >= 0 && (pieceOfFace[hit.Face] != pieceOfFace[runFace] || flat.DistanceTo(run[run.Count - 1]) > 2 * step + tolerance)))
                     {
+                        // A lone point (on a cut edge) that lies on the face reached starts the next run.
+                        var lone = run.Count == 1 && hit.Face >= 0 && mesh.Barycentric(hit.Face, last).All(x => x >= -1e-9) && Math.Abs((last - mesh.Corner(hit.Face, 0)) * mesh.FaceNormals[hit.Face]) <= 1e-9;
                         Close();
+                        if (lone) run.Add(Flatten(hit.Face, last));
                     }
                     if (hit.Face < 0) continue;
                     runFace = hit.Face;
                     run.Add(flat);
+                    last = hit.Point;
                 }
                 Close();
             }

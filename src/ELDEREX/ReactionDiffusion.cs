@@ -23,6 +23,6 @@ namespace ELDEREX
 
         public List<GH_Number> ListB => reaction.ListB.Select(v => new GH_Number(v)).ToList();
 
-        public void Run(int iterations) => reaction.Run(iterations);
+        public void Run(int iterations) => reaction.Run(iterations, gated: false);
     }
 }

@@ -54,10 +54,10 @@ namespace ELDEREX
 
         public List<double> ListB_ReMapped => MathTools.Scale(ListB, 0, 1);
 
-        // Runs the iterations (half of them below licence level 1, the partial result).
-        public void Run(int iterations)
+        // Runs the iterations (half of them below licence level 1, the partial result, unless not gated).
+        public void Run(int iterations, bool gated = true)
         {
-            var count = SingletonLicence.Instance.GetLicenceLevel() >= 1 ? iterations : iterations / 2;
+            var count = !gated || SingletonLicence.Instance.GetLicenceLevel() >= 1 ? iterations : iterations / 2;
             for (var k = 0; k < count; k++)
             {
                 Step();

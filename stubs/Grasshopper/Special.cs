@@ -299,6 +299,7 @@ namespace Grasshopper.GUI.Gradient
                     var (t0, c0) = grips[i - 1];
                     var (t1, c1) = grips[i];
                     var f = t1 > t0 ? (t - t0) / (t1 - t0) : 1.0;
+                    f = Linear ? f : f * f * (3 - 2 * f);
                     int Mix(int a, int b) => (int)Math.Round(a + (b - a) * f);
                     return Color.FromArgb(Mix(c0.A, c1.A), Mix(c0.R, c1.R), Mix(c0.G, c1.G), Mix(c0.B, c1.B));
                 }
