@@ -21,7 +21,7 @@ namespace ELDEREX
         // Angle the direction has turned at each vertex, the turn at a corner included at that corner.
         public static List<double> PolylineCummulativeAngleRadians(this Polyline polyline)
         {
-            var result = new List<double> { 0 };
+            var result = new VertexMeasure { 0 };
             for (var i = 1; i < polyline.Count; i++)
             {
                 var turn = i + 1 < polyline.Count ? Vector3d.VectorAngle(polyline[i] - polyline[i - 1], polyline[i + 1] - polyline[i]) : 0;

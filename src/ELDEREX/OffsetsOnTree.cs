@@ -34,7 +34,7 @@ namespace ELDEREX
             }
             Plane.FitPlaneToPoints(region[0], out plane);
             var flat = region.Select(p => PrintTools.Flat(p, plane)).ToList();
-            var level = PrintTools.OffsetLoops(flat, -0.5 * distance, tolerance);
+            var level = PrintTools.OffsetLoops(flat, -0.5 * distance, tolerance / 100);
             var previous = new List<int>();
             for (var k = 0; level.Count > 0 && k < 100000; k++)
             {
@@ -48,7 +48,7 @@ namespace ELDEREX
                     parents.Add(parent);
                     bridged.Add(false);
                 }
-                level = PrintTools.OffsetLoops(level, -distance, tolerance);
+                level = PrintTools.OffsetLoops(flat, -(k + 1.5) * distance, tolerance / 100);
                 previous = current;
             }
             for (var i = 0; i < loops.Count; i++)

@@ -8,7 +8,8 @@ namespace ELDEREX
     public static class SinglePassStepSampler
     {
         // cumulative[i] is the measure (length, angle of turn...) reached at vertex i; it grows linearly along each
-        // segment, so a cut falls inside the segment where the measure crosses k * step.
+        // segment, so a cut falls inside the segment where the measure crosses k * step (a VertexMeasure grows at the
+        // vertices only: the cut falls on the vertex where it crosses).
         public static List<Polyline> GetPolylines(Polyline polyline, IList<double> cumulative, double step, double tolerance = 1e-10)
         {
             var result = new List<Polyline>();
@@ -23,7 +24,7 @@ namespace ELDEREX
                 double v0 = cumulative[i], v1 = cumulative[i + 1];
                 while (next <= v1 + tolerance)
                 {
-                    var f = v1 - v0 > tolerance ? Math.Min(1, Math.Max(0, (next - v0) / (v1 - v0))) : 1;
+                    var f = v1 - v0 > tolerance && !(cumulative is VertexMeasure) ? Math.Min(1, Math.Max(0, (next - v0) / (v1 - v0))) : 1;
                     var cut = polyline[i] + f * (polyline[i + 1] - polyline[i]);
                     if (cut.DistanceTo(current[current.Count - 1]) > tolerance)
                     {
@@ -47,5 +48,10 @@ namespace ELDEREX
             }
             return result;
         }
+    }
+
+    /// <summary>A measure that grows only at the vertices (the angle of turn of a polyline): cuts fall on the vertices.</summary>
+    public class VertexMeasure : List<double>
+    {
     }
 }
