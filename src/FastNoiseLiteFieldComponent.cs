@@ -375,8 +375,7 @@ namespace Nautilus
 
 
             #region rotation
-            int rt = 0;
-            switch (rt)
+            switch (nr)
             {
                 case 0:
                     noise.SetRotationType3D(FastNoiseLite.RotationType3D.None);
@@ -543,6 +542,8 @@ namespace Nautilus
             }
 
             //FIELD
+            var element = field.Elements[0];
+            field.Elements[0] = inv ? new FieldFromAgnosticVectorField(p => -element.Force(p)) : element;
             DA.SetData(0, field);
         }
 

@@ -339,7 +339,7 @@ namespace Nautilus.FieldScalar
             }
             fastNoise.SetFractalWeightedStrength((float)fractalWeightedStrength);
 
-            fastNoise.SetIntervalOut(target);
+            fastNoise.SetIntervalOut(invert ? new Interval(target.T1, target.T0) : target);
 
 
 

@@ -505,8 +505,7 @@ namespace Nautilus
             double warpAmplitude = 1.0;
             noise.SetDomainWarpAmp((float)warpAmplitude);
 
-            int warpRotationType3dInt = 0;
-            switch (warpRotationType3dInt)
+            switch (rotationType3dInt)
             {
                 case 0:
                     noise.SetRotationType3D(FastNoiseLite.RotationType3D.None);

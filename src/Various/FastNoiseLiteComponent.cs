@@ -292,8 +292,7 @@ namespace Nautilus.Various
             var inputDomainWarpAmplitude = 1.0;
             noise.SetDomainWarpAmp((float)inputDomainWarpAmplitude);
 
-            int inputRotationType = 0;
-            switch (inputRotationType)
+            switch (inputRotationType3D)
             {
                 case 0: //None
                     noise.SetRotationType3D(FastNoiseLite.RotationType3D.None);
@@ -330,7 +329,7 @@ namespace Nautilus.Various
             DA.SetDataList(1, colors);
 
             //Function data
-            Func<Point3d, double> scalarField = noise.GetNoisePoint3d;
+            Func<Point3d, double> scalarField = p => invert ? -noise.GetNoisePoint3d(p) : noise.GetNoisePoint3d(p);
             DA.SetData(2, scalarField);
         }
 

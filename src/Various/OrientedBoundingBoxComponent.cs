@@ -58,6 +58,7 @@ namespace Nautilus.Various
             var obb = PCATools.ComputeOBBFromPoints(referencePointCloud);
 
             DA.SetData(0, obb);
+            DA.SetData(1, obb.Plane);
 
         }
 

@@ -89,7 +89,7 @@ namespace Nautilus.Tests
             Assert.All(noise, v => Assert.InRange(v, -1, 1));
             Assert.NotEqual(0, noise[2], 3);
             var field = (Func<Point3d, double>)Values(definition, "p", 2).Single();
-            Assert.Equal(-noise[3], field(new Point3d(0.4, 1.4, 3)), 6);
+            Assert.Equal(noise[3], field(new Point3d(0.4, 1.4, 3)), 6);
             var cells = Numbers(definition, "c");
             Assert.Equal(cells[0], cells[1]);
             Assert.NotEqual(cells[0], cells[2]);

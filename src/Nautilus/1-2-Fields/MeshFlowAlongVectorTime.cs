@@ -131,6 +131,7 @@ namespace Nautilus.CurveOnMesh
                 }
             });
             DA.SetDataList(0, curves);
+            DA.SetDataList(1, Array.ConvertAll(curves, c => c?.Value.PointAtEnd));
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace Nautilus
             if (withUV)
                 mesh = MeshTools.TwistedTorusMeshWithUV(r1, nr1, r2, nr2, t, h, n);
 
-            var transform = Transform.PlaneToPlane(plane, Plane.WorldXY);
+            var transform = Transform.PlaneToPlane(Plane.WorldXY, plane);
             mesh.Transform(transform);
             DA.SetData(0, mesh);
         }

@@ -292,8 +292,7 @@ namespace Nautilus
             }
             double idDomainWarpAmp = 1.0;
             noise.SetDomainWarpAmp((float)idDomainWarpAmp);
-            int idRotType3D = 0;
-            switch (idRotType3D)
+            switch (rot)
             {
                 case 0: noise.SetRotationType3D(FastNoiseLite.RotationType3D.None); break;
                 case 1: noise.SetRotationType3D(FastNoiseLite.RotationType3D.ImproveXYPlanes); break;

@@ -95,6 +95,7 @@ namespace Nautilus.ImageColors
                 
             }
 
+            DA.SetData(0, ELDEREX.MeshTools.ImageToMesh(im));
             DA.SetDataList(1, points);
 
         }

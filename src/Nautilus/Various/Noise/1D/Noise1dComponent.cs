@@ -51,6 +51,7 @@ namespace Nautilus.Various
                 res.Add(simplex.EvaluateFractalNoiseBlender(item, scale,time, details, roughness));
             }
             DA.SetDataList(0, res);
+            DA.SetData(1, new Func<double, double>(x => simplex.EvaluateFractalNoiseBlender(x, scale, time, details, roughness)));
         }
 
 
