@@ -180,6 +180,8 @@ namespace ELDEREX
                 var pair = edges.GetTopologyVertices(e);
                 int a = pair.I, b = pair.J;
                 var faces = edges.GetConnectedFaces(e);
+                // a valley of no depth has no bottom: the used edge is left open and the mesh comes apart there
+                if (depth == 0 && faces.Length == 2 && e < useEdge.Count && useEdge[e]) continue;
                 var up = normals[a] + normals[b];
                 var ends = new[] { a, b }.ToDictionary(v => v, v => new List<Point3d>());
                 if (faces.Length == 2 && e < useEdge.Count && useEdge[e])

@@ -56,6 +56,8 @@ namespace ELDEREX
             public readonly int Nx, Ny, Nz;
             public readonly Point3d[] Points;
             public readonly double[] Values;
+            // where crossings lie: the field's own values, a pad's (at its clamped point) kept on its outer side of Iso
+            public readonly double[] Real;
             public readonly double Iso;
             public readonly double Tiny;
 
@@ -68,6 +70,7 @@ namespace ELDEREX
                 Iso = iso;
                 Points = new Point3d[Nx * Ny * Nz];
                 Values = new double[Points.Length];
+                Real = new double[Points.Length];
                 var outside = cap == BoxSideCapMode.CapLowerBound ? iso + 1 : iso - 1;
                 for (var k = 0; k < Nz; k++)
                 {
@@ -79,7 +82,10 @@ namespace ELDEREX
                             var p = box.PointAt(ri / (nx - 1.0), rj / (ny - 1.0), rk / (nz - 1.0));
                             var id = Index(i, j, k);
                             Points[id] = p;
-                            Values[id] = ri == i - pad && rj == j - pad && rk == k - pad ? value(ri, rj, rk, p) : outside;
+                            var real = value(ri, rj, rk, p);
+                            var inner = ri == i - pad && rj == j - pad && rk == k - pad;
+                            Values[id] = inner ? real : outside;
+                            Real[id] = inner ? real : outside > iso ? Math.Max(real, iso) : Math.Min(real, iso);
                         }
                     }
                 }
@@ -95,7 +101,7 @@ namespace ELDEREX
 
             public Point3d Crossing(int a, int b)
             {
-                var t = (Iso - Values[a]) / (Values[b] - Values[a]);
+                var t = Real[a] == Real[b] ? 0 : (Iso - Real[a]) / (Real[b] - Real[a]);
                 return Points[a] + (Points[b] - Points[a]) * t;
             }
 
