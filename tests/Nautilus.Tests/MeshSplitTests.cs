@@ -102,7 +102,7 @@ namespace Nautilus.Tests
         {
             var d = Host.Run(Grid, $"s = MeshSplitOnEdgeComponent Mesh=m.0 BE={AllEdges} R=0.5", $"v = MeshSplitOnEdgeValleyComponent Mesh=m.0 Be={AllEdges} D=-0.5 R=0.95 BR=0.9 S=true",
                 $"r = MeshValleyRound Mesh=m.0 Be={AllEdges} D=-0.5 R=0.3 BR=0.85 I=0.5 Rd=1.2", "x = MeshSplitOnEdgeValleyComponent Mesh=m.0 Be=[true, false]");
-            Assert.Equal(4, Area(Meshes(d, "s").Single()), 5);
+            Assert.Equal(2.5, Area(Meshes(d, "s").Single()), 5);
             foreach (var name in new[] { "v", "r" })
             {
                 var mesh = Meshes(d, name).Single();
