@@ -81,7 +81,7 @@ namespace Nautilus.FieldScalar
             power = Math.Min(100, Math.Max(0.01, power));
 
            
-            Func<Point3d, double> funct = scalarFieldEvaluator;
+            Func<Point3d, double> funct = ((Scalar_Field_InverseDistanceWeighting)MemberwiseClone()).scalarFieldEvaluator;
 
             DA.SetData(0, funct);
 

@@ -73,7 +73,7 @@ namespace Nautilus.FieldScalar
                     scalarFields.Add(vf);
                 }
             }
-            Func<Point3d, double > funct = scalarFieldEvaluator;
+            Func<Point3d, double > funct = ((Scalar_Field_Mergecs)MemberwiseClone()).scalarFieldEvaluator;
 
             DA.SetData(0, funct);
         }

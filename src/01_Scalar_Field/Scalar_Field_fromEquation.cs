@@ -58,7 +58,7 @@ namespace Nautilus.FieldScalar
 
             functionFromText = new FunctionFromText(text, new List<string>() { "x", "y", "z" });
 
-            Func<Point3d, double> funct = scalarFieldEvaluator;
+            Func<Point3d, double> funct = ((Scalar_Field_fromEquation)MemberwiseClone()).scalarFieldEvaluator;
 
             DA.SetData(0, funct);
         }

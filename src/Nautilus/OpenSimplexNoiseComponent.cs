@@ -78,7 +78,7 @@ namespace Nautilus
             foreach (Point3d pt in pts)
                 vals.Add(op.EvaluateFractalNoiseBlender(pt, scale,time,details,roughness));
             DA.SetDataList(0, vals);
-            Func<Point3d, double> f = scalarFieldEvaluator;
+            Func<Point3d, double> f = ((NoiseBlenderComponent)MemberwiseClone()).scalarFieldEvaluator;
             DA.SetData(1, f);
         }
 

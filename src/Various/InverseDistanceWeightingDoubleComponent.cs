@@ -66,7 +66,7 @@ namespace Nautilus.Various
 
             DA.SetDataTree(0, result);
 
-            Func<Point3d, double> scalarField = scalarFieldEvaluator;
+            Func<Point3d, double> scalarField = ((InverseDistanceWeightingDoubleComponent)MemberwiseClone()).scalarFieldEvaluator;
             DA.SetData(1, scalarField);
         }
         private double scalarFieldEvaluator(Point3d pt)

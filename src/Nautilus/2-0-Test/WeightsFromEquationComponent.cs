@@ -85,7 +85,7 @@ namespace Nautilus.Various
             }
             DA.SetDataTree(0, treeWeights);
 
-            Func<Rhino.Geometry.Point3d, double> scalarFieldFunc = scalarFieldEvaluator;
+            Func<Rhino.Geometry.Point3d, double> scalarFieldFunc = ((WeightsOnPointsFromEquationComponent)MemberwiseClone()).scalarFieldEvaluator;
             DA.SetData(1, scalarFieldFunc);
         }
         private double scalarFieldEvaluator(Rhino.Geometry.Point3d pt)

@@ -322,7 +322,7 @@ namespace Nautilus
             DA.SetData(0, MeshTools.ColorMeshListGradientAutoScale(mesh, noiseData.ToList(), gr));
             DA.SetDataList(1, noiseData.ToList());
 
-            Func<Point3d, double> scalarField = noise.GetNoisePoint3d;
+            Func<Point3d, double> scalarField = p => invert ? -noise.GetNoisePoint3d(p) : noise.GetNoisePoint3d(p);
             DA.SetData(2, scalarField);
         }
 

@@ -73,7 +73,7 @@ namespace Nautilus.FieldScalar
             }
             op = new OpenSimplexNoise(seed);
 
-            Func<Point3d, double> scalarField = scalarFieldEvaluator;
+            Func<Point3d, double> scalarField = ((Scalar_Field_NOiseBlender)MemberwiseClone()).scalarFieldEvaluator;
             DA.SetData(0, scalarField);
         }
 
