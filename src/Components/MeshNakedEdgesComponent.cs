@@ -54,8 +54,11 @@ namespace Nautilus
             for (int i = 0; i < meshesIn.BranchCount; i++)
             {
                 var path = meshesIn.Path(i);
+                int meshIndex = 0;
                 foreach (var mesh in meshesIn.Branch(i))
                 {
+                    var meshPath = meshesIn.Branch(i).Count > 1 ? path.AppendElement(meshIndex) : path;
+                    meshIndex++;
                     var listBorder = MeshTools.ListOfNakedVertexOnMeshConsistantOrientation(mesh);
                     List<List<int>> listOfIndexes = new List<List<int>>();
                     bool[] isNakeds = new bool[mesh.TopologyEdges.Count];
@@ -79,11 +82,11 @@ namespace Nautilus
                     }
                     for (int j = 0; j < listOfIndexes.Count; j++)
                     {
-                        var path1 = path.AppendElement(j);
+                        var path1 = meshPath.AppendElement(j);
                         dataTreeLines.AddRange(listOfLines[j], path1);
                         dataTreeIndexes.AddRange(listOfIndexes[j], path1);
                     }
-                    dataTreeBool.AddRange(isNakeds, path);
+                    dataTreeBool.AddRange(isNakeds, meshPath);
                 }
             }
             DA.SetDataTree(0, dataTreeLines);
