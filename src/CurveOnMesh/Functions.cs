@@ -197,7 +197,7 @@ namespace Nautilus.CurveOnMesh
                     {
                         Point3d pt = points[i];
                         MeshPoint mp = mesh.ClosestMeshPoint(pt, dMax);
-                        int faceIndex = mp.FaceIndex;
+                        int faceIndex = mp != null ? mp.FaceIndex : -1;
                         Vector3d weight = Vector3d.Zero;
                         Vector3d normal = Vector3d.Zero;
                         Vector3d cross = Vector3d.Zero;
@@ -227,7 +227,7 @@ namespace Nautilus.CurveOnMesh
                     {
                         Point3d pt = points[i];
                         MeshPoint mp = mesh.ClosestMeshPoint(pt, dMax);
-                        int faceIndex = mp.FaceIndex;
+                        int faceIndex = mp != null ? mp.FaceIndex : -1;
                         Vector3d weight = Vector3d.Zero;
                         Vector3d normal = Vector3d.Zero;
                         Vector3d cross = Vector3d.Zero;

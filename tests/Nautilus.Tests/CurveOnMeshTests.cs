@@ -71,7 +71,8 @@ namespace Nautilus.Tests
                 "e = FieldFromEquation Ex=\"1\" Ey=\"2\" Ez=\"3\"", "p = VectorOnMeshFromFieldComponent Mesh=g.0 Field=e.0",
                 "x = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=[{1,0,0}]",
                 "ex = FieldFromEquation Ex=\"x\" Ey=\"0\" Ez=\"0\"", "vx = VectorOnMeshFromFieldComponent Mesh=f.0 Field=ex.0",
-                "ev = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{1.5,2.25,1},{3.2,0.4,0}]");
+                "ev = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{1.5,2.25,1},{3.2,0.4,0}]",
+                "far = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{100,0,0}]");
             var down = new Vector3d(-2, 0, -1) / Math.Sqrt(5);
             Assert.All(Values<Vector3d>(definition, "d"), v => Assert.True((v - down).Length < 1e-9, v.ToString()));
             // Zero slope: the level lines, either way.
@@ -87,6 +88,8 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { new Vector3d(1.5, 0, 0), new Vector3d(3.2, 0, 0) }, Values<Vector3d>(definition, "ev").Select(v => new Vector3d(Math.Round(v.X, 9), v.Y, v.Z)));
             Assert.All(Values<Vector3d>(definition, "ev", 1), n => Assert.Equal(Vector3d.ZAxis, n));
             Assert.Equal(-3.2, Values<Vector3d>(definition, "ev", 2)[1].Y, 9);
+            // Farther than the mesh's diagonal: a zero vector, and a NaN weight.
+            Assert.Equal(Vector3d.Zero, Values<Vector3d>(definition, "far").Single());
         }
 
         [Fact]
