@@ -94,11 +94,11 @@ namespace Nautilus
                 List<GH_Curve> localList = new List<GH_Curve>();
                 // Get the path of the current branch
                 GH_Path iPath = dt_curves.Paths[index];
-                // Start a parallel loop for each curve in the current branch
-                Parallel.ForEach(dt_curves.Branches[index], curve =>
+                // Loop through the curves of the current branch, in order
+                foreach (var curve in dt_curves.Branches[index])
                 {
-                    // If the curve is null, return
-                    if (curve == null) return;
+                    // If the curve is null, skip it
+                    if (curve == null) continue;
                     // Convert the curve to a polyline
                     if (Clipper2Rhino.ConvertCurveToPolyline(curve, tolerance, out Polyline p))
                     {
@@ -114,8 +114,7 @@ namespace Nautilus
                             }
                         }
                     }
-                    return;
-                });
+                }
                 // Lock the shattered curves structure for thread safety
                 lock (gh_curvesShattered)
                 {
