@@ -89,8 +89,8 @@ namespace ELDEREX
             for (var i = 0; i < count; i++)
             {
                 var next = ring[(i + 1) % count];
-                gaps.Add(new Gap { A = outer, B = ring[i], C = next, Opposite = center });
-                gaps.Add(new Gap { A = center, B = ring[i], C = next, Opposite = outer });
+                gaps.Add(new Gap { A = outer, B = ring[i], C = next, Opposite = Partner(outer, ring[i], next) });
+                gaps.Add(new Gap { A = center, B = ring[i], C = next, Opposite = Partner(center, ring[i], next) });
             }
             return Build(circle.Plane, new[] { outer, center }.Concat(ring), gaps, recursions, minRadius, parallel);
         }
@@ -191,6 +191,15 @@ namespace ELDEREX
                 valid = candidates.Where(d => accept == null || accept(d.Center)).ToList();
             }
             return valid.Count == 0 ? (Bend?)null : valid.OrderBy(d => Math.Abs(d.K)).ThenBy(Error).First();
+        }
+
+        // The circle tangent to three with the smaller Descartes curvature, on the other side from the one filling their gap.
+        private static Bend Partner(Bend a, Bend b, Bend c)
+        {
+            var k = a.K + b.K + c.K - 2 * Math.Sqrt(Math.Max(0, a.K * b.K + b.K * c.K + c.K * a.K));
+            var sum = a.W + b.W + c.W;
+            var wroot = Complex.Sqrt(a.W * b.W + b.W * c.W + c.W * a.W);
+            return new[] { sum - 2 * wroot, sum + 2 * wroot }.Select(w => new Bend(k, w)).OrderBy(d => TangencyError(d, a) + TangencyError(d, b) + TangencyError(d, c)).First();
         }
 
         private static double TangencyError(Bend d, Bend e)

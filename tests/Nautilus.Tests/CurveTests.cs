@@ -92,12 +92,16 @@ namespace Nautilus.Tests
         [Fact]
         public void ApollonianGasketsFollowDescartesTheorem()
         {
-            var d = Host.Run("a3 = Apollonian3 nR=1", "a2 = Apollonian2 nR=1", "an = ApollonianN N=[2, 6] nR=0",
+            var d = Host.Run("a3 = Apollonian3 nR=1", "a2 = Apollonian2 nR=1", "an = ApollonianN N=[2, 6] nR=0", "a4 = ApollonianN N=4 nR=1",
                 "ap = \"Apollonian Gasket from PolyCurve\" C=polyline({0,0,0},{10,0,0},{0,10,0},{0,0,0})");
             Assert.Equal(Round(1, 1, 1, 1 + 2 / Math.Sqrt(3), 2 / Math.Sqrt(3) - 1), Radii(d, "a3", 5));
             // Curvatures -1/10, 1/6 and 1/4 give 19/60 on either side of the diameter.
             Assert.Equal(Round(10, 6, 4, 60 / 19.0, 60 / 19.0), Radii(d, "a2", 5));
             Assert.Equal(Round(10, 5, 5, 10 / 3.0, 10, 10 / 3.0), Radii(d, "an", 6));
+            // Four circles of radius r around one of 10 - 2r: each gap's circle by Descartes, beside the outer one and beside the middle one.
+            var r = 10 * (Math.Sqrt(2) - 1);
+            double Fourth(double k) => 1 / (k + 2 / r + 2 * Math.Sqrt(2 * k / r + 1 / (r * r)));
+            Assert.Equal(Round(Fourth(-0.1), Fourth(1 / (10 - 2 * r))), Get<Circle>(d, "a4").Skip(6).Take(2).Select(c => Math.Round(c.Radius, 9)));
             Assert.Empty(Get<Circle>(d, "ap"));
         }
     }
