@@ -61,6 +61,13 @@ namespace ELDEREX
         public static List<Curve> BooleanUnion(List<Curve> curves, Plane plane, double tolerance)
         {
             var paths = ToPaths(curves, plane, tolerance);
+            foreach (var path in paths)
+            {
+                if (!Clipper.IsPositive(path))
+                {
+                    path.Reverse();
+                }
+            }
             return ToCurves(Clipper.Union(paths, FillRule.NonZero), plane, tolerance);
         }
 

@@ -35,9 +35,12 @@ namespace Nautilus.Tests
         {
             var d = Host.Run(
                 "u = Clipper2Union C=[" + Square + ", polyline({5,5,0},{15,5,0},{15,15,0},{5,15,0},{5,5,0}), polyline({20,0,0},{21,0,0},{21,1,0},{20,0,0})]",
-                "i = Clipper2Intersection C=[" + Square + ", polyline({5,5,0},{15,5,0},{15,15,0},{5,15,0},{5,5,0}), polyline({0,0,0},{20,20,0},{0,20,0},{0,0,0})]");
+                "i = Clipper2Intersection C=[" + Square + ", polyline({5,5,0},{15,5,0},{15,15,0},{5,15,0},{5,5,0}), polyline({0,0,0},{20,20,0},{0,20,0},{0,0,0})]",
+                "o = Clipper2Union C=[" + Square + ", polyline({5,5,0},{5,15,0},{15,15,0},{15,5,0},{5,5,0})]");
             Assert.Equal(new double[] { 60, Math.Round(2 + Math.Sqrt(2), 6) }, Get<Curve>(d, "u").Select(c => Math.Round(c.GetLength(), 6)).OrderByDescending(x => x));
             Assert.Equal(10 + Math.Sqrt(50), Get<Curve>(d, "i").Single().GetLength(), 6);
+            // The second square drawn clockwise: the same union, with no hole where they overlap.
+            Assert.Equal(60, Get<Curve>(d, "o").Single().GetLength(), 6);
         }
 
         [Fact]
