@@ -31,7 +31,11 @@ namespace ELDEREX
                 }
                 else
                 {
-                    poly.Append(segment.ToArcsAndLines(tolerance, angleTolerance, minimumLength, maximumLength));
+                    var fitted = segment.ToArcsAndLines(tolerance, angleTolerance, minimumLength, maximumLength);
+                    if (fitted != null)
+                    {
+                        poly.Append(fitted);
+                    }
                 }
             }
             if (poly.SegmentCount > 0)
