@@ -38,6 +38,7 @@ namespace ELDEREX
         public List<Vector3d> GetDrainsDirectionOnVertex()
         {
             var sums = new Vector3d[triangles.Points.Length];
+            var areas = new double[triangles.Points.Length];
             for (var f = 0; f < triangles.Triangles.Length; f++)
             {
                 var t = triangles.Triangles[f];
@@ -52,6 +53,7 @@ namespace ELDEREX
                 for (var k = 0; k < 3; k++)
                 {
                     sums[t[k]] += gradient * doubleArea;
+                    areas[t[k]] += doubleArea;
                 }
             }
             var drains = new List<Vector3d>();
@@ -59,7 +61,7 @@ namespace ELDEREX
             {
                 var n = triangles.VertexNormals[i];
                 var drain = -(sums[i] - (sums[i] * n) * n);
-                if (drain.Length <= epsilon) drain = Vector3d.Zero;
+                if (drain.Length <= epsilon * areas[i]) drain = Vector3d.Zero;
                 drain.Unitize();
                 drains.Add(drain);
             }
