@@ -33,9 +33,13 @@ namespace ELDEREX
             if (meshFlattened == null)
             {
                 var triangles = new MeshTriangles(meshFrom);
-                var flat = new Mesh();
-                foreach (var piece in Unfold(triangles, false)) flat.Append(BuildPair(triangles, piece, 1e-9).Flat);
-                meshFlattened = flat;
+                var all = new Piece();
+                foreach (var (face, corners) in Unfold(triangles, false).SelectMany(p => p.Faces.Zip(p.Corners, (f, c) => (Face: f, Corners: c))).OrderBy(t => t.Face))
+                {
+                    all.Faces.Add(face);
+                    all.Corners.Add(corners);
+                }
+                meshFlattened = BuildPair(triangles, all, 1e-9).Flat;
             }
             return meshFlattened;
         }
