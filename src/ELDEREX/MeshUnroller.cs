@@ -134,10 +134,11 @@ namespace ELDEREX
                 {
                     if (run.Count > 1) parts.Add((runFace, new PolylineCurve(run)));
                     run = new Polyline();
+                    runFace = -1;
                 }
                 for (var i = 0; i <= count; i++)
                 {
-                    var hit = Locate(curve.PointAt(curve.Domain.ParameterAt((double)i / count)), MaximumDistance);
+                    var hit = Locate(curve.PointAt(curve.NormalizedLengthParameter((double)i / count, out var t) ? t : curve.Domain.ParameterAt((double)i / count)), MaximumDistance);
                     var flat = hit.Face < 0 ? Point3d.Unset : Flatten(hit.Face, hit.Point);
                     if (hit.Face < 0 || (runFace >= 0 && (pieceOfFace[hit.Face] != pieceOfFace[runFace] || flat.DistanceTo(run[run.Count - 1]) > 2 * step + tolerance)))
                     {

@@ -30,7 +30,8 @@ namespace Nautilus.Tests
             File.WriteAllText(saddle, "v 0 0 0\n" + string.Concat(Enumerable.Range(0, 6).Select(k => FormattableString.Invariant($"v {10 * Math.Cos(k * Math.PI / 3)} {10 * Math.Sin(k * Math.PI / 3)} {(k % 2 == 0 ? 5 : -5)}\n")))
                 + string.Concat(Enumerable.Range(0, 6).Select(k => $"f 1 {k + 2} {(k + 1) % 6 + 2}\n")));
             var d = Host.Run(OpenBox(), "u = UnrollMesh M=m.0 C=[polyline({0,0,5},{10,0,5},{10,10,5})] R=[polyline({5,5,-1},{5,5,1}), polyline({5,-1,5},{5,1,5})] P=[{5,5,0}, {0,5,5}, {50,50,50}]",
-                "s = ReadOBJ FileName=\"" + saddle + "\" FlipYZ=false", "v = UnrollMesh M=s.0", "e = UnrollMesh");
+                "s = ReadOBJ FileName=\"" + saddle + "\" FlipYZ=false", "v = UnrollMesh M=s.0", "e = UnrollMesh",
+                "o = UnrollMesh M=m.0 C=[polyline({5,0,5},{5,0,20},{5,10,20},{5,10,5}), polyline({1,0,1},{9,0,1},{9,0,1.1},{9.1,0,1.1},{9.1,0,1.2})]");
             // The box opens into a cross of five squares (12 vertices), flattest folds first: the bottom stays whole.
             var flat = Values<Mesh>(d, "u", 1).Single();
             Assert.Equal(12, flat.Vertices.Count);
@@ -39,6 +40,8 @@ namespace Nautilus.Tests
             Assert.Equal("False", d.Items("u", 5).Single());
             // The curve goes round a corner that the cross cuts open: two pieces of 10 (less a step of tolerance at the cut).
             Assert.Equal(new[] { 10.0, 9.9 }, Values<Curve>(d, "u", 2).Select(c => Math.Round(c.GetLength(), 6)));
+            // Over the open top and back down: a piece on each side; a long segment then short ones: one piece.
+            Assert.Equal(new[] { 5.0, 5, 8.3 }, Values<Curve>(d, "o", 2).Select(c => Math.Round(c.GetLength(), 6)));
             // The bottom's middle and the rivets through the bottom and the front; the far point is dropped.
             Assert.Equal(new[] { "{15, 15, 0}", "{5, 15, 0}" }, d.Items("u", 3));
             Assert.Equal(new[] { "{15, 15, 0}", "{15, 5, 0}" }, d.Items("u", 4));
