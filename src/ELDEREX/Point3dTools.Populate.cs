@@ -68,7 +68,7 @@ namespace ELDEREX
                     var odd = shifted && k % 2 == 1;
                     for (var j = 0; (odd ? layerShiftY : 0) + j * dy <= box.Y.Length + tolerance; j++)
                     {
-                        var x0 = (odd ? layerShiftX : 0) + (j % 2 == 1 ? rowShift : 0);
+                        var x0 = ((odd ? layerShiftX : 0) + (j % 2 == 1 ? rowShift : 0)) % dx;
                         for (var i = 0; x0 + i * dx <= box.X.Length + tolerance; i++)
                         {
                             points.Add(box.Plane.PointAt(box.X.Min + x0 + i * dx, box.Y.Min + (odd ? layerShiftY : 0) + j * dy, box.Z.Min + k * dz));

@@ -33,7 +33,7 @@ namespace Nautilus.Tests
         {
             var d = Host.Run("u = PopBoxU B=polyline({0,0,0},{2,2,2}) S=1 T=[0, 1, 2, 3]", "l = PopBoxU B=polyline({0,0,0},{10,10,10}) L=100");
             var u = d.Components["u"].Params.Output[0].VolatileData;
-            Assert.Equal(new[] { 27, 35, 22, 20 }, u.Paths.Select(path => u[path].Count).ToArray());
+            Assert.Equal(new[] { 27, 35, 22, 21 }, u.Paths.Select(path => u[path].Count).ToArray());
             Assert.Equal(new Point3d(0.5, 0.5, 0.5), (Point3d)u[u.Paths[1]][9].ScriptVariable());
             Assert.Equal(Math.Sqrt(0.5), ((Point3d)u[u.Paths[2]][9].ScriptVariable()).Z, 9);
             Assert.Equal(1, MinDistance(u[u.Paths[3]].Select(g => (Point3d)g.ScriptVariable()).ToArray()), 9);
