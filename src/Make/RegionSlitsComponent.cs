@@ -51,11 +51,13 @@ namespace Nautilus.Make
             if (!DA.GetDataList(0, curves)) return;
 
             var planarCurves = new List<Curve>();
+            var keptIndexes = new List<int>();
             for (int i = 0; i < curves.Count; i++)
             {
                 if (curves[i] != null && curves[i].IsValid && curves[i].IsPlanar())
                 {
                     planarCurves.Add(curves[i]);
+                    keptIndexes.Add(i);
                 }
                 else
                 {
@@ -67,7 +69,7 @@ namespace Nautilus.Make
             DA.GetDataList(1, thicknesses);
 
             if (thicknesses.Count == 0) return;                //No tickness no computation
-            if (thicknesses.Count < planarCurves.Count)        //If not enough, pad the thicknesses list
+            if (thicknesses.Count < curves.Count)        //If not enough, pad the thicknesses list
             {
                 var i = 0;
                 do
@@ -75,8 +77,13 @@ namespace Nautilus.Make
                     thicknesses.Add(thicknesses[i]);
                     i++;
                 }
-                while (thicknesses.Count < planarCurves.Count && i < 10000);
+                while (thicknesses.Count < curves.Count && i < 10000);
             }
+
+            var planarThicknesses = new List<double>();
+            foreach (var k in keptIndexes)
+                planarThicknesses.Add(thicknesses[k]);
+            thicknesses = planarThicknesses;
 
             int id = -1;
             DA.GetData(2, ref id);

@@ -167,7 +167,8 @@ namespace Nautilus.Tests
         [Fact]
         public void RegionSlitsCutHalfWayIntoEachSheet()
         {
-            var d = Host.Run("s = RegionSlitsExt " + Crate + "] Th=[1, 2]", "f = RegionSlitsExt " + Crate + ", polyline({0,0,2},{10,0,2},{10,10,2},{0,10,2},{0,0,2})] Th=[1, 2] I=4");
+            var d = Host.Run("s = RegionSlitsExt " + Crate + "] Th=[1, 2]", "f = RegionSlitsExt " + Crate + ", polyline({0,0,2},{10,0,2},{10,10,2},{0,10,2},{0,0,2})] Th=[1, 2] I=4",
+                "b = RegionSlitsExt C=[polyline({0,0,0},{1,0,0},{1,1,1},{0,1,0},{0,0,0}), " + Crate.Substring(3) + "] Th=[3, 1, 2]");
             // Each slit half the height (3), as wide as the other sheet: 2 in the first, 1 in the second.
             Assert.Equal(new[] { 60.0 - 6, 60 - 3 }, Values<Curve>(d, "s").Select(c => Math.Round(Area(c), 6)));
             Assert.Equal(new[] { 32.0 + 6, 32 + 6 }, Values<Curve>(d, "s").Select(c => Math.Round(c.GetLength(), 6)));
@@ -175,6 +176,8 @@ namespace Nautilus.Tests
             // from the middle to one end), which cuts off a piece 4.5 x 1.5 under it.
             Assert.Equal(new[] { 60 - 3 - 4.5 - 4.5 * 1.5, 4.5 * 1.5 }, Values<Curve>(d, "f").Select(c => Math.Round(Area(c), 6)));
             Assert.Equal("2", d.Items("f", 1).Single());
+            // A curve left out keeps the thicknesses of the others in place.
+            Assert.Equal(new[] { "1", "2" }, d.Items("b", 1));
         }
 
         [Fact]
