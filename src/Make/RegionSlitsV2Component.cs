@@ -58,11 +58,13 @@ namespace Nautilus.Make
             if (!DA.GetDataList(0, curves)) return;
 
             var planarCurves = new List<Curve>();
+            var keptIndices = new List<int>();
             for (int i = 0; i < curves.Count; i++)
             {
                 if (curves[i] != null && curves[i].IsValid && curves[i].IsPlanar())
                 {
                     planarCurves.Add(curves[i]);
+                    keptIndices.Add(i);
                 }
                 else
                 {
@@ -74,7 +76,7 @@ namespace Nautilus.Make
             DA.GetDataList(1, thicknesses);
 
             if (thicknesses.Count == 0) return;                    //No tickness no computation
-            if (thicknesses.Count < planarCurves.Count)            //If not enough, pad the thicknesses list
+            if (thicknesses.Count < curves.Count)            //If not enough, pad the thicknesses list
             {
                 var i = 0;
                 do
@@ -82,13 +84,14 @@ namespace Nautilus.Make
                     thicknesses.Add(thicknesses[i]);
                     i++;
                 }
-                while (thicknesses.Count < planarCurves.Count && i < 10000);
+                while (thicknesses.Count < curves.Count && i < 10000);
             }
 
             double tolerance = 0.01;
             DA.GetData(2, ref tolerance);
 
-            var sheets = new MakeSlitsV2(planarCurves, thicknesses, tolerance, 0.001);              // Great core class are created
+            var planarThicknesses = keptIndices.ConvertAll(k => thicknesses[k]);
+            var sheets = new MakeSlitsV2(planarCurves, planarThicknesses, tolerance, 0.001);              // Great core class are created
 
             DA.SetDataTree(0, sheets.GetCuttedSheets());
             DA.SetDataTree(1, sheets.GetThicknesses());

@@ -183,9 +183,11 @@ namespace Nautilus.Tests
         [Fact]
         public void RegionSlitsV2GivesSheetsThicknessesAndPlanes()
         {
-            var d = Host.Run("v = RegionSlitsExtV2 " + Crate + ", polyline({0,0,0},{1,0,0},{1,1,1},{0,1,0},{0,0,0})] Th=[1, 2]");
+            var d = Host.Run("v = RegionSlitsExtV2 " + Crate + ", polyline({0,0,0},{1,0,0},{1,1,1},{0,1,0},{0,0,0})] Th=[1, 2]",
+                "b = RegionSlitsExtV2 C=[polyline({0,0,0},{1,0,0},{1,1,1},{0,1,0},{0,0,0}), " + Crate.Substring(3) + "] Th=[3, 1, 2]");
             Assert.Equal(new[] { 60.0 - 6, 60 - 3 }, Values<Curve>(d, "v").Select(c => Math.Round(Area(c), 6)));
             Assert.Equal(new[] { "1", "2" }, d.Items("v", 1));
+            Assert.Equal(new[] { "1", "2" }, d.Items("b", 1));
             Assert.Equal(new[] { new Vector3d(0, 1, 0), new Vector3d(1, 0, 0) }, Values<Plane>(d, "v", 2).Select(p => p.ZAxis));
             Assert.Equal("Curve n°2 has a problem, null, not valid or planar", d.Messages("v", GH_RuntimeMessageLevel.Warning));
             Assert.Equal("Licence < 1 => Component will output partial results", d.Messages("v", GH_RuntimeMessageLevel.Error));
