@@ -65,7 +65,7 @@ namespace Nautilus.Tests
             var definition = Host.Run(
                 "g = " + Grid("slope.obj", 4, (x, y) => 0.5 * x, out var xs), "f = " + Grid("flat.obj", 4, (x, y) => 0, out _),
                 "d = VectorOnMeshVerticesFromScalarWeightsComponentObsolete Mesh=g.0",
-                "s = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0",
+                "s = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0", "a = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0 Angle=0.45",
                 "w = VectorOnMeshVerticesFromScalarWeightsVariableAngleComponent Mesh=f.0 Weights=" + List(xs) + " Av=[1.5707963267949]",
                 "r = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=w.0 Angle=-1.5707963267949",
                 "e = FieldFromEquation Ex=\"1\" Ey=\"2\" Ez=\"3\"", "p = VectorOnMeshFromFieldComponent Mesh=g.0 Field=e.0",
@@ -78,6 +78,8 @@ namespace Nautilus.Tests
             // Zero slope: the level lines, either way.
             Assert.All(Values<Vector3d>(definition, "s", 0), v => Assert.True((v - new Vector3d(0, -1, 0)).Length < 1e-9, v.ToString()));
             Assert.All(Values<Vector3d>(definition, "s", 1), v => Assert.True((v - new Vector3d(0, 1, 0)).Length < 1e-9, v.ToString()));
+            // 0.45 of the slope's atan(0.5): turned from the drain until they go down at that angle.
+            Assert.All(Values<Vector3d>(definition, "a", 0), v => Assert.Equal(-Math.Sin(0.45), v.Z / v.Length, 9));
             Assert.All(Values<Vector3d>(definition, "w"), v => Assert.True((v - new Vector3d(0, -1, 0)).Length < 1e-6, v.ToString()));
             Assert.All(Values<Vector3d>(definition, "r"), v => Assert.True((v - new Vector3d(-1, 0, 0)).Length < 1e-6, v.ToString()));
             // (1, 2, 3) less its part along the normal (-1, 0, 2)/sqrt(5).

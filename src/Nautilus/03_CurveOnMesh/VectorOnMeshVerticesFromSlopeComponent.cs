@@ -91,7 +91,7 @@ namespace Nautilus
                         {
                             Vector3d vect = lst_DrainDirection[i];
                             vect.Unitize();
-                            angleSlope = Math.Acos(Math.Abs(Math.Tan(Angle) / vect.Z));
+                            angleSlope = Math.Acos(Math.Abs(Math.Sin(Angle) / vect.Z));
                         }
 
 
