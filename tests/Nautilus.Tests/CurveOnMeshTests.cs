@@ -72,7 +72,8 @@ namespace Nautilus.Tests
                 "x = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=[{1,0,0}]",
                 "ex = FieldFromEquation Ex=\"x\" Ey=\"0\" Ez=\"0\"", "vx = VectorOnMeshFromFieldComponent Mesh=f.0 Field=ex.0",
                 "ev = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{1.5,2.25,1},{3.2,0.4,0}]",
-                "far = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{100,0,0}]");
+                "far = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{100,0,0}]",
+                "wf = WeightEval Mesh=f.0 Wv=" + List(xs) + " Points=[{1.5,2,0},{100,0,0}]");
             var down = new Vector3d(-2, 0, -1) / Math.Sqrt(5);
             Assert.All(Values<Vector3d>(definition, "d"), v => Assert.True((v - down).Length < 1e-9, v.ToString()));
             // Zero slope: the level lines, either way.
@@ -92,6 +93,7 @@ namespace Nautilus.Tests
             Assert.Equal(-3.2, Values<Vector3d>(definition, "ev", 2)[1].Y, 9);
             // Farther than the mesh's diagonal: a zero vector, and a NaN weight.
             Assert.Equal(Vector3d.Zero, Values<Vector3d>(definition, "far").Single());
+            Assert.Equal(new[] { 1.5, double.NaN }, Values<double>(definition, "wf"));
         }
 
         [Fact]

@@ -89,7 +89,7 @@ namespace Nautilus.CurveOnMesh
                     {
                         var p = lst_points[i];
                         var mp = mesh.ClosestMeshPoint(p, dMax);
-                        int triFace = mp.FaceIndex;
+                        int triFace = mp == null ? -1 : mp.FaceIndex;
                         double weightPoint = double.NaN;
                         if (triFace >= 0)
                         {
@@ -106,7 +106,7 @@ namespace Nautilus.CurveOnMesh
                     {
                         var p = lst_points[j];
                         var mp = mesh.ClosestMeshPoint(p, dMax);
-                        int triFace = mp.FaceIndex;
+                        int triFace = mp == null ? -1 : mp.FaceIndex;
                         double weightPoint = double.NaN;
                         if (triFace >= 0)
                         {
