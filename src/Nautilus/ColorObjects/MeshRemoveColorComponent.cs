@@ -26,6 +26,7 @@ namespace Nautilus
         {
             Mesh mesh = null;
             if (!DA.GetData(0, ref mesh)) return;
+            mesh = mesh.DuplicateMesh();
             if (mesh.VertexColors != null && mesh.VertexColors.Count > 0)
                 mesh.VertexColors.Clear();
             DA.SetData(0, mesh);
