@@ -196,9 +196,9 @@ namespace Nautilus
                     {
                         if (poly == null || !poly.IsClosed) continue;
 
-                        var BrepExtruded = Extrusion.Create(poly, thickness, true).ToBrep();
+                        var BrepExtruded = Extrusion.Create(poly, thickness, true)?.ToBrep();
 
-                        objects.Add(BrepExtruded);
+                        if (BrepExtruded != null) objects.Add(BrepExtruded);
                         
 
                         var planarBreps = Brep.CreatePlanarBreps(poly, t);
