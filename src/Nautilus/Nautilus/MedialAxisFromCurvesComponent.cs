@@ -109,7 +109,7 @@ namespace Nautilus
         outMedialAxis.AppendRange((IEnumerable<IGH_Goo>)GrasshopperTools.ConvertToGHDataStructure(lst_lst_medialAxis_out.ToList()), new GH_Path(b));
       }
 
-      DA.SetDataList(0, outCurveAsPolyline);
+      DA.SetDataTree(0, outCurveAsPolyline);
       DA.SetDataTree(1, outCells);
       DA.SetDataTree(2, outLines);
       DA.SetDataTree(3, outCircles);
