@@ -169,7 +169,7 @@ namespace Nautilus.Tests
             var definition = Run(
                 "d = ReactionDiffusion Mesh=f.0 N=20",
                 "e = ReactionDiffusionExt Mesh=f.0 N=40",
-                "r = ReactionDiffusionExtRec Mesh=f.0 N=40 nR=4 C=true t=0.5",
+                "r = ReactionDiffusionExtRec Mesh=f.0 N=40 nR=4 C=true t=0.5", "z = ReactionDiffusionExtRec Mesh=f.0 N=40 nR=0 C=true",
                 "b = RB Mesh=f.0 N=5",
                 "s = SnowFlake Mesh=f.0 P=[{1,1,0}] N=30 G=0.01");
             var a = Numbers(definition, "d", 1);
@@ -181,6 +181,8 @@ namespace Nautilus.Tests
             var records = definition.Components["r"].Params.Output[1].VolatileData;
             Assert.Equal(4, records.PathCount);
             Assert.Equal(Numbers(definition, "e", 1), records[records.Paths[3]].ConvertAll(g => double.Parse(g.ToString())));
+            // no record asked for: the end state alone
+            Assert.Equal(1, definition.Components["z"].Params.Output[1].VolatileData.PathCount);
             var rb = Enumerable.Range(1, 3).Select(o => Numbers(definition, "b", o)).ToArray();
             Assert.All(Enumerable.Range(0, 9), i => Assert.Equal(1, rb[0][i] + rb[1][i] + rb[2][i], 6));
             Assert.Equal(1.3, Numbers(definition, "s", 2)[2], 9);

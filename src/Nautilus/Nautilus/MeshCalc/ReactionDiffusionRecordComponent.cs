@@ -129,7 +129,7 @@ could be on each mesh Vertex", Grasshopper.Kernel.GH_ParamAccess.list, 1);
 
             int nRecord = 10;
             DA.GetData(9, ref nRecord);
-            if (((int)(step / nRecord)) > 100)
+            if (nRecord != 0 && ((int)(step / nRecord)) > 100)
             {
                 AddRuntimeMessage(Grasshopper.Kernel.GH_RuntimeMessageLevel.Remark, "Number of records will be more than ");
 
