@@ -121,6 +121,7 @@ namespace Nautilus
                     }
                     if (mesh.Normals.Count < mesh.Vertices.Count)
                     {
+                        mesh = mesh.DuplicateMesh();
                         mesh.RebuildNormals();
                         mesh.UnifyNormals();
                     }
