@@ -236,10 +236,7 @@ namespace Nautilus.Populate
                 out_lst_geometries = new List<Mesh>();
                 for (int b = 0; b < geometry_m.BranchCount; b++)
                 {
-                    for (int i = 0; i < geometry_m.Branch(b).Count; i++)
-                    {
-                        out_lst_geometries.Add(geometry_m.Branch(b)[i]);
-                    }
+                    out_lst_geometries.Add(geometry_m.Branch(b)[0]);
                 }
                 out_lst_indexes = new List<int>();
                 out_lst_transforms = new List<Transform>();
@@ -258,8 +255,8 @@ namespace Nautilus.Populate
                 for (int i = 0; i < Indexes_flattened.Count; i++)
                 {
 
-                    Mesh _geo = out_lst_geometries[Indexes_flattened[i]].DuplicateMesh();
-                    _geo.Transform(Transform.Translation(new Vector3d(wordlefieldret.Item1[i])));
+                    Mesh _geo = out_lst_geometries[out_lst_indexes[i]].DuplicateMesh();
+                    _geo.Transform(out_lst_transforms[i]);
                     out_lst_geometriesPlaced.Add(_geo);
                 }
 
