@@ -67,9 +67,9 @@ namespace Nautilus
             {
                 GH_Path path = dt_curves.Paths[index];
                 List<GH_Curve> localList = new List<GH_Curve>();
-                Parallel.ForEach(dt_curves.Branches[index], curve =>
+                foreach (var curve in dt_curves.Branches[index])
                 {
-                    if (curve == null) return;
+                    if (curve == null) continue;
 
                     if (Clipper2Rhino.ConvertCurveToPolyline(curve, tolerance, out Polyline pl))
                     {
@@ -81,7 +81,7 @@ namespace Nautilus
                                 localList.Add(new GH_Curve(p.ToNurbsCurve()));
                         }
                     }
-                });
+                }
 
                 lock (gh_curvesShattered)
                 {
