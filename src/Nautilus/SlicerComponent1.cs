@@ -74,6 +74,11 @@ namespace Nautilus.Make
             double thickness = 1.0;
             DA.GetData(2, ref thickness);
 
+            if (thickness < 0)
+            {
+                throw new Exception("Thickness cannot be negative.");
+            }
+
             double offset = 0.0;
             DA.GetData(3, ref offset);
 
