@@ -100,6 +100,7 @@ namespace Nautilus
             for (int b = 0; b < tree_Curves.BranchCount; b++)
             {
                 var Curvesfiltered = tree_Curves.Branch(b);
+                if (Curvesfiltered.Count == 0) continue;
 
                 // Get a plane from Curve 0, thus it is all planar
                 Rhino.Geometry.Plane PReference = Rhino.Geometry.Plane.WorldZX;
