@@ -112,6 +112,11 @@ namespace Nautilus
                         curves[i] = new GH_Curve(curve);
                         return;
                     }
+                    else if (curvebis.IsValid)
+                    {
+                        curves[i] = new GH_Curve(curvebis);
+                        return;
+                    }
                 }
                 else if (curve.IsValid)
                 {
