@@ -68,7 +68,15 @@ namespace Nautilus
             {
                 using (System.Net.WebClient client = new System.Net.WebClient())
                 {
-                    client.DownloadFileAsync(new Uri(url), filepath);
+                    try
+                    {
+                        client.DownloadFile(new Uri(url), filepath);
+                    }
+                    catch (Exception ex)
+                    {
+                        AddRuntimeMessage(GH_RuntimeMessageLevel.Error, ex.Message);
+                        if (File.Exists(filepath)) { File.Delete(filepath); }
+                    }
                 }
             }
             Rhino.Geometry.Mesh mesh = null;
