@@ -213,6 +213,7 @@ namespace Grasshopper.Kernel
             public int AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Surface>(name, nickname, description, access);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_String>(name, nickname, description, access);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default) => Add<Param_String>(name, nickname, description, access, @default);
+            public int AddTimeParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Time>(name, nickname, description, access);
             public int AddTimeParameter(string name, string nickname, string description, GH_ParamAccess access, DateTime @default) => Add<Param_Time>(name, nickname, description, access, @default);
             public int AddTransformParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Transform>(name, nickname, description, access);
             public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access) => Add<Param_Vector>(name, nickname, description, access);

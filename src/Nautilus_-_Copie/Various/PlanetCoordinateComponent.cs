@@ -18,7 +18,8 @@ namespace Nautilus.Various
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
-            pManager.AddTimeParameter("Date", "Date", "UTC Date and Time, by default the time now", GH_ParamAccess.item, DateTime.UtcNow);
+            pManager.AddTimeParameter("Date", "Date", "UTC Date and Time, by default the time now", GH_ParamAccess.item);
+            pManager[0].Optional = true;
             pManager.AddNumberParameter("Longitude", "Long", "Longitude in degree", GH_ParamAccess.item, -1.1672);
             pManager.AddNumberParameter("Latitude", "Lat", "Latitude in degree", GH_ParamAccess.item, 44.3945);
             pManager.AddTextParameter("Planet name", "Name", "Planet name Sun, Moon, Mercury, Venus, Mars, Jupiter, Saturn, Uranus, Neptune, or Pluto", GH_ParamAccess.item, "Sun");
