@@ -63,7 +63,7 @@ namespace Nautilus.Various
             }
             DA.GetData(1, ref download);
             string fileName = Path.Combine(Path.GetTempPath(), Path.GetFileName(URL));
-            if (!File.Exists(fileName) & download) { using (var client = new WebClient()) { client.DownloadFileAsync(new Uri(URL), fileName); } }
+            if (!File.Exists(fileName) & download) { using (var client = new WebClient()) { client.DownloadFile(new Uri(URL), fileName); } }
             DA.SetData(0, fileName);
         }
         protected override System.Drawing.Bitmap Icon => Properties.Resources.DownloadFileComponent;
