@@ -44,9 +44,10 @@ namespace Nautilus.Various
             Plane plane;
             if (curve.TryGetPlane(out plane, thickness / 1000))
             {
-                if (plane.ZAxis.Z < 0) { plane.Flip(); }
+                bool flipped = plane.ZAxis.Z < 0;
+                if (flipped) { plane.Flip(); }
                 curve.Transform(Transform.Translation(plane.ZAxis * -thickness / 2));
-                var brep = Extrusion.Create(curve, thickness, true);
+                var brep = Extrusion.Create(curve, flipped ? -thickness : thickness, true);
                 DA.SetData(0, brep.ToBrep());
             }
             else { this.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Curve must be planar"); ; }
