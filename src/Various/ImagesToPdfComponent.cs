@@ -74,6 +74,8 @@ namespace Nautilus.Various
             List<string> captions = new List<string>();
             string imgPath = string.Empty;
             List<IGH_Goo> imgGooList = new List<IGH_Goo>();
+            List<int> srcIndex = new List<int>();
+            int gooIndex = -1;
 
             // Collect raw inputs (Images, Meshes, Paths)
 
@@ -82,6 +84,7 @@ namespace Nautilus.Various
             // Unified conversion loop handling both System.Drawing and Rhino.Geometry.Mesh inputs via ObjectToImage
             foreach (IGH_Goo inputGoo in imgGooList)
             {
+                gooIndex++;
                 if (inputGoo is null) continue;
 
                 Image tempImg = null;
@@ -92,6 +95,7 @@ namespace Nautilus.Various
                     if (tempImg != null)
                     {
                         imgInput.Add(tempImg);
+                        srcIndex.Add(gooIndex);
                     }
                 }
             }
@@ -177,7 +181,8 @@ namespace Nautilus.Various
                         }
 
                         // Draw text caption centered horizontally in the allocated cell
-                        string safeCaption = i < captions.Count ? captions[i] : "";
+                        int capIdx = srcIndex[i];
+                        string safeCaption = capIdx < captions.Count ? captions[capIdx] : "";
                         if (!string.IsNullOrEmpty(safeCaption))
                         {
                             double textX = cellX + (cellWidth / 2.0);
