@@ -196,6 +196,7 @@ namespace Nautilus.Various
                 DiffuseColor = diffuseColor,
                 ReflectionColor = reflectionColor,
                 Reflectivity = reflectivity,
+                Shine = smoothness * Rhino.DocObjects.Material.MaxShine,
                 SpecularColor = specularColor,
                 AmbientColor = ambientColor,
                 EmissionColor = emissionColor,

@@ -59,7 +59,7 @@ namespace Rhino.Render
             string C(Color c) => c.R + "," + c.G + "," + c.B;
             var textures = m.GetTextures().Select(t => (t.TextureType == TextureType.Diffuse ? "Diffuse" : t.TextureType == TextureType.Bump ? "Bump" : t.TextureType == TextureType.Transparency ? "Opacity" : "Emap") + "=" + t.FileName);
             return "Basic material (diffuse " + C(m.DiffuseColor) + ", reflection " + C(m.ReflectionColor) + " x" + N(m.Reflectivity) + ", glossiness " + N(m.ReflectionGlossiness)
-                + ", specular " + C(m.SpecularColor) + ", ambient " + C(m.AmbientColor) + ", emission " + C(m.EmissionColor) + ", transparency " + N(m.Transparency)
+                + ", shine " + N(m.Shine) + ", specular " + C(m.SpecularColor) + ", ambient " + C(m.AmbientColor) + ", emission " + C(m.EmissionColor) + ", transparency " + N(m.Transparency)
                 + " " + C(m.TransparentColor) + ", refraction glossiness " + N(m.RefractionGlossiness) + ", IOR " + N(m.IndexOfRefraction) + ", Fresnel IOR " + N(m.FresnelIndexOfRefraction)
                 + (textures.Any() ? ", textures " + string.Join(" ", textures) : "") + ")";
         }

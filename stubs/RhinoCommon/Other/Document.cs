@@ -134,6 +134,8 @@ namespace Rhino.DocObjects
 
     public class Material
     {
+        public const double MaxShine = 255.0;
+
         private readonly Dictionary<TextureType, Texture> m_textures = new Dictionary<TextureType, Texture>();
 
         public string Name { get; set; }
