@@ -210,9 +210,10 @@ namespace Nautilus
                 //Typical case of robot measuring tools for example
                 if (mesh.FaceNormals.Count < mesh.Faces.Count) mesh.FaceNormals.ComputeFaceNormals();
 
-                if (method == 0 && !isClosed)
+                int meshMethod = method;
+                if (meshMethod == 0 && !isClosed)
                 {
-                    method = 4; //If the mesh is not closed the member of if is not properly solved
+                    meshMethod = 4; //If the mesh is not closed the member of if is not properly solved
                 }
 
                 Parallel.For(0, meshScreen.Vertices.Count, i =>
@@ -235,7 +236,7 @@ namespace Nautilus
                     }
 
 
-                    switch (method)
+                    switch (meshMethod)
                     {
                         // 0: for true solid and if no problem with IsInside function, 
                         case 0:
