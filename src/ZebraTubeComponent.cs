@@ -93,7 +93,7 @@ public class ZebraTubeComponent : GH_Component
                         var w_r = w_i - 2.0 * (w_i * normal) * normal;
                         double rX;
                         double rY;
-                        zebraPlane.ClosestParameter((Point3d)w_r, out rX, out rY);
+                        zebraPlane.ClosestParameter(zebraPlane.Origin + w_r, out rX, out rY);
 
                         double alpha;
                         alpha = Vector3d.VectorAngle(new Vector3d(rX, rY, 0), Vector3d.XAxis, Vector3d.ZAxis);
