@@ -112,7 +112,7 @@ public class ZebraTubeGhComponent : GH_Component
                         w_r.Unitize();
                         double rX;
                         double rY;
-                        zebraPlane.ClosestParameter((Point3d)w_r, out rX,out rY);
+                        zebraPlane.ClosestParameter(zebraPlane.Origin + w_r, out rX,out rY);
 
 
                         double alpha;
