@@ -42,10 +42,12 @@ namespace Nautilus.Tests
         public void ObjectToCylindersKeepsTheWallsInsideTheSolid()
         {
             var d = Host.Run(Cube(), "c = ToCylinders Geometry=m.0 Circles=[circle({0,0,-10}, 2), circle({3,0,-10}, 1.5), circle({4,0,-10}, 2)]",
-                "e = ToCylinders Geometry=5 Circles=[circle({0,0,-10}, 2)]");
+                "e = ToCylinders Geometry=5 Circles=[circle({0,0,-10}, 2)]", "a = ToCylinders Geometry=m.0 Circles=[circle({0,0,10}, 2), circle({3,0,10}, 1.5), circle({4,0,10}, 2)]");
             // Walls of 40-gon prisms cut at z = ±5, the third one also at x = 5: 10 times the perimeters inside the cube.
             var mesh = Values<Mesh>(d, "c").Single();
             Assert.Equal(303.441, Area(mesh), 2);
+            // The circles above the solid: the same walls.
+            Assert.Equal(303.441, Area(Values<Mesh>(d, "a").Single()), 2);
             var box = mesh.GetBoundingBox(true);
             Assert.Equal(new[] { -5.0, 5, 5 }, new[] { box.Min.Z, box.Max.Z, box.Max.X }.Select(v => Math.Round(v, 3)));
             Assert.Contains("could not be converted to a mesh", d.Messages("e", GH_RuntimeMessageLevel.Error));

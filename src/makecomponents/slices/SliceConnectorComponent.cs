@@ -63,6 +63,7 @@ namespace Nautilus.Make.Slices
             Plane circlePlane = inCircle.Plane;
             BoundingBox bb = geom.GetBoundingBox(true);
             double d = 0;
+            double dMin = 0;
             for (int i = 0; i < bb.GetCorners().Length; i++)
             {
                 Point3d p = bb.GetCorners()[i];
@@ -72,13 +73,17 @@ namespace Nautilus.Make.Slices
                 {
                     d = distance;
                 }
+                if (distance < dMin)
+                {
+                    dMin = distance;
+                }
             }
 
 
             Mesh finalM = new Mesh();
             for (int i = 0; i < circles.Count; i++)
             {
-                MeshCutter meshCutter = new MeshCutter(Mesh.CreateFromCylinder(new Cylinder(circles[i], d), 1, 40), 0.000000001);
+                MeshCutter meshCutter = new MeshCutter(Mesh.CreateFromCylinder(new Cylinder(circles[i]) { Height1 = dMin, Height2 = d }, 1, 40), 0.000000001);
 
                 meshCutter.AddCutter(geom);
                 double thi = tol / bb.Diagonal.Length;
