@@ -126,7 +126,8 @@ namespace Nautilus.Tests
             var box = Values<Brep>(d, "c", 2).Single().GetBoundingBox(true);
             Assert.Equal(-0.5, box.Min.Z, 5);
             Assert.Equal(Values<Brep>(d, "k", 2).Single().GetBoundingBox(true).Max.Z, box.Max.Z, 5);
-            Assert.Equal(Values<Curve>(d, "k", 1).Single().GetLength(), Values<Curve>(d, "c", 4).Single().GetLength(), 9);
+            Assert.Equal(Values<Curve>(d, "k", 1).Single().GetLength(), Values<Curve>(d, "c", 5).Single().GetLength(), 9);
+            Assert.Equal(Values<Curve>(d, "c", 1).Single().GetLength(), Values<Curve>(d, "c", 4).Single().GetLength(), 9);
             Assert.Equal(8.4, Values<Curve>(d, "c", 3).Single().GetLength(), 9);
         }
 

@@ -113,7 +113,8 @@ namespace Nautilus.Make
             DA.SetData(2, connector.GetObject3D(Plane.WorldXY));
             DA.SetData(3, connector.GetHole2D());
 
-            DA.SetDataList(4, connector1.GetCurve2D());
+            DA.SetData(4, connector.GetCurve2D());
+            DA.SetDataList(5, connector1.GetCurve2D());
  
         }
 
