@@ -132,7 +132,8 @@ namespace Nautilus.Tests
         public void HexagonalGridCoversTheMeshSeenAlongTheVector()
         {
             var d = Host.Run("r = " + Obj("rectangle", "v 0 0 0\nv 2 0 0\nv 2 1 0\nv 0 1 0\nf 1 2 3 4\n"), "m = " + Obj("cube", Cube),
-                "h = HexGrid G=r.0 S=0.25", "c = HexGrid G=m.0 V={1,0,0} R=0 J=0.5", "e = HexGrid G=\"x\"");
+                "h = HexGrid G=r.0 S=0.25", "c = HexGrid G=m.0 V={1,0,0} R=0 J=0.5", "e = HexGrid G=\"x\"",
+                "t = HexGrid G=m.0 V={1,1,0} R=1");
             var h = Get<Point3d>(d, "h");
             Assert.Equal(13, h.Length);
             Assert.Equal(0.5, MinDistance(h), 9);
@@ -140,6 +141,9 @@ namespace Nautilus.Tests
             Assert.Equal(new Point3d(1, 0.5, 0), h[6]);
             Assert.Equal(0.25, Get<Circle>(d, "h", 1)[0].Radius);
             Assert.All(Get<Point3d>(d, "c"), q => Assert.True(q.X == 0 && In(q, 0, 4, 4)));
+            // Along (1, 1, 0) the cube reaches x + y = 8, at its far edge.
+            Assert.All(Get<Point3d>(d, "t"), q => Assert.Equal(8, q.X + q.Y, 9));
+            Assert.NotEmpty(Get<Point3d>(d, "t"));
             Assert.Contains("could not be converted to a mesh", d.Messages("e", GH_RuntimeMessageLevel.Error));
         }
 

@@ -64,7 +64,7 @@ namespace Nautilus.Populate
             #endregion
 
             Plane globalPlan = new Plane(Point3d.Origin, n);
-            BoundingBox bBox = M.GetBoundingBox(false);
+            BoundingBox bBox = M.GetBoundingBox(globalPlan);
             Box boundingBox = new Box(globalPlan, bBox);
             Plane plane = new Plane(boundingBox.PointAt(0.5, 0.5, pc), n);
             double d = 1;
