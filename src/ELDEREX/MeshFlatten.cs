@@ -100,7 +100,7 @@ namespace ELDEREX
             decimals = Math.Max(0, Math.Min(8, (int)Math.Ceiling(-Math.Log10(Math.Max(tolerance, 1e-8))) + 2));
             PathsD Paths(IEnumerable<Curve> curves) => new PathsD(curves.Where(c => c != null && c.IsClosed)
                 .Select(c => Clipper2Rhino.ConvertCurveToPolyline(c, tolerance, out var pl) ? new PathD(pl.Take(pl.Count - 1).Select(p => new PointD(p.X, p.Y))) : null)
-                .Where(p => p != null));
+                .Where(p => p != null).Select(p => Clipper.IsPositive(p) ? p : Clipper.ReversePath(p)));
             var outer = Clipper.Union(Paths(borders), new PathsD(), FillRule.NonZero, decimals);
             return Clipper.Difference(outer, Paths(holes), FillRule.NonZero, decimals);
         }

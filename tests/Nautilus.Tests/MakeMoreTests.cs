@@ -66,7 +66,8 @@ namespace Nautilus.Tests
         public void ReRollPutsTheCutOutBackOnTheMesh()
         {
             var d = Host.Run(OpenBox(), "u = UnrollMesh M=m.0", "r = ReRoll Mfrom=u.0 Mflat=u.1 B=[polyline({5,12,0},{25,12,0},{25,18,0},{5,18,0},{5,12,0})] H=[circle({15,15,0},2)]",
-                "e = ReRoll Mfrom=u.0");
+                "e = ReRoll Mfrom=u.0", "s = ReRoll Mfrom=u.0 Mflat=u.1 B=[polyline({5,12,0},{25,12,0},{25,18,0},{5,18,0},{5,12,0}), polyline({10,10,0},{20,10,0},{20,20,0},{10,20,0},{10,10,0})]",
+                "c = ReRoll Mfrom=u.0 Mflat=u.1 B=[polyline({5,12,0},{25,12,0},{25,18,0},{5,18,0},{5,12,0}), polyline({10,10,0},{10,20,0},{20,20,0},{20,10,0},{10,10,0})]");
             // A strip 20 x 6 across the front, the bottom and the back, less a hole of radius 2 in the bottom: back in 3d it
             // runs from z = 5 down the front, across the bottom and up the back, every vertex on the box.
             var mesh = Values<Mesh>(d, "r").Single();
@@ -76,6 +77,8 @@ namespace Nautilus.Tests
             // Triangles bridging a fold cut its corner: the area is a little under 120 - 4 pi.
             Assert.InRange(Area(mesh), 100, 108);
             Assert.Empty(d.Items("e"));
+            // Two overlapping borders, the second drawn clockwise: the same region as drawn counter-clockwise.
+            Assert.Equal(Area(Values<Mesh>(d, "s").Single()), Area(Values<Mesh>(d, "c").Single()), 6);
         }
 
         [Fact]
