@@ -89,7 +89,7 @@ namespace Nautilus.MeshCalc
             DA.GetData(4, ref N);
             int nRecords = 10;
             DA.GetData(5, ref nRecords);
-            if ((N / nRecords) > 100)
+            if (nRecords != 0 && (N / nRecords) > 100)
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Number of records will be more than ");
             int seed = 789;
             DA.GetData(6, ref seed);

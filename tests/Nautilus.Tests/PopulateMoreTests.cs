@@ -129,7 +129,7 @@ namespace Nautilus.Tests
         {
             var d = Host.Run("g = " + Obj("grid", Grid(10)), "v = ReactionAutomatonV Mesh=g.0 States=3 Th=1 N=4 nR=4 C=true t=1",
                 "f = ReactionAutomatonFs Mesh=g.0 States=3 Th=2 N=4 nR=4 C=true t=1", "w = ReactionAutomatonFs Mesh=g.0 N=500 nR=2 C=true",
-                "o = ReactionAutomatonV Mesh=g.0");
+                "o = ReactionAutomatonV Mesh=g.0", "z = ReactionAutomatonFs Mesh=g.0 N=4 nR=0 C=true");
             var mesh = Get<Mesh>(d, "g")[0];
             void Check(string name, int threshold, Func<int, int[]> neighbours)
             {
@@ -144,6 +144,7 @@ namespace Nautilus.Tests
             }
             Check("v", 1, mesh.TopologyVertices.ConnectedTopologyVertices);
             Check("f", 2, mesh.Faces.AdjacentFaces);
+            Assert.Equal(1, d.Components["z"].Params.Output[1].VolatileData.PathCount);
             var colored = Get<Mesh>(d, "v")[0];
             Assert.Equal(mesh.Vertices.Count, colored.VertexColors.Count);
             var parts = Get<Mesh>(d, "f");
