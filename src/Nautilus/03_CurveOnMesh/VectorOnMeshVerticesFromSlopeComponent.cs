@@ -50,6 +50,7 @@ namespace Nautilus
             double cut = 0.000000001;
             if (mesh.Normals == null || (mesh.Vertices.Count != mesh.Normals.Count))
             {
+                mesh = mesh.DuplicateMesh();
                 mesh.RebuildNormals();
             }
 

@@ -66,6 +66,7 @@ namespace Nautilus
 
             if (mesh.Normals == null || (mesh.Vertices.Count != mesh.Normals.Count))
             {
+                mesh = mesh.DuplicateMesh();
                 mesh.RebuildNormals();
             }
             for (int i = 0; i < mesh.Vertices.Count; i++)

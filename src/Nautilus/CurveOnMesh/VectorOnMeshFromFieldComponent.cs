@@ -40,7 +40,7 @@ namespace Nautilus
             if (!DA.GetData(1, ref field)) return;
 
             List<Vector3d> vectorsOnVertex = new List<Vector3d>();
-            if(mesh.Normals.Count < mesh.Vertices.Count) mesh.RebuildNormals();
+            if(mesh.Normals.Count < mesh.Vertices.Count) { mesh = mesh.DuplicateMesh(); mesh.RebuildNormals(); }
             for (int i = 0; i < mesh.Vertices.Count; i++)
             {
                 Vector3d newVector = field.TensorAt(mesh.Vertices[i]);

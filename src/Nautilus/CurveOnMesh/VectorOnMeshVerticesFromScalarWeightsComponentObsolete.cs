@@ -69,7 +69,7 @@ namespace Nautilus
             List<Vector3d> directions = meshCutter.GetDrainsDirectionOnVertex();
 
             List<Vector3d> finalVectors = new List<Vector3d>();
-            if (mesh.Normals == null || mesh.Vertices.Count != mesh.Normals.Count) mesh.RebuildNormals();
+            if (mesh.Normals == null || mesh.Vertices.Count != mesh.Normals.Count) { mesh = mesh.DuplicateMesh(); mesh.RebuildNormals(); }
             for (int i = 0; i < mesh.Vertices.Count; i++)
             {
                 Vector3d newVector = directions[i];
