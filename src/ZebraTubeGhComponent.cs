@@ -129,6 +129,7 @@ public class ZebraTubeGhComponent : GH_Component
                 }
             });
         }
+        m = m.DuplicateMesh();
         m.VertexColors.AppendColors(colorPoints);
         DA.SetData(0, m);
     }

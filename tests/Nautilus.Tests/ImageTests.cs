@@ -246,10 +246,12 @@ namespace Nautilus.Tests
                 "z = ZebraTubeComponent Points=[{0,0,0}, {5,0,0}, {0,5,0}] Normals=[{0,0,1}, {0,0,1}, {1,0,0}] Ns=4",
                 "m = ImageFromObjectComponent Image=" + Rgbw,
                 "n = MeshRemoveColorComponent Mesh=m.1",
-                "g = ZebraTubeGhComponent Mesh=n.0 PoV={0.5,0.5,10} NS=2 C2=\"0,0,255\"");
+                "g = ZebraTubeGhComponent Mesh=n.0 PoV={0.5,0.5,10} NS=2 C2=\"0,0,255\"", "h = ZebraTubeGhComponent Mesh=n.0 PoV={0.5,0.5,10} NS=2 C2=\"0,0,255\"");
             Assert.Equal("0", definition.Items("z")[0]);
             Assert.Equal(0.5738, double.Parse(definition.Items("z")[2], System.Globalization.CultureInfo.InvariantCulture), 4);
             Assert.Equal(new[] { "255,255,255", "0,0,255", "0,0,255", "255,255,255" }, Colors(Value<Mesh>(definition, "g")));
+            // A second one on the same mesh colours its own copy.
+            Assert.Equal(Colors(Value<Mesh>(definition, "g")), Colors(Value<Mesh>(definition, "h")));
         }
 
         // A white image with a black bar of 16 x 3 pixels (rows 3 to 5) and a black square ring 8 pixels wide, 2 thick.
