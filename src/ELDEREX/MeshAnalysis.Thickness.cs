@@ -5,8 +5,8 @@ namespace ELDEREX
     public static partial class MeshAnalysis
     {
         // Thickness at each vertex: the distance along the inverted vertex normal to the first face met (the ray starting
-        // a tolerance inside), 0 when none is met; each circle sits at the middle of that segment, square to it, of half
-        // its length as radius.
+        // a tolerance inside), 0 when none is met; each circle has that segment as a diameter, in the plane of the ray and
+        // a vector square to it, as the Rhino method's circles.
         public static double[] SimpleRayTracingThickness(Mesh mesh, double tolerance, ref Circle[] circles)
         {
             var normals = MeshTools.VertexNormals(mesh);
