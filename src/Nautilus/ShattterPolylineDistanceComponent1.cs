@@ -77,8 +77,7 @@ namespace Nautilus
 
                         foreach (Polyline p in curves)
                         {
-                            lock (localList)
-                                localList.Add(new GH_Curve(p.ToNurbsCurve()));
+                            localList.Add(new GH_Curve(p.ToNurbsCurve()));
                         }
                     }
                 }

@@ -108,10 +108,7 @@ namespace Nautilus
                         foreach (Polyline line in result)
                         {
                             // Convert the polyline back to a curve and add it to the local list
-                            lock (localList)
-                            {
-                                localList.Add(new GH_Curve(line.ToNurbsCurve()));
-                            }
+                            localList.Add(new GH_Curve(line.ToNurbsCurve()));
                         }
                     }
                 }
