@@ -80,10 +80,7 @@ namespace Nautilus.Make
                 while (thicknesses.Count < curves.Count && i < 10000);
             }
 
-            var planarThicknesses = new List<double>();
-            foreach (var k in keptIndexes)
-                planarThicknesses.Add(thicknesses[k]);
-            thicknesses = planarThicknesses;
+            thicknesses = keptIndexes.ConvertAll(k => thicknesses[k]);
 
             int id = -1;
             DA.GetData(2, ref id);

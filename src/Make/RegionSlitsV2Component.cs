@@ -58,13 +58,13 @@ namespace Nautilus.Make
             if (!DA.GetDataList(0, curves)) return;
 
             var planarCurves = new List<Curve>();
-            var keptIndices = new List<int>();
+            var keptIndexes = new List<int>();
             for (int i = 0; i < curves.Count; i++)
             {
                 if (curves[i] != null && curves[i].IsValid && curves[i].IsPlanar())
                 {
                     planarCurves.Add(curves[i]);
-                    keptIndices.Add(i);
+                    keptIndexes.Add(i);
                 }
                 else
                 {
@@ -90,8 +90,8 @@ namespace Nautilus.Make
             double tolerance = 0.01;
             DA.GetData(2, ref tolerance);
 
-            var planarThicknesses = keptIndices.ConvertAll(k => thicknesses[k]);
-            var sheets = new MakeSlitsV2(planarCurves, planarThicknesses, tolerance, 0.001);              // Great core class are created
+            thicknesses = keptIndexes.ConvertAll(k => thicknesses[k]);
+            var sheets = new MakeSlitsV2(planarCurves, thicknesses, tolerance, 0.001);              // Great core class are created
 
             DA.SetDataTree(0, sheets.GetCuttedSheets());
             DA.SetDataTree(1, sheets.GetThicknesses());
