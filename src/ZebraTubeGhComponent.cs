@@ -112,7 +112,7 @@ public class ZebraTubeGhComponent : GH_Component
                         w_r.Unitize();
                         double rX;
                         double rY;
-                        zebraPlane.ClosestParameter((Point3d)w_r, out rX,out rY);
+                        zebraPlane.ClosestParameter(zebraPlane.Origin + w_r, out rX,out rY);
 
 
                         double alpha;
@@ -129,6 +129,7 @@ public class ZebraTubeGhComponent : GH_Component
                 }
             });
         }
+        m = m.DuplicateMesh();
         m.VertexColors.AppendColors(colorPoints);
         DA.SetData(0, m);
     }

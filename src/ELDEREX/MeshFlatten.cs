@@ -33,9 +33,13 @@ namespace ELDEREX
             if (meshFlattened == null)
             {
                 var triangles = new MeshTriangles(meshFrom);
-                var flat = new Mesh();
-                foreach (var piece in Unfold(triangles, false)) flat.Append(BuildPair(triangles, piece, 1e-9).Flat);
-                meshFlattened = flat;
+                var all = new Piece();
+                foreach (var (face, corners) in Unfold(triangles, false).SelectMany(p => p.Faces.Zip(p.Corners, (f, c) => (Face: f, Corners: c))).OrderBy(t => t.Face))
+                {
+                    all.Faces.Add(face);
+                    all.Corners.Add(corners);
+                }
+                meshFlattened = BuildPair(triangles, all, 1e-9).Flat;
             }
             return meshFlattened;
         }
@@ -96,7 +100,7 @@ namespace ELDEREX
             decimals = Math.Max(0, Math.Min(8, (int)Math.Ceiling(-Math.Log10(Math.Max(tolerance, 1e-8))) + 2));
             PathsD Paths(IEnumerable<Curve> curves) => new PathsD(curves.Where(c => c != null && c.IsClosed)
                 .Select(c => Clipper2Rhino.ConvertCurveToPolyline(c, tolerance, out var pl) ? new PathD(pl.Take(pl.Count - 1).Select(p => new PointD(p.X, p.Y))) : null)
-                .Where(p => p != null));
+                .Where(p => p != null).Select(p => Clipper.IsPositive(p) ? p : Clipper.ReversePath(p)));
             var outer = Clipper.Union(Paths(borders), new PathsD(), FillRule.NonZero, decimals);
             return Clipper.Difference(outer, Paths(holes), FillRule.NonZero, decimals);
         }

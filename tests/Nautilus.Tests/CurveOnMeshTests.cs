@@ -65,18 +65,22 @@ namespace Nautilus.Tests
             var definition = Host.Run(
                 "g = " + Grid("slope.obj", 4, (x, y) => 0.5 * x, out var xs), "f = " + Grid("flat.obj", 4, (x, y) => 0, out _),
                 "d = VectorOnMeshVerticesFromScalarWeightsComponentObsolete Mesh=g.0",
-                "s = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0",
+                "s = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0", "a = VectorOnMeshVerticesFromSlopeComponent Mesh=g.0 Angle=0.45",
                 "w = VectorOnMeshVerticesFromScalarWeightsVariableAngleComponent Mesh=f.0 Weights=" + List(xs) + " Av=[1.5707963267949]",
                 "r = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=w.0 Angle=-1.5707963267949",
                 "e = FieldFromEquation Ex=\"1\" Ey=\"2\" Ez=\"3\"", "p = VectorOnMeshFromFieldComponent Mesh=g.0 Field=e.0",
                 "x = VectorsOnMeshRotateComponent Mesh=f.0 Vectors=[{1,0,0}]",
                 "ex = FieldFromEquation Ex=\"x\" Ey=\"0\" Ez=\"0\"", "vx = VectorOnMeshFromFieldComponent Mesh=f.0 Field=ex.0",
-                "ev = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{1.5,2.25,1},{3.2,0.4,0}]");
+                "ev = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{1.5,2.25,1},{3.2,0.4,0}]",
+                "far = EvaluateVectorOnMeshComponent Mesh=f.0 Vectors=vx.0 Points=[{100,0,0}]",
+                "wf = WeightEval Mesh=f.0 Wv=" + List(xs) + " Points=[{1.5,2,0},{100,0,0}]");
             var down = new Vector3d(-2, 0, -1) / Math.Sqrt(5);
             Assert.All(Values<Vector3d>(definition, "d"), v => Assert.True((v - down).Length < 1e-9, v.ToString()));
             // Zero slope: the level lines, either way.
             Assert.All(Values<Vector3d>(definition, "s", 0), v => Assert.True((v - new Vector3d(0, -1, 0)).Length < 1e-9, v.ToString()));
             Assert.All(Values<Vector3d>(definition, "s", 1), v => Assert.True((v - new Vector3d(0, 1, 0)).Length < 1e-9, v.ToString()));
+            // 0.45 of the slope's atan(0.5): turned from the drain until they go down at that angle.
+            Assert.All(Values<Vector3d>(definition, "a", 0), v => Assert.Equal(-Math.Sin(0.45), v.Z / v.Length, 9));
             Assert.All(Values<Vector3d>(definition, "w"), v => Assert.True((v - new Vector3d(0, -1, 0)).Length < 1e-6, v.ToString()));
             Assert.All(Values<Vector3d>(definition, "r"), v => Assert.True((v - new Vector3d(-1, 0, 0)).Length < 1e-6, v.ToString()));
             // (1, 2, 3) less its part along the normal (-1, 0, 2)/sqrt(5).
@@ -87,6 +91,9 @@ namespace Nautilus.Tests
             Assert.Equal(new[] { new Vector3d(1.5, 0, 0), new Vector3d(3.2, 0, 0) }, Values<Vector3d>(definition, "ev").Select(v => new Vector3d(Math.Round(v.X, 9), v.Y, v.Z)));
             Assert.All(Values<Vector3d>(definition, "ev", 1), n => Assert.Equal(Vector3d.ZAxis, n));
             Assert.Equal(-3.2, Values<Vector3d>(definition, "ev", 2)[1].Y, 9);
+            // Farther than the mesh's diagonal: a zero vector, and a NaN weight.
+            Assert.Equal(Vector3d.Zero, Values<Vector3d>(definition, "far").Single());
+            Assert.Equal(new[] { 1.5, double.NaN }, Values<double>(definition, "wf"));
         }
 
         [Fact]

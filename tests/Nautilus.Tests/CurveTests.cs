@@ -35,9 +35,12 @@ namespace Nautilus.Tests
         {
             var d = Host.Run(
                 "u = Clipper2Union C=[" + Square + ", polyline({5,5,0},{15,5,0},{15,15,0},{5,15,0},{5,5,0}), polyline({20,0,0},{21,0,0},{21,1,0},{20,0,0})]",
-                "i = Clipper2Intersection C=[" + Square + ", polyline({5,5,0},{15,5,0},{15,15,0},{5,15,0},{5,5,0}), polyline({0,0,0},{20,20,0},{0,20,0},{0,0,0})]");
+                "i = Clipper2Intersection C=[" + Square + ", polyline({5,5,0},{15,5,0},{15,15,0},{5,15,0},{5,5,0}), polyline({0,0,0},{20,20,0},{0,20,0},{0,0,0})]",
+                "o = Clipper2Union C=[" + Square + ", polyline({5,5,0},{5,15,0},{15,15,0},{15,5,0},{5,5,0})]");
             Assert.Equal(new double[] { 60, Math.Round(2 + Math.Sqrt(2), 6) }, Get<Curve>(d, "u").Select(c => Math.Round(c.GetLength(), 6)).OrderByDescending(x => x));
             Assert.Equal(10 + Math.Sqrt(50), Get<Curve>(d, "i").Single().GetLength(), 6);
+            // The second square drawn clockwise: the same union, with no hole where they overlap.
+            Assert.Equal(60, Get<Curve>(d, "o").Single().GetLength(), 6);
         }
 
         [Fact]
@@ -92,12 +95,16 @@ namespace Nautilus.Tests
         [Fact]
         public void ApollonianGasketsFollowDescartesTheorem()
         {
-            var d = Host.Run("a3 = Apollonian3 nR=1", "a2 = Apollonian2 nR=1", "an = ApollonianN N=[2, 6] nR=0",
+            var d = Host.Run("a3 = Apollonian3 nR=1", "a2 = Apollonian2 nR=1", "an = ApollonianN N=[2, 6] nR=0", "a4 = ApollonianN N=4 nR=1",
                 "ap = \"Apollonian Gasket from PolyCurve\" C=polyline({0,0,0},{10,0,0},{0,10,0},{0,0,0})");
             Assert.Equal(Round(1, 1, 1, 1 + 2 / Math.Sqrt(3), 2 / Math.Sqrt(3) - 1), Radii(d, "a3", 5));
             // Curvatures -1/10, 1/6 and 1/4 give 19/60 on either side of the diameter.
             Assert.Equal(Round(10, 6, 4, 60 / 19.0, 60 / 19.0), Radii(d, "a2", 5));
             Assert.Equal(Round(10, 5, 5, 10 / 3.0, 10, 10 / 3.0), Radii(d, "an", 6));
+            // Four circles of radius r around one of 10 - 2r: each gap's circle by Descartes, beside the outer one and beside the middle one.
+            var r = 10 * (Math.Sqrt(2) - 1);
+            double Fourth(double k) => 1 / (k + 2 / r + 2 * Math.Sqrt(2 * k / r + 1 / (r * r)));
+            Assert.Equal(Round(Fourth(-0.1), Fourth(1 / (10 - 2 * r))), Get<Circle>(d, "a4").Skip(6).Take(2).Select(c => Math.Round(c.Radius, 9)));
             Assert.Empty(Get<Circle>(d, "ap"));
         }
     }

@@ -30,7 +30,8 @@ namespace Nautilus.Tests
             File.WriteAllText(saddle, "v 0 0 0\n" + string.Concat(Enumerable.Range(0, 6).Select(k => FormattableString.Invariant($"v {10 * Math.Cos(k * Math.PI / 3)} {10 * Math.Sin(k * Math.PI / 3)} {(k % 2 == 0 ? 5 : -5)}\n")))
                 + string.Concat(Enumerable.Range(0, 6).Select(k => $"f 1 {k + 2} {(k + 1) % 6 + 2}\n")));
             var d = Host.Run(OpenBox(), "u = UnrollMesh M=m.0 C=[polyline({0,0,5},{10,0,5},{10,10,5})] R=[polyline({5,5,-1},{5,5,1}), polyline({5,-1,5},{5,1,5})] P=[{5,5,0}, {0,5,5}, {50,50,50}]",
-                "s = ReadOBJ FileName=\"" + saddle + "\" FlipYZ=false", "v = UnrollMesh M=s.0", "e = UnrollMesh");
+                "s = ReadOBJ FileName=\"" + saddle + "\" FlipYZ=false", "v = UnrollMesh M=s.0", "e = UnrollMesh",
+                "o = UnrollMesh M=m.0 C=[polyline({5,0,5},{5,0,20},{5,10,20},{5,10,5}), polyline({1,0,1},{9,0,1},{9,0,1.1},{9.1,0,1.1},{9.1,0,1.2})]");
             // The box opens into a cross of five squares (12 vertices), flattest folds first: the bottom stays whole.
             var flat = Values<Mesh>(d, "u", 1).Single();
             Assert.Equal(12, flat.Vertices.Count);
@@ -39,6 +40,8 @@ namespace Nautilus.Tests
             Assert.Equal("False", d.Items("u", 5).Single());
             // The curve goes round a corner that the cross cuts open: two pieces of 10 (less a step of tolerance at the cut).
             Assert.Equal(new[] { 10.0, 9.9 }, Values<Curve>(d, "u", 2).Select(c => Math.Round(c.GetLength(), 6)));
+            // Over the open top and back down: a piece on each side; a long segment then short ones: one piece.
+            Assert.Equal(new[] { 5.0, 5, 8.3 }, Values<Curve>(d, "o", 2).Select(c => Math.Round(c.GetLength(), 6)));
             // The bottom's middle and the rivets through the bottom and the front; the far point is dropped.
             Assert.Equal(new[] { "{15, 15, 0}", "{5, 15, 0}" }, d.Items("u", 3));
             Assert.Equal(new[] { "{15, 15, 0}", "{15, 5, 0}" }, d.Items("u", 4));
@@ -63,7 +66,8 @@ namespace Nautilus.Tests
         public void ReRollPutsTheCutOutBackOnTheMesh()
         {
             var d = Host.Run(OpenBox(), "u = UnrollMesh M=m.0", "r = ReRoll Mfrom=u.0 Mflat=u.1 B=[polyline({5,12,0},{25,12,0},{25,18,0},{5,18,0},{5,12,0})] H=[circle({15,15,0},2)]",
-                "e = ReRoll Mfrom=u.0");
+                "e = ReRoll Mfrom=u.0", "s = ReRoll Mfrom=u.0 Mflat=u.1 B=[polyline({5,12,0},{25,12,0},{25,18,0},{5,18,0},{5,12,0}), polyline({10,10,0},{20,10,0},{20,20,0},{10,20,0},{10,10,0})]",
+                "c = ReRoll Mfrom=u.0 Mflat=u.1 B=[polyline({5,12,0},{25,12,0},{25,18,0},{5,18,0},{5,12,0}), polyline({10,10,0},{10,20,0},{20,20,0},{20,10,0},{10,10,0})]");
             // A strip 20 x 6 across the front, the bottom and the back, less a hole of radius 2 in the bottom: back in 3d it
             // runs from z = 5 down the front, across the bottom and up the back, every vertex on the box.
             var mesh = Values<Mesh>(d, "r").Single();
@@ -73,6 +77,8 @@ namespace Nautilus.Tests
             // Triangles bridging a fold cut its corner: the area is a little under 120 - 4 pi.
             Assert.InRange(Area(mesh), 100, 108);
             Assert.Empty(d.Items("e"));
+            // Two overlapping borders, the second drawn clockwise: the same region as drawn counter-clockwise.
+            Assert.Equal(Area(Values<Mesh>(d, "s").Single()), Area(Values<Mesh>(d, "c").Single()), 6);
         }
 
         [Fact]

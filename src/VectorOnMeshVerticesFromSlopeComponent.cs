@@ -50,6 +50,7 @@ namespace Nautilus
             double cut = 0.000000001;
             if (mesh.Normals == null || (mesh.Vertices.Count != mesh.Normals.Count))
             {
+                mesh = mesh.DuplicateMesh();
                 mesh.RebuildNormals();
             }
 
@@ -91,7 +92,7 @@ namespace Nautilus
                         {
                             Vector3d vect = lst_DrainDirection[i];
                             vect.Unitize();
-                            angleSlope = Math.Acos(Math.Abs(Math.Tan(Angle) / vect.Z));
+                            angleSlope = Math.Acos(Math.Abs(Math.Sin(Angle) / vect.Z));
                         }
 
 
