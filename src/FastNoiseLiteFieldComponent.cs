@@ -533,7 +533,7 @@ namespace Nautilus
                 dwnoise.SetFractalGain((float)dwg);
                 dwnoise.SetSeed(dwseed);
 
-                field.Elements.Add(new FieldFromFastNoiseLite(dwnoise));
+                field.Elements.Add(new FieldFromFastNoiseLite(noise, dwnoise));
             }
             else
             {

@@ -155,6 +155,8 @@ namespace Nautilus.Tests
                 "b = NoiseBlenderSF S=0.5 D=2 R=0.5 Seed=1",
                 "wb = SFEvaluate Points=[{0,0,0}, {1.3,2.7,0.4}, {5.5,-3.2,8}] ScalarField=b.0",
                 "f = FNLTF N=3 F=0.2 S=5 DW=0",
+                "fz = FNLTF N=3 F=0.2 S=5 DW=1 Aw=0",
+                "fw = FNLTF N=3 F=0.2 S=5 DW=1 Aw=2 Sw=7 Fw=0.2",
                 "g = SFGradient SF=s.0",
                 "d = DomainWarp P=[{1.3,2.7,0.4}, {5.5,-3.2,8}] DW=1 Aw=2 Sw=7 Fw=0.2",
                 "w = DomainWarpField DW=1 Aw=2 Sw=7 Fw=0.2",
@@ -174,6 +176,9 @@ namespace Nautilus.Tests
             }
             // The field is the gradient of the noise, which the scalar field maps from [-1, 1] to [0, 1].
             Assert.True((At(definition, "f", 1.3, 2.7, 0.4) * 0.5 - At(definition, "g", 1.3, 2.7, 0.4)).Length < 1e-4);
+            // A domain warp moves the points where that same noise is read: with no amplitude nothing moves.
+            Assert.Equal(At(definition, "f", 1.3, 2.7, 0.4), At(definition, "fz", 1.3, 2.7, 0.4));
+            Assert.NotEqual(At(definition, "f", 1.3, 2.7, 0.4), At(definition, "fw", 1.3, 2.7, 0.4));
             var moves = definition.Items("d", 1);
             Assert.Equal(moves[1], GH_Convert.Describe(At(definition, "w", 5.5, -3.2, 8)));
             Assert.NotEqual("{0, 0, 0}", moves[0]);
