@@ -27,12 +27,15 @@ namespace Nautilus.Tests
         [Fact]
         public void FingerJointObjectsKeepTheirPattern()
         {
-            var d = Host.Run("f = FJRegular Width=3 Length=0.4", "t = FJ2 Ratio1=0.3 Ratio2=0.2", "b = FJBits nBits=5 Shuffle=true Seed=3", "c = FJBits nBits=5");
+            var d = Host.Run("f = FJRegular Width=3 Length=0.4", "t = FJ2 Ratio1=0.3 Ratio2=0.2", "b = FJBits nBits=5 Shuffle=true Seed=3", "c = FJBits nBits=5",
+                "m = FJBits nBits=30");
             Assert.Equal("Finger Joint Regular (width 3, length 0.4, thickness 1)", d.Items("f").Single());
             // 2 R1 + 2 R2 + Min(R1, R2) = 1.2 > 1: all scaled by 1 / 1.2.
             Assert.StartsWith("Finger Joint Two (ratios 0.25, 0.167, 0.167", d.Items("t").Single());
             // Codes of 5 bits up to reversal: (32 + 8) / 2; shuffled, the same codes in another order.
             Assert.Equal("20", d.Items("b", 1).Single());
+            // At most 20 bits: (2^20 + 2^10) / 2 codes, listed in a second.
+            Assert.Equal("524800", d.Items("m", 1).Single());
             var codes = d.Items("c", 2);
             Assert.Equal(20, codes.Distinct().Count());
             Assert.All(codes, code => Assert.True(string.CompareOrdinal(code, new string(code.Reverse().ToArray())) <= 0));

@@ -22,7 +22,7 @@ namespace Nautilus
             pManager.AddNumberParameter("Thickness", "Th", "Sheet thickness", GH_ParamAccess.item, 1);
             pManager.AddNumberParameter("Length", "TL", "Fnger Joint length", GH_ParamAccess.item, 0.5);
             pManager.AddNumberParameter("Ratio", "R", "Ratio of length between tabs [0.1 10], if equal to 1, there is no code !", GH_ParamAccess.item, 2);
-            pManager.AddIntegerParameter("nBits", "nB", "Number of bits, (nB,Possibilities)=(2,3)(3, 6)(4, 10)(5, 20)(6, 36)(7, 72)(8, 136)(9, 272)...(30,268 451 840)", GH_ParamAccess.item, 8);
+            pManager.AddIntegerParameter("nBits", "nB", "Number of bits, (nB,Possibilities)=(2,3)(3, 6)(4, 10)(5, 20)(6, 36)(7, 72)(8, 136)(9, 272)...(20, 524 800)", GH_ParamAccess.item, 8);
             pManager.AddBooleanParameter("Shuffle", "S", "If true, list bytes is shuffled, this could improve looking for high number of bits, so it doesn't end with 00000, 00001 ...", GH_ParamAccess.item, false);
             pManager.AddIntegerParameter("Seed", "s", "If shuffle is true, see for the random Shuffle", GH_ParamAccess.item, 1);
 
@@ -47,8 +47,8 @@ namespace Nautilus
 
             int nb_bits= 8; DA.GetData(3, ref nb_bits);
 
-            //Clamp number of bits to [2, 30]
-            nb_bits = Math.Min(30, Math.Max(nb_bits,2));
+            //Clamp number of bits to [2, 20]
+            nb_bits = Math.Min(20, Math.Max(nb_bits,2));
 
             bool shuffle = true; DA.GetData(4, ref shuffle);
 
