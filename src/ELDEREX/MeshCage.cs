@@ -10,16 +10,17 @@ namespace ELDEREX
     {
         // The polyline's corners go to their closest points on the surface (a grid search over the surface's domain,
         // then maxIterations refinements halving the step; 0 takes 20) and are extruded along the surface normal, turned
-        // towards the polyline's side, by ratio times the polyline's mean side length. Without a surface the polyline
-        // is extruded along the normal of its plane. The bottom and top are the polyline's outline triangulated by ear
-        // clipping in its plane; the sides are quads: a closed mesh.
-        public static Mesh GetCage(Polyline polyline, Surface surface, double ratio, int maxIterations)
+        // towards the polyline's side, by ratio times the polyline's mean side length (by ratio itself when isRatio is
+        // false: an offset distance). Without a surface the polyline is extruded along the normal of its plane. The
+        // bottom and top are the polyline's outline triangulated by ear clipping in its plane; the sides are quads: a
+        // closed mesh.
+        public static Mesh GetCage(Polyline polyline, Surface surface, double ratio, int maxIterations, bool isRatio)
         {
             var points = polyline.ToList();
             if (points.Count > 1 && points[0].DistanceTo(points[points.Count - 1]) < 1e-9) points.RemoveAt(points.Count - 1);
             if (points.Count < 3 || Plane.FitPlaneToPoints(points, out var plane) != PlaneFitResult.Success) return null;
             var n = points.Count;
-            var height = ratio * Enumerable.Range(0, n).Average(i => points[i].DistanceTo(points[(i + 1) % n]));
+            var height = isRatio ? ratio * Enumerable.Range(0, n).Average(i => points[i].DistanceTo(points[(i + 1) % n])) : ratio;
             var bottom = new Point3d[n];
             var top = new Point3d[n];
             for (var i = 0; i < n; i++)

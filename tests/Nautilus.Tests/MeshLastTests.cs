@@ -78,11 +78,13 @@ namespace Nautilus.Tests
         public void CagesAreExtrudedOnTheSurface()
         {
             var d = Host.Run("s = Egg1Component H=4 B=1 N=2", "a = MeshCage P=polyline({0,0,0},{2,0,0},{2,1,0},{1,1,0},{1,2,0},{0,2,0},{0,0,0})",
-                "b = MeshCage P=polyline({-0.5,-0.5,10},{0.5,-0.5,10},{0.5,0.5,10},{-0.5,0.5,10},{-0.5,-0.5,10}) S=s.0 R=0.5");
-            // The L (area 3) rises half its mean side (8/6); the square on the sphere of radius 2 goes out by 0.5 along its normals.
+                "b = MeshCage P=polyline({-0.5,-0.5,10},{0.5,-0.5,10},{0.5,0.5,10},{-0.5,0.5,10},{-0.5,-0.5,10}) S=s.0 R=0.5",
+                "c = MeshCage P=polyline({0,0,0},{2,0,0},{2,1,0},{1,1,0},{1,2,0},{0,2,0},{0,0,0}) B=false");
+            // The L (area 3) rises half its mean side (8/6), or 0.5 as an offset; the square on the sphere of radius 2 goes out by 0.5 along its normals.
             var a = Meshes(d, "a").Single();
             Assert.True(a.IsClosed);
             Assert.Equal(2, Volume(a), 6);
+            Assert.Equal(1.5, Volume(Meshes(d, "c").Single()), 6);
             var b = Meshes(d, "b").Single();
             Assert.Equal(new[] { 2.0, 2.5 }, b.Vertices.Select(v => Math.Round(((Point3d)v).DistanceTo(new Point3d(0, 0, 2)), 4)).Distinct().OrderBy(x => x));
             Assert.True(Volume(b) > 0);

@@ -33,7 +33,7 @@ namespace Nautilus
             bool option = true; DA.GetData(3, ref option);
             int MaxIterations = 0;
 
-            Rhino.Geometry.Mesh mesh = ELDEREX.MeshCage.GetCage(polyline, surface, ratioOffset, MaxIterations);
+            Rhino.Geometry.Mesh mesh = ELDEREX.MeshCage.GetCage(polyline, surface, ratioOffset, MaxIterations, option);
             DA.SetData(0, mesh);
         }
         protected override System.Drawing.Bitmap Icon => Nautilus.Properties.Resources.MeshCageComponent;
